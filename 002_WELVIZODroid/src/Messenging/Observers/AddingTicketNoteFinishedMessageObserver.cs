@@ -1,0 +1,18 @@
+using System;
+using Android.App;
+using WELVIZO.Messenging.Messages;
+using WELVIZO.Messenging.Observers.Base;
+
+namespace WELVIZO.Droid.Messenging.Observers
+{
+    /// <summary>
+    /// Closes or restores the note dialog once a ticket note result arrives.
+    /// </summary>
+    public class AddingTicketNoteFinishedMessageObserver : AddingNoteFinishedMessageObserver<AddTicketNoteResult>
+    {
+        public AddingTicketNoteFinishedMessageObserver(Func<Android.Support.V7.App.AlertDialog> dialogProvider)
+            : base(dialogProvider)
+        {
+        }
+    }
+}
