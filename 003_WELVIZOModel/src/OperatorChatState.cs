@@ -8,6 +8,14 @@ namespace WELVIZO.Model
         NotStarted,
         Whisper,
         WaitingForAccept,
-        AssignedToMe
+        AssignedToMe,
+        NotAssigned,
+        AwaitingAccept,
+        AssignedOtherOperator,
+        AssignedCurrentOperator,
+        AssignedOnJoin,
+        Active,
+        Accepted,
+        PendingAccepted
     }
 }

@@ -11,5 +11,12 @@ namespace WELVIZO.Model.ServiceObjects.CallLogs
         Escalated = 20,
         Assigned = 30,
         Closed = 40,
+        Waiting = Pending,
+        CallClosed = Closed,
+        CALLBACK_PENDING = Pending,
+        CALLBACK_OPEN = Open,
+        CALLBACK_ESCALATED = Escalated,
+        CALLBACK_ASSIGNED = Assigned,
+        CALLBACK_CLOSED = Closed
     }
 }

@@ -8,6 +8,9 @@ namespace WELVIZO.Model.ServiceObjects.People
         Chatting = 0,
         Browsing = 1,
         Disconnected = 2,
-        Departed = 3
+        Departed = 3,
+        InChat = Chatting,
+        Offline = Disconnected,
+        Away = 4
     }
 }

@@ -10,6 +10,9 @@ namespace WELVIZO.Model.ServiceObjects.Tickets
         CommentAdded = 5,
         Working = 2,
         WaitingForFeedback = 3,
-        Closed = 1
+        Closed = 1,
+        WaitingFeedback = WaitingForFeedback,
+        ResponseReceived = FeedbackReceived,
+        WaitingForResponse = WaitingForFeedback
     }
 }

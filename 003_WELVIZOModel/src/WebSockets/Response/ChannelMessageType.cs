@@ -13,6 +13,20 @@ namespace WELVIZO.Model.WebSockets.Response
         Whisper,
         ReceivedClient,
         SentByOperator,
-        ReceivedByOperator
+        ReceivedByOperator,
+        FromOperator,
+        ToOperator,
+        IncomingMessage,
+        OutgoingMessage,
+        LeaveChatHeader,
+        PassedOverChatHeader,
+        Undefined,
+        Operator,
+        Mine,
+        Others,
+        MineAttachment,
+        OthersAttachment,
+        Event,
+        Banner
     }
 }
