@@ -5,12 +5,12 @@ using WELVIZO.Model;
 using WELVIZO.Model.ApiResponses;
 using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Model.Utilities;
-using WELVIZO.Model.Utilities.Extensions;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
 using MvvmCross.Commands;
 using Filter = WELVIZO.Model.ServiceObjects.Tickets.Filter;
 using FilterResponse = WELVIZO.Model.ServiceObjects.Tickets.FilterResponse;
+using WELVIZO.ViewModels.Filters;
 
 namespace WELVIZO
 {

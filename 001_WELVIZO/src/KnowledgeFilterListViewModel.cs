@@ -10,6 +10,7 @@ using WELVIZO.Services.Rest.RealInterfaces;
 using MvvmCross.Commands;
 using Filter = WELVIZO.Model.ServiceObjects.Tickets.Filter;
 using FilterResponse = WELVIZO.Model.ServiceObjects.Tickets.FilterResponse;
+using WELVIZO.ViewModels.Filters;
 
 namespace WELVIZO
 {

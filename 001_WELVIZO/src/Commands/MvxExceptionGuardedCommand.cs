@@ -1,4 +1,4 @@
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using System;
 using System.Threading.Tasks;
 using MvvmCross.Commands;

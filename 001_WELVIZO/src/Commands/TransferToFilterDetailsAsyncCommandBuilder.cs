@@ -1,9 +1,6 @@
 using System.Threading.Tasks;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model;
-using WELVIZO.Model.Api;
-using WELVIZO.Model.Api.RequestParams;
-using WELVIZO.Model.FilterRelated.Params;
 using WELVIZO.Model.ServiceObjects.Tickets;
 using WELVIZO.Model.Utilities;
 using WELVIZO.RestApi.Model.Navigation;

@@ -1,5 +1,4 @@
 using WELVIZO.Messenging.Messages.CallLogClosedMessage;
-using Fenix.Annotations;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Messenging.Messages.Calls;
 using WELVIZO.Messenging.Messages.Chat;
@@ -11,7 +10,7 @@ using WELVIZO.Model.ServiceObjects.CallLogs;
 using WELVIZO.Model.ServiceObjects.Chat;
 using WELVIZO.Model.ServiceObjects.ResponseResults;
 using WELVIZO.Model.ServiceObjects.Tickets;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Configuration
 {

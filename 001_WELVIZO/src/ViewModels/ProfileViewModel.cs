@@ -2,7 +2,6 @@ using WELVIZO.Commands;
 using WELVIZO.Commands.Login;
 using WELVIZO.Commands.ProfileVM;
 using WELVIZO.Hints;
-using WELVIZO.Model.Departaments;
 using WELVIZO.Model.ServiceObjects.DepartamentRelated;
 using WELVIZO.Model.ServiceObjects.People;
 using System.Collections.Generic;

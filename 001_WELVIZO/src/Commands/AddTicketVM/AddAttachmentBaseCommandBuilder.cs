@@ -10,7 +10,6 @@ using WELVIZO.Model.Services;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Resources;
 using WELVIZO.Services;
-using WELVIZO.Services.FileAccessor;
 using WELVIZO.Services.Storage;
 
 namespace WELVIZO.Commands.AddTicketVM

@@ -4,7 +4,6 @@ using WELVIZO.Commands.BaseCommands;
 using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Messenging.Messages.CallLogClosedMessage;
-using WELVIZO.Messenging.Messages.LoadingMessages;
 using WELVIZO.Model.ApiResponses;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Resources;

@@ -5,6 +5,7 @@ using WELVIZO.Model.Utilities;
 using WELVIZO.RestApi.Model.ApiResponses;
 using WELVIZO.Services.Rest;
 using System.Threading.Tasks;
+using WELVIZO.ViewModels.Filters;
 
 namespace WELVIZO.Commands.CallLogsRelated
 {

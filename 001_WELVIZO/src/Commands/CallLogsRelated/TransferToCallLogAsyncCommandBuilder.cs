@@ -1,9 +1,7 @@
 using System.Threading.Tasks;
 using WELVIZO.Messenging.Messages;
-using WELVIZO.Messenging.Messages.LoadingMessages;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.CallLogs;
-using WELVIZO.Model.ServiceObjects.Enums;
 using WELVIZO.Model.ServiceObjects.ResponseResults;
 using WELVIZO.Model.Utilities;
 using WELVIZO.PlatformSpecific;

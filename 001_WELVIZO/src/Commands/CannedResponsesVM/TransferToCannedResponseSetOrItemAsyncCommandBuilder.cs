@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages;
-using WELVIZO.Messenging.Messages.LoadingMessages;
 using WELVIZO.Model;
 using WELVIZO.Model.Navigation;
 using WELVIZO.Model.ServiceObjects.CannedResponseSets;

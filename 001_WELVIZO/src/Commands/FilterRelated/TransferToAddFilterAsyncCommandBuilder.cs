@@ -8,6 +8,7 @@ using WELVIZO.Services;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.Interfaces;
 using WELVIZO.ViewModels.Base;
+using WELVIZO.ViewModels.Filters;
 
 namespace WELVIZO.Commands.FilterRelated
 {

@@ -4,6 +4,7 @@ using WELVIZO.RestApi.Model.ApiResponses;
 using WELVIZO.RestApi.Rest.RealInterfaces;
 using WELVIZO.Services.Rest;
 using WELVIZO.ViewModels.FilterRelated;
+using WELVIZO.ViewModels.Filters;
 
 namespace WELVIZO.Commands.FilterRelated
 {

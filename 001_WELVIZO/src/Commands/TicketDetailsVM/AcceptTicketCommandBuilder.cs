@@ -3,7 +3,6 @@ using WELVIZO.Commands.BaseCommands;
 using WELVIZO.Extensions;
 using WELVIZO.Model.ApiResponses;
 using WELVIZO.Model.Utilities;
-using WELVIZO.Refit;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.ViewModels.Tickets;

@@ -5,7 +5,6 @@ using WELVIZO.Messenging.Messages;
 using WELVIZO.Model.ApiResponses;
 using WELVIZO.Model.Navigation;
 using WELVIZO.Model.Utilities;
-using WELVIZO.Refit;
 using WELVIZO.RestApi.Model.Requests;
 using WELVIZO.Services;
 using WELVIZO.Services.Rest;

@@ -4,7 +4,6 @@ using WELVIZO.Extensions;
 using WELVIZO.Model.ApiResponses;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.ViewModels.Shared;
 using WELVIZO.ViewModels.Tickets;
 
 namespace WELVIZO.Commands.TicketDetailsVM

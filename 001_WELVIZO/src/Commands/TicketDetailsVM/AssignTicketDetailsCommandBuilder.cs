@@ -4,14 +4,11 @@ using WELVIZO.Commands.BaseCommands;
 using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model.ApiResponses;
-using WELVIZO.Model.Exceptions;
 using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Model.Utilities;
 using WELVIZO.RestApi.Model.Requests;
-using WELVIZO.RestApi.User;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.ViewModels.Shared;
 using WELVIZO.ViewModels.Tickets;
 using WELVIZO.Services.Pickers;
 

@@ -1,19 +1,15 @@
 using System;
-using WELVIZO.Controllers;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.ViewModels.Shared;
 using WELVIZO.ViewModels.Tickets;
 using System.Threading.Tasks;
 using WELVIZO.Commands.BaseCommands;
-using WELVIZO.Controllers.Buzzer;
 using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model.ApiResponses;
 using WELVIZO.RestApi.Model.Requests;
 using WELVIZO.Services.Rest;
-using WELVIZO.Services.ServicesLocation;
-using WELVIZO.ViewModels.Views;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.Model.ServiceObjects.Tickets;
 
 namespace WELVIZO.Commands.TicketDetailsVM

@@ -1,6 +1,5 @@
 using WELVIZO.Model.Utilities;
 using WELVIZO.ViewModels;
-using WELVIZO.ViewModels.Employees;
 using WELVIZO.ViewModels.Tickets;
 using System.Linq;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.Tickets;
 using WELVIZO.Model.Utilities;
 using WELVIZO.PlatformSpecific;
-using WELVIZO.Refit;
 using WELVIZO.RestApi;
 using WELVIZO.RestApi.Model.Requests;
 using WELVIZO.Services.Rest;
@@ -13,9 +12,7 @@ using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.ViewModels;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Notes;
-using WELVIZO.ViewModels.Tasks;
 using WELVIZO.ViewModels.Tickets;
-using MvvmCross.PhoneCall;
 
 namespace WELVIZO.Commands.TicketRelated
 {

@@ -12,7 +12,6 @@ using WELVIZO.Model.ServiceObjects.CallLogs;
 using WELVIZO.Model.ServiceObjects.Chat;
 using WELVIZO.Model.ServiceObjects.ResponseResults;
 using WELVIZO.Model.ServiceObjects.Tickets;
-using WELVIZO.Refit;
 using WELVIZO.RestApi;
 using WELVIZO.Services;
 using WELVIZO.Services.Rest;

@@ -4,7 +4,6 @@ using WELVIZO.Model;
 using WELVIZO.Model.Login;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Services.Storage;
-using WELVIZO.Utilities.Attributes;
 
 namespace WELVIZO.Services.Authentication
 {

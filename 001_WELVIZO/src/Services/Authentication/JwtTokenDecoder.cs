@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using WELVIZO.Model.Utilities;
-using WELVIZO.Utilities.Attributes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

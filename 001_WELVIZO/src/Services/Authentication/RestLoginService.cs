@@ -10,7 +10,6 @@ using WELVIZO.Resources;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.Services.Storage;
-using WELVIZO.Utilities.Attributes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net;

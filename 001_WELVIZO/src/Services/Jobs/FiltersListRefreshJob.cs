@@ -4,7 +4,7 @@ using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Services.Filters;
 using WELVIZO.Services.Storage;
 using WELVIZO.Services.Timer;
-using static ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Services.Jobs
 {

@@ -3,7 +3,7 @@ using WELVIZO.Configuration.Constants;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Storage;
 using WELVIZO.Services.Timer;
-using static ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Services.Jobs
 {

@@ -2,7 +2,7 @@ using System;
 using WELVIZO.Messenging.Messages.Visitor;
 using WELVIZO.Services.Storage;
 using WELVIZO.Services.Timer;
-using static ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Services.Jobs
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using MvvmCross;
 
-namespace WELVIZO.ViewModels.Agent
+namespace WELVIZO.ViewModels.Injection
 {
     /// <summary>
     /// Marks a public property for filling by AutofacResolver.InjectProperties.

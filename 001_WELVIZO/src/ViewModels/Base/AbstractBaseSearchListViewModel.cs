@@ -1,5 +1,4 @@
 using System;
-using WELVIZO.ExceptionHandling;
 using WELVIZO.PlatformSpecific;
 using WELVIZO.Services;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using WELVIZO.ExceptionHandling;
-using WELVIZO.Exceptions;
 using WELVIZO.Model.Navigation;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Services;

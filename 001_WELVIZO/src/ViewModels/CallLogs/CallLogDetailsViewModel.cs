@@ -28,12 +28,8 @@ using WELVIZO.Services.Call;
 using WELVIZO.Services.Pickers;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.Services.Rest.Responses;
-using WELVIZO.Services.Rest.Retries;
-using WELVIZO.Services.Rest.Results;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Operators;
-using MvvmCross.Base;
 using MvvmCross.Exceptions;
 using MvvmCross.ViewModels;
 using Agent = WELVIZO.Model.ServiceObjects.People.Agent;
@@ -368,8 +364,8 @@ namespace WELVIZO.ViewModels.CallLogs
                 }
 
                 var departmentId = details.Results.DepartmentId;
-                Response<PelreRenResponse<IEnumerable<SystemTag>>> availableTags =
-                    await _restService.Execute<IClientApi, PelreRenResponse<IEnumerable<SystemTag>>>(api => api.GetAvailableTags(departmentId, default(CancellationToken)));
+                Response<LHApiResponse<IEnumerable<SystemTag>>> availableTags =
+                    await _restService.Execute<IClientApi, LHApiResponse<IEnumerable<SystemTag>>>(api => api.GetAvailableTags(departmentId, default(CancellationToken)));
 
                 // Either failed request shows an error dialog that closes the screen on dismiss
                 // and leaves IsLoading true, so the screen is never shown half-initialised.

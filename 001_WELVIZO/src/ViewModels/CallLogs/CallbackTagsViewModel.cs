@@ -10,8 +10,6 @@ using DynamicData;
 using DynamicData.Binding;
 using DynamicData.Kernel;
 using WELVIZO.Commands;
-using WELVIZO.ModelConverters.CustomFormFields;
-using WELVIZO.ModelConverters.TicketConverters;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model.AddForm;
 using WELVIZO.Model.Services;
@@ -19,18 +17,13 @@ using WELVIZO.Model.ServiceObjects;
 using WELVIZO.Model.ServiceObjects.CallLogs;
 using WELVIZO.Model.ServiceObjects.DepartamentRelated;
 using WELVIZO.Model.Ticket;
-using WELVIZO.RestApi.Model.ApiBind;
 using WELVIZO.RestApi.Model.ApiResponses;
-using WELVIZO.RestApi.Model.ApiResponses.ApiResponseForTicket;
 using WELVIZO.Services;
-using WELVIZO.Services.Caching;
-using WELVIZO.Services.FormsValidation;
 using WELVIZO.Services.Rest;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base;
 using MvvmCross.Commands;
 using MvvmCross.Localization;
-using MvvmCross.Logging;
 
 namespace WELVIZO.ViewModels.CallLogs
 {

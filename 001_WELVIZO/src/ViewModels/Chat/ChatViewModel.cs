@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using DynamicData;
 using DynamicData.Binding;
-using WELVIZO.Adapters;
 using WELVIZO.Commands;
 using WELVIZO.Commands.Chat;
 using WELVIZO.Commands.Chat.File;
@@ -23,19 +22,16 @@ using WELVIZO.Model.Utilities;
 using WELVIZO.Model.WebSockets;
 using WELVIZO.Services;
 using WELVIZO.Services.Chat;
-using WELVIZO.Services.Emailing;
 using WELVIZO.Services.Jobs;
 using WELVIZO.Services.Pickers;
 using WELVIZO.Services.Rest;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Knowledge;
 using WELVIZO.ViewModels.Menu.Chat;
-using WELVIZO.Validation;
 using MvvmCross;
 using MvvmCross.Commands;
 using WELVIZO.Model.Extensions;
 using WELVIZO.RestApi.Model.Navigation;
-using WELVIZO.Services.Jobs.Base;
 using ChatMessageGroupedData = WELVIZO.Model.ChatMessageGroupedData;
 
 namespace WELVIZO.ViewModels.Chat

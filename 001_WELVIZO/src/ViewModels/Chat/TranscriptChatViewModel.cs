@@ -1,7 +1,6 @@
 using WELVIZO.Commands.Chat;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model;
-using WELVIZO.RestApi.Rest.RealApis;
 using WELVIZO.RestApi.Rest.RealInterfaces;
 using WELVIZO.Services;
 using WELVIZO.Services.Rest;

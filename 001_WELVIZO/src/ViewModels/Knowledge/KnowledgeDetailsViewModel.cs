@@ -5,7 +5,7 @@ using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects;
 using WELVIZO.Model.ServiceObjects.Knowledge;
 using WELVIZO.PlatformSpecific;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base;
 using MvvmCross.Commands;
 

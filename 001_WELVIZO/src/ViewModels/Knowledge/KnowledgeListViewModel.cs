@@ -8,7 +8,6 @@ using WELVIZO.Model.ServiceObjects.Tickets;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.Utilities.Extensions;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Tabs.Filter;
 using MvvmCross.Commands;

@@ -2,14 +2,12 @@ using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages.Chat;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.Knowledge;
-using WELVIZO.Navigation;
 using WELVIZO.PlatformSpecific;
 using WELVIZO.Services;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Tabs;
-using WELVIZO.ViewModels.Tabs.Chat;
 using Refit;
 
 namespace WELVIZO.ViewModels.Knowledge

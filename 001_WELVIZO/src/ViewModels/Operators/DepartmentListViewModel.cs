@@ -12,7 +12,6 @@ using WELVIZO.RestApi.Model.Department;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.ViewModels.Base;
-using MvvmCross.Base;
 using MvvmCross.Commands;
 using WELVIZO.Model.ServiceObjects.DepartamentRelated;
 using WELVIZO.Model.ServiceObjects.People;

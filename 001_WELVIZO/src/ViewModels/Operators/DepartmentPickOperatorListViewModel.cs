@@ -4,7 +4,7 @@ using WELVIZO.Messenging.Messages.Operators;
 using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Services.Pickers;
 using WELVIZO.Services.Rest;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base.Operators;
 using MvvmCross.Commands;
 

@@ -1,7 +1,6 @@
 using DynamicData;
 using DynamicData.Binding;
 using WELVIZO.Commands;
-using WELVIZO.Commands.ApplicationLifeCycle;
 using WELVIZO.Commands.CallLogsRelated;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Messenging.Messages.Calls;
@@ -14,7 +13,7 @@ using WELVIZO.Model.ServiceObjects.Tickets;
 using WELVIZO.PlatformSpecific;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Tabs.Filter;
 using MvvmCross;

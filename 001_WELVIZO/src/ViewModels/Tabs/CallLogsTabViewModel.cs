@@ -9,7 +9,7 @@ using WELVIZO.Messenging.Messages.Visitor;
 using WELVIZO.Messenging.Observers;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.CallLogs;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using MvvmCross.Commands;
 
 namespace WELVIZO.ViewModels.Tabs

@@ -4,11 +4,9 @@ using System.ComponentModel;
 using System.Linq;
 using WELVIZO.Commands;
 using WELVIZO.Commands.AddTicketVM;
-using WELVIZO.Commands.MyAccount;
 using WELVIZO.Commands.TicketDetailsVM;
 using WELVIZO.Model;
 using WELVIZO.Model.AddForm;
-using WELVIZO.Model.DictionaryDescription;
 using WELVIZO.Model.Services;
 using WELVIZO.PlatformSpecific;
 using WELVIZO.RestApi.Model.ApiResponses;
@@ -16,14 +14,12 @@ using WELVIZO.Services.Pickers;
 using WELVIZO.Services.Rest;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Menu;
-using WELVIZO.ViewModels.Tickets.Attachments;
 using MvvmCross;
 using MvvmCross.Commands;
 using WELVIZO.Model.Ticket;
 using WELVIZO.Model.ServiceObjects;
 using WELVIZO.Model.ServiceObjects.DepartamentRelated;
 using WELVIZO.Model.ServiceObjects.Tickets;
-using WELVIZO.Model.SettingsForm;
 
 namespace WELVIZO.ViewModels.Tickets
 {

@@ -6,7 +6,7 @@ using WELVIZO.Model.Navigation;
 using WELVIZO.Model.People;
 using WELVIZO.Services;
 using WELVIZO.Services.Chat;
-using WELVIZO.ViewModels.Agent;
+using WELVIZO.ViewModels.Injection;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Visitors.DetailsTabs;
 using MvvmCross.Commands;

@@ -20,7 +20,7 @@ using WELVIZO.PlatformSpecific;
 using WELVIZO.RestApi.Model.Navigation;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Rest.RealInterfaces;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Chat;
 using WELVIZO.ViewModels.Tabs.Filter;

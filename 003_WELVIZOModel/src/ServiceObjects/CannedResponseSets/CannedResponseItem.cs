@@ -10,8 +10,8 @@ namespace WELVIZO.Model.ServiceObjects.CannedResponseSets
         [JsonProperty("id")]
         public string Id { get; set; }
 
-        [JsonProperty("name")]
-        public string Name { get; set; }
+        [JsonProperty("title")]
+        public string Title { get; set; }
 
         [JsonProperty("message")]
         public string Message { get; set; }

@@ -7,5 +7,6 @@ namespace WELVIZO.Messenging.Messages.Chat
     {
         OldHistoryMessage = 0,
         NewMessage = 1,
+        Incoming = NewMessage,
     }
 }

@@ -5,7 +5,6 @@ using System.Reactive;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Fenix;
-using Fenix.Responses;
 using HtmlAgilityPack;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Model.WebSockets;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using WELVIZO.Commands;
+using WELVIZO.Commands.CallLogFilterRelated;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects;
 using WELVIZO.Model.ServiceObjects.Tickets;
@@ -8,7 +9,9 @@ using WELVIZO.RestApi.Model.FilterRelated;
 using WELVIZO.RestApi.Model.Navigation;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.FilterRelated.Details;
+using MvvmCross;
 using MvvmCross.Commands;
+using WELVIZO.Services.Rest;
 
 namespace WELVIZO.ViewModels.Base.Filtering
 {
@@ -28,7 +31,7 @@ namespace WELVIZO.ViewModels.Base.Filtering
         public bool HasAnythingChanged => false;
 
         public MvxCommand SaveFilterCommand =>
-            new SaveCallLogFilterDetailsAsyncCommandBuilder().BuildCommand();
+            new SaveCallLogFilterDetailsAsyncCommandBuilder(this, Mvx.IoCProvider.Resolve<IRestService>()).BuildCommand();
 
         public MvxCommand DiscardChangesCommand => new MvxExceptionGuardedCommand(
             () =>
@@ -37,7 +40,7 @@ namespace WELVIZO.ViewModels.Base.Filtering
             });
 
         public MvxCommand RemoveFilterCommand =>
-            new RemoveCallLogFilterAsyncCommandBuilder().BuildCommand();
+            new RemoveCallLogFilterAsyncCommandBuilder(this, Mvx.IoCProvider.Resolve<IRestService>()).BuildCommand();
 
         public Filter Filter { get; set; }
         public IEnumerable<FieldDetailsViewModel> Fields { get; set; }

@@ -7,7 +7,7 @@ using WELVIZO.Model.ServiceObjects.DepartamentRelated;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Services;
 using WELVIZO.Services.Rest;
-using WELVIZO.ViewModels.Agent;
+using WELVIZO.ViewModels.Injection;
 using WELVIZO.ViewModels.Operators;
 using MvvmCross;
 using MvvmCross.Commands;

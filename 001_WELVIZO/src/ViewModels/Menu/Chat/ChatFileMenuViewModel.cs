@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using WELVIZO.Commands;
 using WELVIZO.PlatformSpecific;
 using WELVIZO.Resources;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Chat;
-using MvvmCross.Base;
 using MvvmCross.Commands;
 
 namespace WELVIZO.ViewModels.Menu.Chat

@@ -3,7 +3,6 @@ using WELVIZO.Commands.Chat;
 using WELVIZO.Resources;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Chat;
-using MvvmCross.Base;
 using MvvmCross.Commands;
 
 namespace WELVIZO.ViewModels.Menu.Chat

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using WELVIZO.Resources;
 using WELVIZO.ViewModels.Base;
 using WELVIZO.ViewModels.Chat;
-using MvvmCross.Base;
 using MvvmCross.Commands;
 
 namespace WELVIZO.ViewModels.Menu.Chat

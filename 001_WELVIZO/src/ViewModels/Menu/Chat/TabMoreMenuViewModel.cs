@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using WELVIZO.Commands;
 using WELVIZO.Commands.Login;
 using WELVIZO.Messenging.Messages.Chat;
-using WELVIZO.Model.ServiceObjects.Login;
 using WELVIZO.Resources;
 using WELVIZO.Services.Authentication;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.ViewModels.Base;
-using MvvmCross.Base;
 using MvvmCross.Commands;
 
 namespace WELVIZO.ViewModels.Menu.Chat

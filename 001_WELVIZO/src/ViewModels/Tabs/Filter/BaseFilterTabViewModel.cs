@@ -12,7 +12,6 @@ using WELVIZO.ViewModels.Tickets;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using PropertyChanged;
 
 namespace WELVIZO.ViewModels.Tabs.Filter
 {

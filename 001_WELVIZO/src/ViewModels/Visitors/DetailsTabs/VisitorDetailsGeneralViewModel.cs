@@ -5,7 +5,6 @@ using Humanizer;
 using WELVIZO.Hints;
 using WELVIZO.Model.ServiceObjects;
 using WELVIZO.Model.ServiceObjects.Visitor;
-using WELVIZO.Model.ServiceObjects.WebSocket;
 using WELVIZO.Model.People;
 
 using WELVIZO.ViewModels.Base;

@@ -34,6 +34,9 @@ namespace WELVIZO.RestApi.Rest.RealInterfaces
         [Get("/api/filter/{filterId}")]
         Task<ApiResponseWithStatus<FilterDetailsPayload>> GetFilterDetails(string filterId, string system);
 
+        [Post("/api/filter/{filterId}")]
+        Task<ApiResponseWithStatus> UpdateFilter(string filterId, string system, [AliasAs("name")] string filterName, [AliasAs("content")] string filterContent);
+
         [Delete("/api/filter/{filterId}")]
         Task<ApiResponseWithStatus> Delete(string filterId, CancellationToken cancellationToken = default);
     }

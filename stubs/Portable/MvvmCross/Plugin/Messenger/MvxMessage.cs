@@ -54,5 +54,7 @@ namespace MvvmCross.Plugin.Messenger
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
 
         bool HasSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
+
+        int CountSubscriptionsFor<TMessage>() where TMessage : MvxMessage;
     }
 }

@@ -46,6 +46,14 @@ namespace MvvmCross.Plugin.Messenger
             }
         }
 
+        public int CountSubscriptionsFor<TMessage>() where TMessage : MvxMessage
+        {
+            lock (_subscriptions)
+            {
+                return _subscriptions.TryGetValue(typeof(TMessage), out var forType) ? forType.Values.Count(s => s.IsAlive) : 0;
+            }
+        }
+
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage
         {
             var messageType = typeof(TMessage) == typeof(MvxMessage) ? message.GetType() : typeof(TMessage);

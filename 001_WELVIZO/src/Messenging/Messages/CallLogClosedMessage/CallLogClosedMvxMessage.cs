@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace WELVIZO.Messenging.Messages.CallLogClosedMessage
+{
+    public class CallLogClosedMvxMessage : MvxMessage
+    {
+        public CallLogClosedMvxMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace WELVIZO.Messenging.Messages.Calls
+{
+    public class CallbackDetailsLoadedMvxMessage : MvxMessage
+    {
+        public CallbackDetailsLoadedMvxMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace WELVIZO.Messenging.Messages.Calls
+{
+    public class RequestCallLogTutorialMessage : MvxMessage
+    {
+        public RequestCallLogTutorialMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

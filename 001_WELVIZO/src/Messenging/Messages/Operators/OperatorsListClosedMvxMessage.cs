@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace WELVIZO.Messenging.Messages.Operators
+{
+    public class OperatorsListClosedMvxMessage : MvxMessage
+    {
+        public OperatorsListClosedMvxMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace WELVIZO.Messenging.Messages.Visitor
+{
+    public class VisitorListRefreshRequestMessage : MvxMessage
+    {
+        public VisitorListRefreshRequestMessage(object sender) : base(sender)
+        {
+        }
+    }
+}
