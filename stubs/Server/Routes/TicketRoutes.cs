@@ -214,9 +214,9 @@ namespace WELVIZO.StubServer.Routes
                     }
 
                     var ticket = Create(store, Me(context), store.Departments.FirstOrDefault()?.Id, (string)body["Subject"], (string)body["Problem"],
-                        (string)body["Name"], (string)body["Mail"], (string)body["ticketAssignedTo"]?["Id"]);
-                    ticket.Category = (string)body["ticketCategory"]?["Value"];
-                    ticket.Priority = (string)body["ticketPriority"]?["Value"];
+                        (string)body["Name"], (string)body["Mail"], (string)(body["ticketAssignedTo"] as JObject)?["Id"]);
+                    ticket.Category = (string)(body["ticketCategory"] as JObject)?["Value"];
+                    ticket.Priority = (string)(body["ticketPriority"] as JObject)?["Value"];
                     return Json(new JObject { ["ticket_id"] = ticket.Id.ToString(), ["message"] = "Ticket #" + ticket.Id + " has been created." });
                 }
             });
