@@ -193,6 +193,12 @@ namespace Fenix
                             if (result.MessageType == WebSocketMessageType.Close)
                             {
                                 Shutdown(webSocket, new ConnectionClosedException("The server closed the connection (" + result.CloseStatus + ")."));
+                                if (webSocket.State == WebSocketState.CloseReceived)
+                                {
+                                    await webSocket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "closed", CancellationToken.None).ConfigureAwait(false);
+                                }
+
+                                webSocket.Dispose();
                                 return;
                             }
 

@@ -1,7 +1,6 @@
 // Stand-in server for WELVIZO: sign-in and token refresh, sign-out, password reset, push subscription.
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,5 @@
 // Stand-in server for WELVIZO: website visitors (list by filter, details, history, navigation, notes).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;

@@ -1,9 +1,7 @@
 // Stand-in server for WELVIZO: the chat socket (Phoenix channels, V2 JSON) at /socket/websocket.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -33,9 +31,17 @@ namespace WELVIZO.StubServer.Socket
             _store.Broadcast += Broadcast;
         }
 
+        // Open connections are closed when the server stops, so stopping does not wait for them.
         public void Map(WebApplication app)
         {
             app.Map("/socket/websocket", Accept);
+            app.Lifetime.ApplicationStopping.Register(() =>
+            {
+                foreach (var connection in _connections.Keys)
+                {
+                    connection.Outbox.Writer.TryWrite(null);
+                }
+            });
         }
 
         // ?token=<access token> must be valid, else 403.
