@@ -1,0 +1,14 @@
+// Stand-in for Mono.Android (Android.Telephony): only the members WELVIZO calls.
+namespace Android.Telephony
+{
+    public partial class TelephonyManager : Java.Lang.Object
+    {
+        public const string ActionPhoneStateChanged = "android.intent.action.PHONE_STATE";
+        public const string ExtraState = "state";
+        public const string ExtraIncomingNumber = "incoming_number";
+
+        public static readonly string ExtraStateIdle = "IDLE";
+        public static readonly string ExtraStateOffhook = "OFFHOOK";
+        public static readonly string ExtraStateRinging = "RINGING";
+    }
+}
