@@ -6,6 +6,8 @@ using Android.Views;
 
 namespace Android.Support.Design.Widget
 {
+    using View = Android.Views.View;
+
     public partial class BottomSheetDialog : AppCompatDialog
     {
         public BottomSheetDialog(Context context) : base(context)

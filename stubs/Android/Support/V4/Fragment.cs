@@ -7,6 +7,8 @@ using Android.Views;
 
 namespace Android.Support.V4.App
 {
+    using View = Android.Views.View;
+
     public partial class Fragment : Java.Lang.Object
     {
         internal const int Initializing = 0;

@@ -6,6 +6,8 @@ using Android.Views;
 
 namespace Android.Support.V4.App
 {
+    using View = Android.Views.View;
+
     public partial class FragmentManager : Java.Lang.Object
     {
         public const int PopBackStackInclusive = 1;

@@ -7,6 +7,8 @@ using Android.Views;
 
 namespace Android.Support.V4.Widget
 {
+    using View = Android.Views.View;
+
     public partial class DrawerLayout : ViewGroup
     {
         private readonly List<IDrawerListener> listeners = new List<IDrawerListener>();
