@@ -64,6 +64,7 @@ namespace MvvmCross.Core
             iocProvider.RegisterSingleton<IMvxBindingNameRegistry>(names);
             iocProvider.RegisterSingleton<IMvxBindingNameLookup>(names);
             iocProvider.RegisterSingleton<IMvxBinder>(new MvxFromTextBinder());
+            iocProvider.RegisterSingleton<IMvxChildViewModelCache>(new MvxChildViewModelCache());
         }
 
         protected virtual IMvxNameMapping CreateViewToViewModelNaming() => new MvxPostfixAwareViewToViewModelNameMapping("View", "ViewController");

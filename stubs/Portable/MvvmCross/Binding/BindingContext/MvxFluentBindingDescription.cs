@@ -79,8 +79,11 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
+        // Also takes a naming extension method, e.g. For(v => v.BindTextFormatted()).
         public MvxFluentBindingDescription<TTarget, TSource> For(Expression<Func<TTarget, object>> targetPropertyPath)
-            => For(MvxPropertyPath.FromExpression(targetPropertyPath.Body));
+            => For(targetPropertyPath.Body is MethodCallExpression
+                ? (string)targetPropertyPath.Compile()(_target)
+                : MvxPropertyPath.FromExpression(targetPropertyPath.Body));
 
         public MvxFluentBindingDescription<TTarget, TSource> To(string sourcePropertyPath)
         {
