@@ -33,7 +33,7 @@ namespace WELVIZO.Commands
         {
             var response =
                 await restService.Execute<ITicketApi, Model.ApiResponses.ApiResponseWithStatus<List<RestApi.Model.ApiResponses.FormSettings>>>(
-                    x => x.GetFormSetting());
+                    x => x.GetFormSetting(default));
 
             // Bail out before the departments call, since the form window id below depends on
             // these settings.
@@ -42,7 +42,7 @@ namespace WELVIZO.Commands
 
             var agentsDepartments =
                 await restService.Execute<IOperatorsApi, Model.ApiResponses.LHApiResponse<IEnumerable<RestApi.Model.Department.DepartmentResponse>>>(
-                    x => x.GetDepartments());
+                    x => x.GetDepartments(default));
 
             // Only the agent's own departments are offered when this is set; otherwise every
             // department returned is kept.

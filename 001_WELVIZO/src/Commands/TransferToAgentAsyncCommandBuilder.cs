@@ -46,7 +46,7 @@ namespace WELVIZO.Commands
                 }
 
                 var departmentId = item.Item.Id;
-                var departmentResponse = await _restService.Execute<IOperatorsApi, LHApiResponse<System.Collections.Generic.IEnumerable<Agent>>>(x => x.GetDepartment(departmentId));
+                var departmentResponse = await _restService.Execute<IOperatorsApi, LHApiResponse<System.Collections.Generic.IEnumerable<Agent>>>(x => x.GetDepartment(departmentId, default));
 
                 if (departmentResponse.IsSuccess)
                 {

@@ -43,11 +43,11 @@ namespace WELVIZO.Commands
                 // operators are requested.
                 if (_showOnlineOnly)
                 {
-                    departmentResponse = await _restService.Execute((IOperatorsApi api) => api.GetDepartmentWithOnlineOperators(departmentId));
+                    departmentResponse = await _restService.Execute((IOperatorsApi api) => api.GetDepartmentWithOnlineOperators(departmentId, default));
                 }
                 else
                 {
-                    departmentResponse = await _restService.Execute((IOperatorsApi api) => api.GetDepartment(departmentId));
+                    departmentResponse = await _restService.Execute((IOperatorsApi api) => api.GetDepartment(departmentId, default));
                 }
 
                 // UI work is queued to run after the command completes, when the loading flag is

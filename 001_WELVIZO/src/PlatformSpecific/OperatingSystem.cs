@@ -8,5 +8,6 @@ namespace WELVIZO.PlatformSpecific
         iOS = 0,
         Android = 1,
         UWP = 2,
+        Ios = iOS,
     }
 }

@@ -95,7 +95,7 @@ namespace WELVIZO.ViewModels
                 _filterListRefreshJob.ExecutePeriod = TimeSpan.FromMinutes(interval);
                 _filterListRefreshJob?.Start();
             }
-            await GetCurrentOperator(registerMessengerListeners: true);
+            await GetCurrentOperator(forceFlush: true);
             _updateOperatorOnlineStatus?.Start();
         }
 

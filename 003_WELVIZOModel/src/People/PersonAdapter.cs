@@ -19,6 +19,15 @@ namespace WELVIZO.Model.People
             Status = visitor.CurrentStatus;
         }
 
+        public PersonAdapter(Agent agent)
+        {
+            Id = agent?.Id;
+            FullName = agent?.Fullname;
+            Email = agent?.Email;
+            ImageUrl = agent?.ImageUrl;
+            Status = agent?.Status ?? (agent?.IsOnline == true ? PersonStatus.Browsing : PersonStatus.Offline);
+        }
+
         public string Id { get; set; }
 
         public string FullName { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using WELVIZO.RestApi.Model.Requests;
 using WELVIZO.Extensions;
 using WELVIZO.Model;
 using WELVIZO.Model.ApiResponses;

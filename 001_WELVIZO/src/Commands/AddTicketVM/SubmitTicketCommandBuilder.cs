@@ -5,6 +5,7 @@ using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using WELVIZO.RestApi.Model.Requests;
 using WELVIZO.Commands.BaseCommands;
 using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages;

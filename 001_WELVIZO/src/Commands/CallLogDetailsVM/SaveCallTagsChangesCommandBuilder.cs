@@ -45,7 +45,7 @@ namespace WELVIZO.Commands.CallLogDetailsVM
             foreach (var addedTag in addedTags)
             {
                 var addCallbackRequest = EditSystemTagRequest.BuildAddTagRequest(addedTag.Id);
-                var updateResult = await _restService.Execute<ICallLogApi>(api => api.UpdateTag(callbackId, addCallbackRequest));
+                var updateResult = await _restService.Execute<ICallLogApi>(api => api.UpdateTag(callbackId, addCallbackRequest, default));
                 if (!updateResult.IsSuccess)
                 {
                     ServicesLocation.Messenger.Publish(new ToastMvxMessage(this, updateResult.FormattedErrorMessages) { Style = ToastMvxMessage.ToastStyle.Error });
@@ -57,7 +57,7 @@ namespace WELVIZO.Commands.CallLogDetailsVM
             foreach (var removedTag in removedTags)
             {
                 var deleteCallbackRequest = EditSystemTagRequest.BuildDeleteTagRequest(removedTag.Id);
-                var updateResult = await _restService.Execute<ICallLogApi>(api => api.UpdateTag(callbackId, deleteCallbackRequest));
+                var updateResult = await _restService.Execute<ICallLogApi>(api => api.UpdateTag(callbackId, deleteCallbackRequest, default));
                 if (!updateResult.IsSuccess)
                 {
                     ServicesLocation.Messenger.Publish(new ToastMvxMessage(this, updateResult.FormattedErrorMessages) { Style = ToastMvxMessage.ToastStyle.Error });

@@ -36,7 +36,7 @@ namespace WELVIZO.Commands.Chat
 
             // Two levels of failure are checked: the transport result first, then the status flag
             // inside the API payload.
-            Response<ApiResponseWithStatus> apiResponse = await restService.Execute<IVisitorsApi, ApiResponseWithStatus>(api => api.AddChatNote(visitorId, addChatNoteRequest));
+            Response<ApiResponseWithStatus> apiResponse = await restService.Execute<IVisitorsApi, ApiResponseWithStatus>(api => api.AddChatNote(visitorId, addChatNoteRequest, default));
             if (!apiResponse.IsSuccess)
                 return apiResponse;
 

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using DynamicData;
+using WELVIZO.Model.ApiResponses;
 using WELVIZO.Extensions;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model;

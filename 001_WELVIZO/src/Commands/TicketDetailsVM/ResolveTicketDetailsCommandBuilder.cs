@@ -49,8 +49,8 @@ namespace WELVIZO.Commands.TicketDetailsVM
 
             // The resolve is sent through the ticket Comment endpoint, carrying the agent's note
             // as the message.
-            var response = await restService.Execute<ITicketApi, ApiResponseWithStatus>(
-                    api => api.Comment(viewModel.Id, resolveTicketRequest))
+            var response = (await restService.Execute<ITicketApi, ApiResponseWithStatus>(
+                    api => api.Comment(viewModel.Id, resolveTicketRequest)))
                 .BuildApplicationResponse();
 
             if (response.IsSuccess)

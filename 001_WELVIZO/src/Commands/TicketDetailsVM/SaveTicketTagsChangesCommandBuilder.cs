@@ -50,7 +50,7 @@ namespace WELVIZO.Commands.TicketDetailsVM
             {
                 var addTicketTagRequest = EditSystemTagRequest.BuildAddTagRequest(tagToAdd.Id);
                 var response = await _restService.Execute<ITicketApi>(api => api.UpdateTag(ticketId,
-                    addTicketTagRequest));
+                    addTicketTagRequest, default));
 
                 if (!response.IsSuccess)
                 {
@@ -68,7 +68,7 @@ namespace WELVIZO.Commands.TicketDetailsVM
             {
                 var deleteTicketTagRequest = EditSystemTagRequest.BuildDeleteTagRequest(tagToRemove.Id);
                 var response = await _restService.Execute<ITicketApi>(api =>
-                    api.UpdateTag(ticketId, deleteTicketTagRequest));
+                    api.UpdateTag(ticketId, deleteTicketTagRequest, default));
 
                 if (!response.IsSuccess)
                 {

@@ -97,7 +97,7 @@ namespace WELVIZO.Services.Chat
 
         private void InitializeSocket(string jwtToken)
         {
-            var settings = new Settings
+            var settings = new Fenix.Settings
             {
                 HeartbeatTimeout = TimeSpan.FromSeconds(15),
                 HeartbeatInterval = TimeSpan.FromSeconds(20),

@@ -4,6 +4,7 @@ using System.Linq;
 using WELVIZO.Configuration.Constants;
 using WELVIZO.Model.ServiceObjects.Tickets;
 using WELVIZO.Services.Rest;
+using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.Services.Storage;
 using WELVIZO.Services.Timer;
 using MvvmCross;
@@ -49,8 +50,8 @@ namespace WELVIZO.Services.Jobs
                     _filterId = visitorFilters?.FirstOrDefault()?.Id ?? string.Empty;
                 }
 
-                var addToQueueResponse = await _restService.Execute(api =>
-                    api.GetPageVisitors(_operatorId, _filterId));
+                var addToQueueResponse = await _restService.Execute((IVisitorsApi api) =>
+                    api.GetPageVisitors(_operatorId, _filterId, default));
 
                 if (addToQueueResponse.IsSuccess)
                 {

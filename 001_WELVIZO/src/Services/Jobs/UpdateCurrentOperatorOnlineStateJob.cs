@@ -1,6 +1,7 @@
 using System;
 using WELVIZO.Configuration.Constants;
 using WELVIZO.Services.Rest;
+using WELVIZO.Services.Rest.RealInterfaces;
 using WELVIZO.Services.Storage;
 using WELVIZO.Services.Timer;
 using static WELVIZO.Services.ServicesLocation;
@@ -28,7 +29,7 @@ namespace WELVIZO.Services.Jobs
                 var agent = await _storageService.SafeGet<Model.ServiceObjects.People.Agent>(AkavacheKeys.CurrentAgentCacheKey);
                 if (agent != null)
                 {
-                    var response = await _restService.Execute(api => api.GetOperatorStatus(agent.Id));
+                    var response = await _restService.Execute((IOperatorsApi api) => api.GetOperatorStatus(agent.Id, default));
                     if (response.IsSuccess)
                     {
                         // Only the online flag is updated; the rest of the cached agent is written

@@ -75,6 +75,6 @@ namespace WELVIZO.ViewModels.CallLogs
             RaisePropertyChanged(nameof(IsTimerRunning));
         });
 
-        public override MvxCommand SendNoteCommand => new CallLogDetailsVM.AddCallLogNoteCommandBuilder(this, RestService).BuildCommand();
+        public override MvxCommand SendNoteCommand => new Commands.CallLogDetailsVM.AddCallLogNoteCommandBuilder(this, RestService).BuildCommand();
     }
 }

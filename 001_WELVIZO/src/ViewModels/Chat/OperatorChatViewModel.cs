@@ -1,4 +1,5 @@
 using DynamicData;
+using DynamicData.Binding;
 using MvvmCross.Commands;
 using System;
 using System.Collections.Generic;

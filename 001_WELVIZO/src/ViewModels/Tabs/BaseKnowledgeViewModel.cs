@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using WELVIZO.Commands;
+using WELVIZO.ViewModels.Tickets.Filter;
 using WELVIZO.Configuration.Constants;
 using WELVIZO.Hints;
 using WELVIZO.Model;

@@ -1,6 +1,7 @@
 using DynamicData;
 using DynamicData.Binding;
 using WELVIZO.Commands;
+using LHOperatingSystem = WELVIZO.PlatformSpecific.OperatingSystem;
 using WELVIZO.Commands.CallLogsRelated;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Messenging.Messages.Calls;

@@ -1,5 +1,6 @@
 using System.Linq;
 using WELVIZO.Commands;
+using WELVIZO.ViewModels.Tickets.Filter;
 using WELVIZO.ViewModels.Tickets;
 using WELVIZO.ViewModels.Tabs;
 using WELVIZO.ViewModels.Tabs.Filter;

@@ -5,6 +5,7 @@ using MvvmCross.Commands;
 using System.Linq;
 using System.Threading.Tasks;
 using WELVIZO.Commands;
+using WELVIZO.ViewModels.Tickets.Filter;
 using WELVIZO.Configuration.Constants;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Messenging.Messages.Visitor;

@@ -6,6 +6,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using DynamicData;
 using WELVIZO.Commands;
+using OperatingSystem = WELVIZO.PlatformSpecific.OperatingSystem;
 using WELVIZO.Messenging.Messages.Chat;
 using WELVIZO.Messenging.Messages.Notifications;
 using WELVIZO.Messenging.Observers;

@@ -33,7 +33,7 @@ namespace WELVIZO.Model.ServiceObjects.People
         public string ImageUrl { get; set; }
 
         [JsonProperty("status")]
-        public string Status { get; set; }
+        public PersonStatus? Status { get; set; }
 
         [JsonProperty("is_admin")]
         public bool IsAdmin { get; set; }

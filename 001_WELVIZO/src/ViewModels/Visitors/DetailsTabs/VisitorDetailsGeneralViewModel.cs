@@ -30,6 +30,19 @@ namespace WELVIZO.ViewModels.Visitors.DetailsTabs
             }).ToList();
             PersonData = personData;
         }
+
+        private static string UserAwareAlias(string detailName)
+        {
+            switch (detailName)
+            {
+                case "full_name": return "name";
+                case "ip_address": return "IP address";
+                case "hostname": return "host name";
+                case "country name": return "country";
+                case "current_status": return "status";
+                default: return detailName;
+            }
+        }
         public PersonAdapter PersonData
         {
             get => _personData;

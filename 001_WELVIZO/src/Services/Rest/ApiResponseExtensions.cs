@@ -1,6 +1,7 @@
 using WELVIZO.Model.ApiResponses;
+using WELVIZO.Model.Utilities;
 
-namespace WELVIZO.Model.Utilities
+namespace WELVIZO.Services.Rest
 {
     /// <summary>
     /// Turns a transport-level response into an application-level one: an envelope whose status

@@ -1,6 +1,4 @@
-using WELVIZO.Model.WebSockets.Response;
-
-namespace WELVIZO.Model.WebSockets.Request
+namespace WELVIZO.Model.WebSockets.Response
 {
     /// <summary>
     /// Maps a visitor chat message's server type and sub type to how the chat shows it: events

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace WELVIZO.Model
+{
+    /// <summary>
+    /// A titled section of a details screen that can be expanded to show its items.
+    /// </summary>
+    public class ExpandableItem<T> : List<T>
+    {
+        public ExpandableItem(IEnumerable<T> items) : base(items ?? new List<T>())
+        {
+        }
+
+        public string Header { get; set; }
+    }
+}
