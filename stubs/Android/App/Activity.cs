@@ -237,7 +237,7 @@ namespace Android.App
 
         internal void CreateOptionsMenu()
         {
-            var menu = new MenuBuilder(this);
+            var menu = new MenuBuilder(this) { ItemSelected = item => OnMenuItemSelected(0, item) };
             OnCreateOptionsMenu(menu);
             DispatchFragmentsCreateOptionsMenu(menu);
             OnPrepareOptionsMenu(menu);

@@ -199,6 +199,38 @@ namespace Java.Lang
         {
         }
     }
+
+    public partial class RuntimeException : Exception
+    {
+        public RuntimeException()
+        {
+        }
+
+        public RuntimeException(string message) : base(message)
+        {
+        }
+    }
+
+    public partial class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException(string message) : base(message)
+        {
+        }
+    }
+
+    public partial class IllegalArgumentException : RuntimeException
+    {
+        public IllegalArgumentException(string message) : base(message)
+        {
+        }
+    }
+
+    public partial class IndexOutOfBoundsException : RuntimeException
+    {
+        public IndexOutOfBoundsException(string message) : base(message)
+        {
+        }
+    }
 }
 
 namespace Java.Lang.Reflect

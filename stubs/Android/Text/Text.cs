@@ -226,25 +226,6 @@ namespace Android.Text
         public int AfterCount { get; }
     }
 
-    public partial class BeforeTextChangedEventArgs : EventArgs
-    {
-        public BeforeTextChangedEventArgs(IEnumerable<char> text, int start, int before, int after)
-        {
-            Text = text;
-            Start = start;
-            BeforeCount = before;
-            AfterCount = after;
-        }
-
-        public IEnumerable<char> Text { get; }
-
-        public int Start { get; }
-
-        public int BeforeCount { get; }
-
-        public int AfterCount { get; }
-    }
-
     public partial class AfterTextChangedEventArgs : EventArgs
     {
         public AfterTextChangedEventArgs(ICharSequence editable)
@@ -325,15 +306,5 @@ namespace Android.Text.Style
         }
 
         public int ForegroundColor { get; }
-    }
-}
-
-namespace Java.Lang
-{
-    public partial class IndexOutOfBoundsException : RuntimeException
-    {
-        public IndexOutOfBoundsException(string message) : base(message)
-        {
-        }
     }
 }

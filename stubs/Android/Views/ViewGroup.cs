@@ -201,31 +201,3 @@ namespace Android.Views
         }
     }
 }
-
-namespace Java.Lang
-{
-    public partial class RuntimeException : Exception
-    {
-        public RuntimeException()
-        {
-        }
-
-        public RuntimeException(string message) : base(message)
-        {
-        }
-    }
-
-    public partial class IllegalStateException : RuntimeException
-    {
-        public IllegalStateException(string message) : base(message)
-        {
-        }
-    }
-
-    public partial class IllegalArgumentException : RuntimeException
-    {
-        public IllegalArgumentException(string message) : base(message)
-        {
-        }
-    }
-}

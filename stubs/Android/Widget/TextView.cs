@@ -35,7 +35,7 @@ namespace Android.Widget
         {
         }
 
-        public event EventHandler<BeforeTextChangedEventArgs> BeforeTextChanged;
+        public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
 
@@ -56,7 +56,7 @@ namespace Android.Widget
                 var old = text.ToString();
                 var next = value ?? new Java.Lang.String(string.Empty);
                 var nextText = next.ToString();
-                BeforeTextChanged?.Invoke(this, new BeforeTextChangedEventArgs(old, 0, old.Length, nextText.Length));
+                BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old, 0, old.Length, nextText.Length));
                 text = next;
                 TransformationMethod?.GetTransformationFormatted(next, this);
                 TextChanged?.Invoke(this, new TextChangedEventArgs(nextText, 0, old.Length, nextText.Length));
