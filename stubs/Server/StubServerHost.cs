@@ -13,7 +13,7 @@ using Microsoft.Extensions.Logging;
 using WELVIZO.StubServer.Data;
 using WELVIZO.StubServer.Http;
 using WELVIZO.StubServer.Routes;
-using WELVIZO.StubServer.Socket;
+using WELVIZO.StubServer.Sockets;
 
 namespace WELVIZO.StubServer
 {

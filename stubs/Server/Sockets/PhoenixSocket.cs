@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 using WELVIZO.StubServer.Data;
 using WELVIZO.StubServer.Http;
 
-namespace WELVIZO.StubServer.Socket
+namespace WELVIZO.StubServer.Sockets
 {
     // Frames are [join_ref, ref, topic, event, payload]. Heartbeats ("phoenix"/"heartbeat") are
     // answered; phx_join on chat_session:<chatId> or operator_chat_session:<me>_<other> replies with
