@@ -156,9 +156,9 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters.NonExpandable
         {
         }
 
-        protected override int RowCount => ItemsSource?.Cast<object>().Count() ?? 0;
+        protected override int RowCount => CountOf(ItemsSource);
 
-        protected override object RowAt(int rowIndex) => ItemsSource.Cast<object>().ElementAt(rowIndex);
+        protected override object RowAt(int rowIndex) => ElementAt(ItemsSource, rowIndex);
     }
 }
 

@@ -92,9 +92,21 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
             }
         }
 
-        public override int ItemCount => _itemsSource?.Cast<object>().Count() ?? 0;
+        public override int ItemCount => CountOf(_itemsSource);
 
-        public virtual object GetItem(int viewPosition) => _itemsSource?.Cast<object>().ElementAtOrDefault(viewPosition);
+        public virtual object GetItem(int viewPosition) => ElementAt(_itemsSource, viewPosition);
+
+        protected static int CountOf(IEnumerable items) => items is IList list ? list.Count : items?.Cast<object>().Count() ?? 0;
+
+        protected static object ElementAt(IEnumerable items, int index)
+        {
+            if (items is IList list)
+            {
+                return index >= 0 && index < list.Count ? list[index] : null;
+            }
+
+            return items?.Cast<object>().ElementAtOrDefault(index);
+        }
 
         public override int GetItemViewType(int position) => ItemTemplateSelector?.GetItemViewType(GetItem(position)) ?? 0;
 

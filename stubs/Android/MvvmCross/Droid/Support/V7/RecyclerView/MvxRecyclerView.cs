@@ -102,6 +102,11 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         {
             var selector = CreateNamed<IMvxTemplateSelector>(attrs, "MvxTemplateSelector");
             var itemTemplateId = attrs?.GetAttributeResourceValue(null, "MvxItemTemplate", 0) ?? 0;
+            if (itemTemplateId == 0)
+            {
+                itemTemplateId = attrs?.GetAttributeResourceValue(null, "MvxTemplate", 0) ?? 0;
+            }
+
             if (selector == null)
             {
                 return itemTemplateId != 0 ? new MvxDefaultTemplateSelector(itemTemplateId) : null;
