@@ -15,7 +15,6 @@ using WELVIZO.Droid.Activities.Base;
 using WELVIZO.Droid.Extensions;
 using WELVIZO.Droid.Fragments;
 using WELVIZO.ViewModels.Chat;
-using WELVIZO.ViewModels.Chat.CannedResponses;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Net;

@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using MvvmCross.Platforms.Android.Binding.ResourceHelpers;
 using WELVIZO.Droid.Activities;
 using WELVIZO.Droid.Common.ValueConverters;
 using WELVIZO.Droid.Extensions;
@@ -29,7 +28,6 @@ using Android.App;
 using Android.Support.V7.App;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Droid.Support.V7.RecyclerView.Model;
-using WELVIZO.ViewModels.Chat.CannedResponses;
 using MvvmCross.Droid.Support.V7.RecyclerView.ItemTemplates;
 
 namespace WELVIZO.Droid

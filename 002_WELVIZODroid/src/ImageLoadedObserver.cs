@@ -1,5 +1,4 @@
 using System;
-using WELVIZO.Messenging.Messaging.Base;
 using WELVIZO.Messenging.Observers.Base;
 
 namespace WELVIZO.Droid

@@ -14,8 +14,6 @@ using Microsoft.AppCenter.Crashes;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using MvvmCross.Exceptions;
-using MvvmCross.Presenters.Hints;
 using MvvmCross.ViewModels;
 using Plugin.CurrentActivity;
 using Com.OneSignal;

@@ -1,7 +1,6 @@
 using System;
 using Android.Views;
 using WELVIZO.ViewModels.Chat;
-using WELVIZO.ViewModels.Chat.CannedResponses;
 using MvvmCross.Platforms.Android.Binding.Target;
 using MvvmCross.Binding;
 using static Android.Resource;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Graphics;
 using Android.Support.V4.Content;
-using Android.Support.V4.Graphics.Drawable;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using WELVIZO.Commands.Chat;

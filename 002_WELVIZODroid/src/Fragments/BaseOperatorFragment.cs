@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.App;
 using Android.Views;
-using WELVIZO.Core.Droid;
 using WELVIZO.Model.Utilities;
 using WELVIZO.ViewModels.Base.Operators;
 using MvvmCross.Binding.BindingContext;

@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using WELVIZO.Core.Droid;
 using WELVIZO.Droid.Common.Imaging;
 using WELVIZO.Droid.Extensions;
 using WELVIZO.Droid.Extensions.ActionWrappers;

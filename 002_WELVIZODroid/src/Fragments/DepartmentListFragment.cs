@@ -8,20 +8,15 @@ using Android.Support.Design.Widget;
 using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
-using WELVIZO.Core.Droid;
 using WELVIZO.Droid.Common;
-using WELVIZO.Droid.Common.Adapter;
 using WELVIZO.Droid.Extensions;
-using WELVIZO.Droid.Extensions.OnClick;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects;
 using WELVIZO.Model.ServiceObjects.DepartamentRelated;
-using WELVIZO.Utilities;
 using WELVIZO.ViewModels.Operators;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platforms.Android;
-using MvvmCross.Plugin.Visibility;
 using XamarinBindings.MaterialProgressBar;
 
 namespace WELVIZO.Droid.Fragments

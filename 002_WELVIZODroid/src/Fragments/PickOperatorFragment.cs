@@ -1,5 +1,4 @@
 using System;
-using WELVIZO.Core.Droid;
 using WELVIZO.Droid.ViewModels;
 using WELVIZO.ViewModels;
 using WELVIZO.ViewModels.Chat;

@@ -8,7 +8,6 @@ using Android.Support.CustomTabs;
 using Android.Content;
 using Android.Support.V4.Content;
 using Android.Net;
-using WELVIZO.Droid.Common.Controller;
 using Android.Provider;
 using Android.Database;
 using WELVIZO.Resources;

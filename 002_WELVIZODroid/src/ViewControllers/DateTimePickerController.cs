@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Graphics.Drawables.Shapes;
 using Android.Support.Design.Widget;
 using Android.Support.V7.Widget;
 using Android.Views;

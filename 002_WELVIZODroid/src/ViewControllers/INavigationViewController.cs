@@ -8,7 +8,6 @@ using WELVIZO.Droid.Activities;
 using Android.Widget;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using WELVIZO.ViewModels;
-using WELVIZO.Droid.Presenters.Attributes;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using WELVIZO.Extensions;
@@ -16,25 +15,13 @@ using MvvmCross.ViewModels;
 
 using MvvmCross.Binding.BindingContext;
 
-using WELVIZO.Droid.Presenters.Hints;
-using WELVIZO.Commands.Interfaces;
 using WELVIZO.ViewModels.Chat;
-using WELVIZO.ViewModels.Lists.Base;
 using MvvmCross;
-using WELVIZO.Model.SavedSearch;
-using WELVIZO.ReadModel.SavedSearch;
 using WELVIZO.Services;
-using WELVIZO.Messenging.Observers.Messages;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
-using WELVIZO.Extensions.Binding.Errors;
 
 using WELVIZO.Resources;
 using WELVIZO.Droid.Common.Views;
-using WELVIZO.ViewModels.SavedSearch;
-using WELVIZO.ViewModels.Search;
-using WELVIZO.Droid.Fragments.Routes;
-using WELVIZO.Droid.Views.Common.Items.Chat.Participants;
 
 namespace WELVIZO.Droid.ViewControllers {
     /// <summary>

@@ -15,8 +15,6 @@ using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using WELVIZO.Droid.Listeners;
-using WELVIZO.Droid.Utils;
 using WELVIZO.ViewModels.Chat;
 using WELVIZO.ViewModels.Menu;
 using MvvmCross.Plugin.Color.Platforms.Android;

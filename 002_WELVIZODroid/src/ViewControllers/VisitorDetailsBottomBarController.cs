@@ -16,8 +16,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using WELVIZO.Droid.Activities;
-using WELVIZO.Droid.Listeners;
-using WELVIZO.Droid.Utils;
 using WELVIZO.Droid.ViewModels;
 using WELVIZO.ViewModels.Menu;
 using WELVIZO.ViewModels.Visitors;

@@ -6,7 +6,6 @@ using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
 using WELVIZO.Model.ServiceObjects.Tickets;
-using WELVIZO.Utilities.Extensions;
 using Java.Util;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Android.Support.V4.App;
-using WELVIZO.ViewModels.Tabs.Filter.Interfaces;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.ViewModels;
 using System;

@@ -1,4 +1,3 @@
-using WELVIZO.Droid.Common.Converters;
 using WELVIZO.Model;
 using MvvmCross.AdvancedRecyclerView.Data;
 using MvvmCross.AdvancedRecyclerView.TemplateSelectors;

@@ -1,7 +1,6 @@
 using WELVIZO.Droid.Common.TemplateSelectors;
 using WELVIZO.Model;
 using WELVIZO.Model.WebSockets;
-using WELVIZO.Utilities.Extensions;
 using MvvmCross.AdvancedRecyclerView.Data;
 using System.Collections.Generic;
 

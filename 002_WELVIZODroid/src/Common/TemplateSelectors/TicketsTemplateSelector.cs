@@ -1,5 +1,4 @@
 using Android.Provider;
-using WELVIZO.Droid.Common.Converters;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Model.ServiceObjects.Tickets;

@@ -9,15 +9,10 @@ using Android.Views;
 using Android.Widget;
 
 using WELVIZO.Commands;
-using WELVIZO.Droid.Common.Models;
-using WELVIZO.Droid.Common.ModelViews;
 using WELVIZO.Droid.Common.Pager;
 using WELVIZO.Droid.Common.ValueConverters;
 using WELVIZO.Droid.Common.Views;
-using WELVIZO.Droid.Fragments.Loaders;
 using WELVIZO.Droid.Messenging.Observers;
-using WELVIZO.Localization;
-using WELVIZO.Messenging.ObjectsToBeMessaged.ToolBar;
 using WELVIZO.Messenging.Observers.Base;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.CallLogs;

@@ -6,7 +6,6 @@ using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
 using WELVIZO.Droid.Activities;
-using WELVIZO.Droid.Adapters;
 using WELVIZO.Droid.Common.Pager;
 using WELVIZO.Droid.Common.ValueConverters;
 using WELVIZO.Droid.Extensions;

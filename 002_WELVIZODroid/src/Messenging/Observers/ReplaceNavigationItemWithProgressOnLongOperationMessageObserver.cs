@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Views;
 using Android.Widget;
-using WELVIZO.Core.Droid;
 using XamarinBindings.MaterialProgressBar;
 
 namespace WELVIZO.Droid.Messenging.Observers

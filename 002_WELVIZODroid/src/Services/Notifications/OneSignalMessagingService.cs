@@ -8,7 +8,6 @@ using Android.Runtime;
 using WELVIZO.Droid.Services.Notifications.Handlers;
 using WELVIZO.Services.Authentication;
 using WELVIZO.Services.Notifications.Presenter;
-using WELVIZO.Services.Notifications.Presenter.ApiResponses;
 using Newtonsoft.Json;
 using Com.OneSignal.Abstractions;
 using Firebase.Messaging;

@@ -2,7 +2,6 @@ using System;
 using Android.Support.V4.App;
 using WELVIZO.Droid.Common.Pager;
 using WELVIZO.ViewModels.Tabs.Filter;
-using MvvmCross.Binding.Extensions;
 
 namespace WELVIZO.Droid.ViewControllers.TabsNavigationController
 {

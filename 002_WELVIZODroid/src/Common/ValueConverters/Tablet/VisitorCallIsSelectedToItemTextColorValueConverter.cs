@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Android.App;
 using Android.Graphics;
-using WELVIZO.Common.Logging;
 using MvvmCross.Converters;
 
 namespace WELVIZO.Droid.Common.ValueConverters.Tablet

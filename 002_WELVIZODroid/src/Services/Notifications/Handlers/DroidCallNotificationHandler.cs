@@ -4,13 +4,11 @@ using WELVIZO.Droid.Common.Extensions;
 using WELVIZO.Droid.Fragments.CallLogs;
 using WELVIZO.Messenging.Messages.Notifications;
 using WELVIZO.PlatformSpecific;
-using WELVIZO.Services.Notifications.Presenter.ApiResponses;
 using WELVIZO.Services.Notifications.Presenter.Handlers.AppDomain;
 using System.Linq;
 using Newtonsoft.Json;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
-using WELVIZO.Model.Notifications;
 using Com.OneSignal.Abstractions;
 using WELVIZO.Services.ServicesLocation;
 

@@ -1,7 +1,6 @@
 using Android.App;
 using WELVIZO.Droid.Activities;
 using WELVIZO.Messenging.Messages.Notifications;
-using WELVIZO.Services.Notifications.Presenter.ApiResponses;
 using WELVIZO.Services.Notifications.Presenter.Handlers.AppDomain;
 using MvvmCross;
 using MvvmCross.Platforms.Android;

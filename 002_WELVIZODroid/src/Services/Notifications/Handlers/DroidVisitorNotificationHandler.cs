@@ -5,7 +5,6 @@ using WELVIZO.Droid.Fragments;
 using WELVIZO.Messenging.Messages.Notifications;
 using WELVIZO.Model.People;
 using WELVIZO.PlatformSpecific;
-using WELVIZO.Services.Notifications.Presenter.ApiResponses;
 using WELVIZO.Services.Notifications.Presenter.Handlers.AppDomain;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
