@@ -1,8 +1,6 @@
 // Stand-in for Autofac.Extras.MvvmCross (AutofacMvxIocProvider): only the members WELVIZO calls.
 using System;
 using System.Linq;
-using System.Reflection;
-using Autofac;
 using Autofac.Core;
 using MvvmCross.IoC;
 

@@ -1,7 +1,6 @@
 // Stand-in for MvvmCross.AdvancedRecyclerView (data, template selectors, expand controllers): only the members WELVIZO calls.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using MvvmCross.AdvancedRecyclerView.Data;
 using MvvmCross.AdvancedRecyclerView.Data.EventArguments;
 using MvvmCross.AdvancedRecyclerView.ViewHolders;

@@ -1,6 +1,5 @@
 // Stand-in for MvvmCross (MvvmCross.Plugin.Messenger): only the members WELVIZO calls.
 using System;
-using System.Threading.Tasks;
 
 namespace MvvmCross.Plugin.Messenger
 {

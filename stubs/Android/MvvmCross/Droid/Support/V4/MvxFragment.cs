@@ -3,7 +3,6 @@ using System;
 using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.App;
-using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4.EventSource;
 using MvvmCross.Platforms.Android.Binding.BindingContext;

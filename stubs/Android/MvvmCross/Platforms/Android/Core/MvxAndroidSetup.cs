@@ -11,7 +11,6 @@ using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Plugin.PictureChooser;
 using MvvmCross.Presenters;
 using MvvmCross.UI;
-using MvvmCross.ViewModels;
 using MvvmCross.Views;
 
 namespace MvvmCross.Platforms.Android.Core
