@@ -271,6 +271,9 @@ namespace WELVIZO.Droid
             public const int visitorDetail_status = 2131296705;
             public const int visitorDetail_timeTextView = 2131296706;
             public const int visitorName = 2131296707;
+            public const int choose_from_library = 2131296708;
+            public const int take_new_photo = 2131296709;
+            public const int use_last_photo_taken = 2131296710;
         }
 
         public partial class Layout

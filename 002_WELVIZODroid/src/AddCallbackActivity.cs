@@ -29,6 +29,7 @@ using WELVIZO.ViewModels.Tickets;
 using WELVIZO.Messenging.Observers;
 using WELVIZO.Messenging.Observers.Base;
 using DynamicData;
+using PopupMenu = Android.Support.V7.Widget.PopupMenu;
 
 namespace WELVIZO.Droid
 {

@@ -1,5 +1,6 @@
 using System;
 using WELVIZO.Messenging.Observers.Base;
+using WELVIZO.ViewModels;
 
 namespace WELVIZO.Droid
 {

@@ -24,6 +24,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
+using WELVIZO.ViewModels.Tickets.Filter;
 
 namespace WELVIZO.Droid.Activities
 {

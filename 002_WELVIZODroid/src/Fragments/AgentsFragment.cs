@@ -186,7 +186,7 @@ namespace WELVIZO.Droid.Fragments
         /// <summary>
         /// Adds no observers beyond the base ones.
         /// </summary>
-        protected override IEnumerable<Messenging.Observers.Base.IMvxMessageObserver> GetMessageObservers()
+        protected override IEnumerable<WELVIZO.Messenging.Observers.Base.IMvxMessageObserver> GetMessageObservers()
                 => base.GetMessageObservers().ToList();
     }
 }

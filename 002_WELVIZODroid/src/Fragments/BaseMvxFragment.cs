@@ -46,7 +46,7 @@ namespace WELVIZO.Droid.Fragments
 
             OnCreateViewInflated(inflatedView, savedInstanceState);
 
-            MessageObservers = new MvxMessageObserversController(Services.ServicesLocation.Messenger).AddObservers(GetMessageObservers());
+            MessageObservers = new MvxMessageObserversController(WELVIZO.Services.ServicesLocation.Messenger).AddObservers(GetMessageObservers());
 
             MessageObservers.StartObserving();
 

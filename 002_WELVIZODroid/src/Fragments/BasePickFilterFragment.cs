@@ -4,6 +4,7 @@ using Android.OS;
 using Android.Views;
 
 using WELVIZO.ViewModels.Tickets;
+using WELVIZO.ViewModels.Tickets.Filter;
 
 namespace WELVIZO.Droid.Fragments
 {

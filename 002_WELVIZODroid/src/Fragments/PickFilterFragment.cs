@@ -11,6 +11,7 @@ using WELVIZO.ViewModels;
 using WELVIZO.ViewModels.Tickets;
 
 using MvvmCross.Platforms.Android.Presenters.Attributes;
+using WELVIZO.ViewModels.Tickets.Filter;
 
 namespace WELVIZO.Droid.Fragments
 {

@@ -27,6 +27,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using WELVIZO.Resources;
 using Plugin.Permissions.Abstractions;
+using Permission = Android.Content.PM.Permission;
 
 namespace WELVIZO.Droid.Activities.Base {
     public interface IElementWithAddNote {

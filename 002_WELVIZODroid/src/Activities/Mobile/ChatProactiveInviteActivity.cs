@@ -71,7 +71,7 @@ namespace WELVIZO.Droid.Activities.Mobile
             saveChangesProgress = FindViewById(Resource.Id.saveChanges_progress);
             saveChangesButton = FindViewById<Button>(Resource.Id.saveChanges_button);
 
-            this.SetupToolbar(Resource.String.globalSendSMSInvitationActivity_toolbar_title,
+            this.SetupToolbar(GetString(Resource.String.globalSendSMSInvitationActivity_toolbar_title),
                 Resource.Id.chat_proactive_invite_toolbar, true);
 
 

@@ -21,6 +21,7 @@ using MvvmCross.Droid.Support.V7.AppCompat;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
+using WELVIZO.ViewModels.Tickets.Filter;
 
 namespace WELVIZO.Droid.Common.Configuration
 {

@@ -14,7 +14,7 @@ namespace WELVIZO.Droid.Common.Grouping
 
         public override MvxGroupedData ConvertToMvxGroupedData(object item)
         {
-            var agentGroup = item as WELVIZO.Model.GroupedData;
+            var agentGroup = item as WELVIZO.GroupedData;
 
             return new MvxGroupedData
             {

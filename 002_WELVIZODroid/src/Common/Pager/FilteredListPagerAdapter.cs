@@ -3,6 +3,7 @@ using MvvmCross.Droid.Support.V4;
 using MvvmCross.ViewModels;
 using System;
 using System.Linq;
+using WELVIZO.ViewModels.Tabs.Filter;
 
 namespace WELVIZO.Droid.Common.Pager
 {

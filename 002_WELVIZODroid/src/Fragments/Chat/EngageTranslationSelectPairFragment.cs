@@ -13,7 +13,6 @@ using WELVIZO.Model.ServiceObjects;
 using MvvmCross.Binding;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using Newtonsoft.Json;
-using  WELVIZO.Droid.Engage;
 using WELVIZO.Droid.Common.ValueConverters;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.Design;

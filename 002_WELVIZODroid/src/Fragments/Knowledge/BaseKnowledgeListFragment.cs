@@ -22,7 +22,7 @@ using MvvmCross.Droid.Support.V7.RecyclerView.ItemTemplates;
 namespace WELVIZO.Droid.Fragments.Knowledge
 {
     [MvvmCross.Platforms.Android.Presenters.Attributes.MvxFragmentPresentation(
-        activityHostViewModelType: typeof(ViewModels.MainViewModel),
+        activityHostViewModelType: typeof(WELVIZO.ViewModels.MainViewModel),
         fragmentContentId: Resource.Id.content_frame,
         addToBackStack: false,
         enterAnimation: int.MinValue,
@@ -44,7 +44,7 @@ namespace WELVIZO.Droid.Fragments.Knowledge
     }
 
     [MvvmCross.Platforms.Android.Presenters.Attributes.MvxFragmentPresentation(
-        activityHostViewModelType: typeof(ViewModels.Knowledge.ShareKnowledgeArticleLinkViewModel),
+        activityHostViewModelType: typeof(WELVIZO.ViewModels.Knowledge.ShareKnowledgeArticleLinkViewModel),
         fragmentContentId: Resource.Id.content_frame,
         addToBackStack: false,
         enterAnimation: int.MinValue,

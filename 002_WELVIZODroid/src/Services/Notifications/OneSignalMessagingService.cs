@@ -20,6 +20,7 @@ using Com.OneSignal.Android;
 using WELVIZO.Droid.Services.Notifications;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Core;
+using OSNotificationPayload = Com.OneSignal.Abstractions.OSNotificationPayload;
 
 namespace WELVIZO.Droid.Services.Notifications
 {

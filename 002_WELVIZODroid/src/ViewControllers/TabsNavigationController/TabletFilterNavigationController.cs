@@ -2,6 +2,7 @@ using System;
 using Android.Support.V4.App;
 using WELVIZO.Droid.Common.Pager;
 using WELVIZO.ViewModels.Tabs.Filter;
+using System.Linq;
 
 namespace WELVIZO.Droid.ViewControllers.TabsNavigationController
 {

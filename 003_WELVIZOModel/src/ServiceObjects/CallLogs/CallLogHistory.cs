@@ -14,6 +14,9 @@ namespace WELVIZO.Model.ServiceObjects.CallLogs
         [JsonProperty("name")]
         public string Name { get; set; }
 
+        [JsonProperty("visitor_name")]
+        public string VisitorName { get; set; }
+
         [JsonProperty("date")]
         public DateTime Date { get; set; }
     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
@@ -10,7 +11,7 @@ namespace WELVIZO.Model.ServiceObjects.Knowledge
     public class KnowledgeItem : INotifyPropertyChanged
     {
         [JsonProperty("id")]
-        public string Id { get; set; }
+        public long Id { get; set; }
 
         [JsonProperty("title")]
         public string Title { get; set; }
@@ -29,6 +30,9 @@ namespace WELVIZO.Model.ServiceObjects.Knowledge
 
         [JsonProperty("link")]
         public string Link { get; set; }
+
+        [JsonProperty("tags")]
+        public IEnumerable<string> Tags { get; set; } = new List<string>();
 
         public void OnTitleChanged()
         {

@@ -407,3 +407,17 @@ namespace Android.Support.V4.Content
         public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Android.Content.PM.Permission.Granted;
     }
 }
+
+namespace Android.Support.V4.App
+{
+    // Stand-in for the support library (ActivityCompat): a permission request is answered at once
+    // with what the device has granted.
+    public partial class ActivityCompat : Java.Lang.Object
+    {
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode)
+        {
+            var results = System.Array.ConvertAll(permissions, x => Android.Support.V4.Content.ContextCompat.CheckSelfPermission(activity, x));
+            activity.OnRequestPermissionsResult(requestCode, permissions, results);
+        }
+    }
+}

@@ -1,14 +1,14 @@
-using MvvmCross.Plugin.Messenger;
-
 namespace WELVIZO.Messenging.Messages.Calls
 {
-    public class CallbackDeletedMessage : MvxMessage
+    /// <summary>
+    /// A call-back was deleted with a note; the note dialog closes as for any added note.
+    /// </summary>
+    public class CallbackDeletedMessage : AddNoteResult
     {
-        public CallbackDeletedMessage(object sender, string callbackId) : base(sender)
+        public CallbackDeletedMessage(object sender, string callbackId) : base(sender, callbackId)
         {
-            CallbackId = callbackId;
         }
 
-        public string CallbackId { get; }
+        public string CallbackId => NoteContent;
     }
 }

@@ -3,17 +3,17 @@ using MvvmCross.Plugin.Messenger;
 namespace WELVIZO.Messenging.Observers.Base
 {
     /// <summary>
-    /// Handles messages of one type while started. With deliverOnMainThread the messenger hands
-    /// them over on the main thread.
+    /// Handles messages of one type while started. With withDispatch the messenger hands them
+    /// over on the main thread.
     /// </summary>
     public abstract class MvxMessageObserver<TMessage> : IMvxMessageObserver where TMessage : MvxMessage
     {
         private readonly bool _deliverOnMainThread;
         private MvxSubscriptionToken _subscriptionToken;
 
-        protected MvxMessageObserver(bool deliverOnMainThread)
+        protected MvxMessageObserver(bool withDispatch)
         {
-            _deliverOnMainThread = deliverOnMainThread;
+            _deliverOnMainThread = withDispatch;
         }
 
         public bool IsObserving => _subscriptionToken != null;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using WELVIZO.Services;
 using MvvmCross.Plugin.Messenger;
 
@@ -30,6 +31,11 @@ namespace WELVIZO.Messenging.Observers.Base
             }
 
             return this;
+        }
+
+        public MvxMessageObserversController AddObservers(IEnumerable<IMvxMessageObserver> observers)
+        {
+            return AddObservers(observers.ToArray());
         }
 
         public void StartObserving()

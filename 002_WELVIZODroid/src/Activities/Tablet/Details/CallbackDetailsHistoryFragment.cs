@@ -23,7 +23,7 @@ using MvvmCross.Platforms.Android.Binding;
 
 namespace WELVIZO.Droid.Activities.Tablet.Details
 {
-    public class CallbackDetailsHistoryFragment : BaseMvxFragment<ViewModels.Tablet.CallLog.CallLogDetailsHistoryViewModel, string>
+    public class CallbackDetailsHistoryFragment : BaseMvxFragment<WELVIZO.ViewModels.Tablet.CallLog.CallLogDetailsHistoryViewModel, string>
     {
         private Func<ChipGroup> chipGroupProvider;
         private ObservableCollection<SystemTag> _tags;
@@ -57,7 +57,7 @@ namespace WELVIZO.Droid.Activities.Tablet.Details
 
                     //binding
                     var set = holder.CreateBindingSet<MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerViewHolder,
-                        ViewModels.Tablet.CallLog.CallLogDetailsGeneralViewModel>();
+                        WELVIZO.ViewModels.Tablet.CallLog.CallLogDetailsGeneralViewModel>();
 
                     var imgCountry = itemView.FindViewById<MvxCachedImageView>(Resource.Id.imgCountry);
                     var date = itemView.FindViewById<TextView>(Resource.Id.date);
@@ -87,7 +87,7 @@ namespace WELVIZO.Droid.Activities.Tablet.Details
             
             // Binds the fragment's Tags property so the setter above tracks the view model's tag
             // collection.
-            var fragmentSet = this.CreateBindingSet<CallbackDetailsHistoryFragment, ViewModels.Tablet.CallLog.CallLogDetailsHistoryViewModel>();
+            var fragmentSet = this.CreateBindingSet<CallbackDetailsHistoryFragment, WELVIZO.ViewModels.Tablet.CallLog.CallLogDetailsHistoryViewModel>();
             
             fragmentSet.Bind(this).For(x => x.Tags).To(x=>x.CallLogDetailsViewModel.Tags);
             

@@ -6,7 +6,7 @@ using MvvmCross;
 using MvvmCross.Platforms.Android;
 using WELVIZO.PlatformSpecific;
 using Com.OneSignal.Abstractions;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Droid.Services.Notifications.Handlers
 {

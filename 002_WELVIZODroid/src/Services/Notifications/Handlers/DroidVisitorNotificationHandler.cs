@@ -10,7 +10,7 @@ using MvvmCross;
 using MvvmCross.Platforms.Android;
 using System.Linq;
 using Com.OneSignal.Abstractions;
-using WELVIZO.Services.ServicesLocation;
+using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Droid.Services.Notifications.Handlers
 {

@@ -134,6 +134,11 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
 
     public class MvxAppCompatActivity<TViewModel> : MvxAppCompatActivity where TViewModel : class, IMvxViewModel
     {
+        // The activity's own drawer toggle, where it has one.
+        public void SetActionbarDrawerToggle()
+        {
+        }
+
         public MvxAppCompatActivity()
         {
         }
