@@ -6,12 +6,12 @@ using MvvmCross.IoC;
 
 namespace Autofac.Extras.MvvmCross
 {
-    // Registrations made after the container was built go into a new child lifetime scope, which
-    // then becomes the scope everything is resolved from.
+    // Registrations made after the container was built are added to the container itself
+    // (ContainerBuilder.Update), so components built earlier can depend on them.
     public class AutofacMvxIocProvider : IMvxIoCProvider
     {
         private readonly object _lock = new object();
-        private ILifetimeScope _scope;
+        private readonly IContainer _scope;
 
         public AutofacMvxIocProvider(IContainer container)
         {
@@ -83,7 +83,11 @@ namespace Autofac.Extras.MvvmCross
         {
             lock (_lock)
             {
-                _scope = _scope.BeginLifetimeScope(configuration);
+                var builder = new ContainerBuilder();
+                configuration(builder);
+#pragma warning disable CS0618 // Update is what this library does with late registrations.
+                builder.Update(_scope);
+#pragma warning restore CS0618
             }
         }
     }

@@ -11,6 +11,7 @@ using WELVIZO.Model.ServiceObjects.Chat;
 using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Model.WebSockets;
 using WELVIZO.Model.WebSockets.Request;
+using WELVIZO.Model.WebSockets.Response;
 
 namespace WELVIZO.StubServer.Data
 {

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json.Linq;
 using WELVIZO.Model.Extensions;
+using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.StubServer.Data;
 using static WELVIZO.StubServer.Http.Api;
 
@@ -47,7 +48,7 @@ namespace WELVIZO.StubServer.Routes
                     }
 
                     account.Agent.IsOnline = status == "online";
-                    account.Agent.Status = status;
+                    account.Agent.Status = status == "online" ? PersonStatus.Chatting : PersonStatus.Offline;
                     return Ok(new JObject { ["status"] = status }, account.Agent.Fullname + " is now " + status + ".");
                 }
             });
@@ -63,7 +64,7 @@ namespace WELVIZO.StubServer.Routes
                     }
 
                     account.Agent.IsOnline = false;
-                    account.Agent.Status = "offline";
+                    account.Agent.Status = PersonStatus.Offline;
                     return Ok(new JObject(), account.Agent.Fullname + " has been logged off.");
                 }
             });

@@ -124,7 +124,7 @@ namespace WELVIZO.StubServer.Routes
                     var id = store.NextId();
                     store.Articles.Add(new KnowledgeItem
                     {
-                        Id = id,
+                        Id = long.Parse(id),
                         Title = ticket.Subject,
                         Question = ticket.Problem,
                         Answer = ticket.Comments.LastOrDefault()?.Text ?? ticket.Problem,

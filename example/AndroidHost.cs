@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using WELVIZO.Droid;
+
+namespace WELVIZO.Example
+{
+    /// <summary>
+    /// Android's part: creates the application, starts the launcher activity, and moves every
+    /// activity the app starts or finishes through its lifecycle (the activities' fragments follow
+    /// their activity). Activities form one task, the top one being the one in front.
+    /// </summary>
+    public class AndroidHost : IAndroidSystem
+    {
+        private readonly Instrumentation _instrumentation = new Instrumentation();
+        private readonly List<Activity> _task = new List<Activity>();
+        private readonly object _lock = new object();
+
+        public Application Application { get; private set; }
+
+        public Activity Top
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _task.LastOrDefault();
+                }
+            }
+        }
+
+        public bool IsInBackground { get; private set; }
+
+        public static AndroidHost Start()
+        {
+            if (SynchronizationContext.Current == null)
+            {
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            }
+
+            var host = new AndroidHost();
+            AndroidSystem.Current = host;
+            host.Application = Instrumentation.NewApplication(typeof(MainApplication), null);
+            host._instrumentation.CallApplicationOnCreate(host.Application);
+
+            var launcher = typeof(MainApplication).Assembly.GetTypes()
+                .First(x => x.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            host.StartActivity(host.Application, new Intent(host.Application, launcher).AddFlags(ActivityFlags.NewTask));
+            return host;
+        }
+
+        public void StartActivity(Context from, Intent intent)
+        {
+            var type = intent.Component.Type;
+            var attribute = type.GetCustomAttribute<ActivityAttribute>();
+            Activity previous;
+            List<Activity> toFinish;
+            Activity existing;
+            lock (_lock)
+            {
+                previous = _task.LastOrDefault();
+                existing = attribute?.LaunchMode == LaunchMode.SingleTask || intent.Flags.HasFlag(ActivityFlags.ClearTop)
+                    ? _task.LastOrDefault(x => x.GetType() == type)
+                    : null;
+                toFinish = intent.Flags.HasFlag(ActivityFlags.ClearTask)
+                    ? _task.ToList()
+                    : existing != null ? _task.Skip(_task.IndexOf(existing) + 1).ToList() : new List<Activity>();
+            }
+
+            if (existing != null && !intent.Flags.HasFlag(ActivityFlags.ClearTask))
+            {
+                toFinish.AsEnumerable().Reverse().ToList().ForEach(Destroy);
+                _instrumentation.CallActivityOnNewIntent(existing, intent);
+                if (previous != existing)
+                {
+                    _instrumentation.CallActivityOnRestart(existing);
+                    _instrumentation.CallActivityOnStart(existing);
+                    _instrumentation.CallActivityOnResume(existing);
+                }
+
+                return;
+            }
+
+            if (previous != null && !IsInBackground)
+            {
+                _instrumentation.CallActivityOnPause(previous);
+            }
+
+            var activity = _instrumentation.NewActivity(type, Application, intent);
+            lock (_lock)
+            {
+                _task.Add(activity);
+            }
+
+            _instrumentation.CallActivityOnCreate(activity, null);
+            _instrumentation.CallActivityOnStart(activity);
+            _instrumentation.CallActivityOnResume(activity);
+
+            if (previous != null)
+            {
+                var previousHasNoHistory = previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true;
+                if (previousHasNoHistory || toFinish.Contains(previous))
+                {
+                    previous.Finish();
+                }
+                else
+                {
+                    _instrumentation.CallActivityOnStop(previous);
+                }
+            }
+
+            toFinish.Where(x => x != previous).ToList().ForEach(x => x.Finish());
+        }
+
+        public void FinishActivity(Activity activity)
+        {
+            bool wasTop;
+            lock (_lock)
+            {
+                if (!_task.Contains(activity))
+                {
+                    return;
+                }
+
+                wasTop = _task.Last() == activity;
+            }
+
+            Destroy(activity);
+            var below = Top;
+            if (wasTop && below != null && !IsInBackground)
+            {
+                _instrumentation.CallActivityOnRestart(below);
+                _instrumentation.CallActivityOnStart(below);
+                _instrumentation.CallActivityOnResume(below);
+            }
+        }
+
+        /// <summary>
+        /// The back key: the activity in front handles it.
+        /// </summary>
+        public void Back()
+        {
+            _instrumentation.CallActivityOnBackPressed(Top);
+        }
+
+        /// <summary>
+        /// The user leaves the app (home key): the activity in front is paused and stopped.
+        /// </summary>
+        public void MoveToBackground()
+        {
+            IsInBackground = true;
+            _instrumentation.CallActivityOnPause(Top);
+            _instrumentation.CallActivityOnStop(Top);
+        }
+
+        /// <summary>
+        /// The user comes back to the app: the activity in front starts and resumes again.
+        /// </summary>
+        public void MoveToForeground()
+        {
+            IsInBackground = false;
+            _instrumentation.CallActivityOnRestart(Top);
+            _instrumentation.CallActivityOnStart(Top);
+            _instrumentation.CallActivityOnResume(Top);
+        }
+
+        private void Destroy(Activity activity)
+        {
+            if (activity.State >= ActivityState.Resumed)
+            {
+                _instrumentation.CallActivityOnPause(activity);
+            }
+
+            if (activity.State >= ActivityState.Started)
+            {
+                _instrumentation.CallActivityOnStop(activity);
+            }
+
+            _instrumentation.CallActivityOnDestroy(activity);
+            lock (_lock)
+            {
+                _task.Remove(activity);
+            }
+        }
+    }
+}
