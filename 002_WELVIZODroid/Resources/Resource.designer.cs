@@ -314,7 +314,7 @@ namespace WELVIZO.Droid
             public const int fragment_preferences = 2131493153;
             public const int fragment_simple_list = 2131493154;
             public const int fragment_tablet_detail_callback_data = 2131493155;
-            public const int fragment_tabs_filtered = 2131492916;
+            public const int fragment_tabs_filtered = 2131493172;
             public const int fragment_ticket_list = 2131493156;
             public const int fragment_visitor_details_call_history = 2131493157;
             public const int fragment_visitor_details_general = 2131493158;
@@ -331,7 +331,7 @@ namespace WELVIZO.Droid
             public const int item_callback_group = 2131493169;
             public const int item_callback_list = 2131493170;
             public const int item_callback_select_line = 2131493171;
-            public const int item_callback_text_field = 2131493172;
+            public const int item_callback_text_field = 2131492916;
             public const int item_callback_upload = 2131493173;
             public const int knowledge_list_fragment = 2131493174;
             public const int MainActivity = 2131493175;
@@ -355,6 +355,22 @@ namespace WELVIZO.Droid
             public const int visitor_detail_call = 2131493193;
             public const int visitor_detail_header = 2131493194;
             public const int visitorhistory_item_chat = 2131493195;
+            public const int agents_department_item = 2131493196;
+            public const int call_log_details_footer = 2131493197;
+            public const int call_log_details_header = 2131493198;
+            public const int call_log_list_header = 2131493199;
+            public const int department_list_item = 2131493200;
+            public const int details_property_item = 2131493201;
+            public const int filter_list_item = 2131493202;
+            public const int nav_history_item = 2131493203;
+            public const int navigation_header = 2131493204;
+            public const int phone_number_item = 2131493205;
+            public const int tag_list_item = 2131493206;
+            public const int ticket_details_footer = 2131493207;
+            public const int ticket_details_header = 2131493208;
+            public const int ticket_list_header = 2131493209;
+            public const int visitor_list_header = 2131493210;
+            public const int visitor_note_item = 2131493211;
         }
 
         public partial class Menu
@@ -372,6 +388,7 @@ namespace WELVIZO.Droid
             public const int TicketActionMenu = 2131558666;
             public const int uploadfile_menu = 2131558667;
             public const int visitors_tab_menu = 2131558668;
+            public const int navigation_drawer = 2131558669;
         }
 
         public partial class Raw

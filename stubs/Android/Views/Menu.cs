@@ -281,8 +281,15 @@ namespace Android.Views
 
         public bool IsChecked { get; private set; }
 
+        // An item of a checkableBehavior="single" group.
+        internal bool Exclusive { get; set; }
+
         public IMenuItem SetChecked(bool @checked)
         {
+            if (@checked && Exclusive)
+            {
+                menu.Items.OfType<MenuItemImpl>().Where(i => i.Exclusive && i.GroupId == GroupId).ToList().ForEach(i => i.IsChecked = false);
+            }
             IsChecked = @checked;
             return this;
         }
@@ -360,11 +367,13 @@ namespace Android.Views
             {
                 return true;
             }
-            if (IsCheckable)
+            // As NavigationView does: a checkable item the owner handled becomes checked.
+            var handled = menu.DispatchItemSelected(this);
+            if (handled && IsCheckable)
             {
-                IsChecked = !IsChecked;
+                SetChecked(Exclusive || !IsChecked);
             }
-            return menu.DispatchItemSelected(this);
+            return handled;
         }
 
         public override string ToString() => title ?? string.Empty;
@@ -389,7 +398,7 @@ namespace Android.Views
             }
         }
 
-        private void Fill(XElement element, IMenu menu, int groupId, bool groupVisible, bool groupEnabled)
+        private void Fill(XElement element, IMenu menu, int groupId, bool groupVisible, bool groupEnabled, string checkableBehavior = null)
         {
             foreach (var child in element.Elements())
             {
@@ -398,7 +407,7 @@ namespace Android.Views
                 {
                     var id = attrs.IdAttribute;
                     Fill(child, menu, id == null ? 0 : ResourceReferences.ResolveId(Context, id),
-                        Bool(attrs, "visible", true), Bool(attrs, "enabled", true));
+                        Bool(attrs, "visible", true), Bool(attrs, "enabled", true), attrs.GetAttributeValue(ResourceReferences.AndroidNamespace, "checkableBehavior"));
                     continue;
                 }
                 if (child.Name.LocalName != "item")
@@ -423,7 +432,11 @@ namespace Android.Views
                 }
                 item.SetVisible(groupVisible && Bool(attrs, "visible", true));
                 item.SetEnabled(groupEnabled && Bool(attrs, "enabled", true));
-                item.SetCheckable(Bool(attrs, "checkable", false));
+                item.SetCheckable(Bool(attrs, "checkable", checkableBehavior == "single" || checkableBehavior == "all"));
+                if (item is MenuItemImpl impl)
+                {
+                    impl.Exclusive = checkableBehavior == "single";
+                }
                 item.SetChecked(Bool(attrs, "checked", false));
                 var icon = attrs.GetAttributeValue(ResourceReferences.AndroidNamespace, "icon");
                 if (icon != null)

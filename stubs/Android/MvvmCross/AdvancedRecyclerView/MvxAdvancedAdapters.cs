@@ -66,9 +66,14 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters
 
         public IMvxItemUniqueIdProvider UniqueIdProvider { get; set; }
 
-        protected int HeaderLayoutId => (ItemTemplateSelector as IMvxHeaderTemplate)?.HeaderLayoutId ?? 0;
+        // The list's MvxHeaderLayoutId / MvxFooterLayoutId attributes, used by a selector that has none of its own.
+        public int HeaderLayoutAttribute { get; set; }
 
-        protected int FooterLayoutId => (ItemTemplateSelector as IMvxFooterTemplate)?.FooterLayoutId ?? 0;
+        public int FooterLayoutAttribute { get; set; }
+
+        protected int HeaderLayoutId => ItemTemplateSelector is IMvxHeaderTemplate header ? (header.HeaderLayoutId != 0 ? header.HeaderLayoutId : HeaderLayoutAttribute) : 0;
+
+        protected int FooterLayoutId => ItemTemplateSelector is IMvxFooterTemplate footer ? (footer.FooterLayoutId != 0 ? footer.FooterLayoutId : FooterLayoutAttribute) : 0;
 
         protected int HeaderCount => HeaderLayoutId != 0 ? 1 : 0;
 

@@ -15,8 +15,8 @@ namespace MvvmCross.AdvancedRecyclerView
 {
     // Layout attributes (type names): MvxTemplateSelector, MvxGroupedDataConverter (makes the list
     // expandable), MvxGroupExpandController, MvxUniqueIdProvider; MvxItemTemplate as for
-    // MvxRecyclerView. Header and footer rows come from a template selector implementing
-    // IMvxHeaderTemplate / IMvxFooterTemplate.
+    // MvxRecyclerView; MvxHeaderLayoutId, MvxFooterLayoutId. Header and footer rows come from a
+    // template selector implementing IMvxHeaderTemplate / IMvxFooterTemplate.
     public class MvxAdvancedRecyclerView : MvxRecyclerView
     {
         public MvxAdvancedRecyclerView(Context context, IAttributeSet attrs)
@@ -44,6 +44,8 @@ namespace MvvmCross.AdvancedRecyclerView
 
             adapter.UniqueIdProvider = MvxRecyclerViewAttributes.CreateNamed<IMvxItemUniqueIdProvider>(attrs, "MvxUniqueIdProvider");
             adapter.ItemTemplateSelector = MvxRecyclerViewAttributes.BuildTemplateSelector(attrs);
+            adapter.HeaderLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxHeaderLayoutId", 0) ?? 0;
+            adapter.FooterLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxFooterLayoutId", 0) ?? 0;
             adapter.HeaderBound += args => MvxHeaderViewHolderBound?.Invoke(args);
             adapter.FooterBound += args => MvxFooterViewHolderBound?.Invoke(args);
             Adapter = adapter;
