@@ -165,7 +165,7 @@ quit";
                     foreach (var button in new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral })
                     {
                         var view = alert.GetButton((int)button);
-                        if (view != null)
+                        if (!string.IsNullOrEmpty(view?.Text))
                         {
                             Console.WriteLine($"    ({button.ToString().ToLowerInvariant()}) {view.Text}");
                         }
@@ -326,6 +326,7 @@ quit";
 
         private static readonly Dictionary<int, string> IdNames = typeof(WELVIZO.Droid.Resource.Id)
             .GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Concat(typeof(Android.Resource.Id).GetFields(BindingFlags.Public | BindingFlags.Static))
             .Where(x => x.FieldType == typeof(int))
             .GroupBy(x => (int)x.GetValue(null))
             .ToDictionary(x => x.Key, x => x.First().Name);

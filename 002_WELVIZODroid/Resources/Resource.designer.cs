@@ -274,6 +274,13 @@ namespace WELVIZO.Droid
             public const int choose_from_library = 2131296708;
             public const int take_new_photo = 2131296709;
             public const int use_last_photo_taken = 2131296710;
+            public const int loginUsername = 2131296711;
+            public const int loginPassword = 2131296712;
+            public const int loginSignIn = 2131296713;
+            public const int loginForgotPassword = 2131296714;
+            public const int forgotPasswordUsername = 2131296715;
+            public const int forgotPasswordSend = 2131296716;
+            public const int forgotPasswordClose = 2131296717;
         }
 
         public partial class Layout
@@ -371,6 +378,8 @@ namespace WELVIZO.Droid
             public const int ticket_list_header = 2131493209;
             public const int visitor_list_header = 2131493210;
             public const int visitor_note_item = 2131493211;
+            public const int activity_login = 2131493212;
+            public const int activity_forgot_password = 2131493213;
         }
 
         public partial class Menu

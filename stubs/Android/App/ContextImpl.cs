@@ -91,7 +91,7 @@ namespace Android.App
             {
                 if (!preferences.TryGetValue(name ?? "null", out var prefs))
                 {
-                    prefs = new SharedPreferences();
+                    prefs = new SharedPreferences(System.IO.Path.Combine(DataDirectory, "shared_prefs", (name ?? "null") + ".xml"));
                     preferences[name ?? "null"] = prefs;
                 }
                 return prefs;

@@ -266,10 +266,58 @@ namespace Android.Content
         void Apply();
     }
 
-    // Stand-in only: shared preferences kept in memory for the life of the process.
+    // Stand-in only: shared preferences kept in memory and, as Android does, written to
+    // shared_prefs/<name>.xml under the app's data directory on every commit, read back on start.
     internal sealed partial class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly string path;
+
+        public SharedPreferences(string path = null)
+        {
+            this.path = path;
+            if (path == null || !System.IO.File.Exists(path))
+            {
+                return;
+            }
+            foreach (var element in System.Xml.Linq.XDocument.Load(path).Root.Elements())
+            {
+                var key = (string)element.Attribute("name");
+                var value = (string)element.Attribute("value");
+                switch (element.Name.LocalName)
+                {
+                    case "int": values[key] = int.Parse(value); break;
+                    case "long": values[key] = long.Parse(value); break;
+                    case "boolean": values[key] = bool.Parse(value); break;
+                    default: values[key] = element.Value; break;
+                }
+            }
+        }
+
+        private void Save()
+        {
+            if (path == null)
+            {
+                return;
+            }
+            var map = new System.Xml.Linq.XElement("map");
+            foreach (var pair in values)
+            {
+                var element = new System.Xml.Linq.XElement(pair.Value is string ? "string" : pair.Value is int ? "int" : pair.Value is long ? "long" : "boolean",
+                    new System.Xml.Linq.XAttribute("name", pair.Key));
+                if (pair.Value is string text)
+                {
+                    element.Value = text;
+                }
+                else
+                {
+                    element.SetAttributeValue("value", pair.Value.ToString().ToLowerInvariant());
+                }
+                map.Add(element);
+            }
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            map.Save(path);
+        }
 
         public IDictionary<string, object> All
         {
@@ -364,6 +412,7 @@ namespace Android.Content
                             owner.values[pair.Key] = pair.Value;
                         }
                     }
+                    owner.Save();
                 }
                 changes.Clear();
                 removals.Clear();
