@@ -36,8 +36,18 @@ namespace WELVIZO.Example
 
         public bool IsInBackground { get; private set; }
 
-        public static AndroidHost Start()
+        /// <summary>
+        /// Starts the app as a new process would; the app's private storage lies in dataDirectory
+        /// (the stand-in's default folder when none is given), so a second start sees what the first stored.
+        /// </summary>
+        public static AndroidHost Start(string dataDirectory = null)
         {
+            ContextImpl.Default = new ContextImpl();
+            if (dataDirectory != null)
+            {
+                ContextImpl.Default.DataDirectory = dataDirectory;
+            }
+
             if (SynchronizationContext.Current == null)
             {
                 SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
