@@ -13,7 +13,7 @@ namespace WELVIZO.Tests
         {
             await using var app = await AppSession.Start();
             await app.SignIn();
-            Assert.Contains("navigation_item_tickets", Screen.Describe(app.Host));
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets"));
 
             app.Restart();
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "MainActivity");
