@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
-using Android.App;
-using Android.Content;
 using Android.Support.Design.Widget;
-using Android.Views;
 using Android.Widget;
 
 namespace WELVIZO.Example
@@ -34,7 +29,7 @@ quit";
 
         public static int Main(string[] args)
         {
-            var host = AndroidHost.Start();
+            var host = AndroidHost.Start(args.Length > 0 ? args[0] : null);
             Settle();
             Console.WriteLine("WELVIZO is running on the host. Type `help` for the commands.");
             Show(host);
@@ -93,10 +88,10 @@ quit";
                     field.Text = split.Length > 1 ? split[1] : string.Empty;
                     break;
                 case "tap":
-                    Screen.Find(host, argument).PerformClick();
+                    Screen.Tap(Screen.Find(host, argument));
                     break;
                 case "hold":
-                    Screen.Find(host, argument).PerformLongClick();
+                    Screen.Tap(Screen.Find(host, argument), true);
                     break;
                 case "check":
                     (Screen.Find(host, argument) as CompoundButton ?? throw new ArgumentException("No check box " + argument)).Toggle();

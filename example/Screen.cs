@@ -65,6 +65,21 @@ namespace WELVIZO.Example
             return matches[index - 1];
         }
 
+        /// <summary>
+        /// A touch on the view: as on a phone, it reaches the nearest view, itself or a parent
+        /// (a list row, say), that listens for it.
+        /// </summary>
+        public static void Tap(View view, bool hold = false)
+        {
+            for (var target = view; target != null; target = target.Parent as View)
+            {
+                if (hold ? target.PerformLongClick() : target.PerformClick())
+                {
+                    return;
+                }
+            }
+        }
+
         public static IEnumerable<IMenu> Menus(AndroidHost host)
         {
             var menus = new List<IMenu>();

@@ -69,7 +69,7 @@ namespace WELVIZO.Tests
 
         public void Type(string name, string text) => ((TextView)Find(name)).Text = text;
 
-        public void Tap(string name) => Find(name).PerformClick();
+        public void Tap(string name) => Screen.Tap(Find(name));
 
         /// <summary>
         /// Polls until the condition holds, or fails with what the screen shows.
