@@ -37,6 +37,11 @@ namespace WELVIZO.Example
         public bool IsInBackground { get; private set; }
 
         /// <summary>
+        /// The intents the app sent to the device's own apps (the dialer, say), in order.
+        /// </summary>
+        public List<Intent> DeviceIntents { get; } = new List<Intent>();
+
+        /// <summary>
         /// Starts the app as a new process would; the app's private storage lies in dataDirectory
         /// (the stand-in's default folder when none is given), so a second start sees what the first stored.
         /// </summary>
@@ -66,6 +71,17 @@ namespace WELVIZO.Example
 
         public void StartActivity(Context from, Intent intent)
         {
+            if (intent.Component == null)
+            {
+                // The device's own app (the dialer) starts; it is only recorded.
+                lock (_lock)
+                {
+                    DeviceIntents.Add(intent);
+                }
+
+                return;
+            }
+
             var type = intent.Component.Type;
             var attribute = type.GetCustomAttribute<ActivityAttribute>();
             Activity previous;
@@ -147,6 +163,20 @@ namespace WELVIZO.Example
                 _instrumentation.CallActivityOnRestart(below);
                 _instrumentation.CallActivityOnStart(below);
                 _instrumentation.CallActivityOnResume(below);
+            }
+        }
+
+        /// <summary>
+        /// A broadcast of the device (the phone's state, say) reaches the app's receivers that
+        /// filter for its action.
+        /// </summary>
+        public void SendBroadcast(Intent intent)
+        {
+            foreach (var type in typeof(MainApplication).Assembly.GetTypes()
+                .Where(x => x.GetCustomAttribute<BroadcastReceiverAttribute>() != null
+                    && x.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action))))
+            {
+                ((BroadcastReceiver)Activator.CreateInstance(type)).OnReceive(Application, intent);
             }
         }
 

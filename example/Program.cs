@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Android.Content;
 using Android.Support.Design.Widget;
+using Android.Telephony;
 using Android.Widget;
 
 namespace WELVIZO.Example
@@ -20,12 +22,15 @@ check <view>               toggle a check box or switch
 menu <item id|title>       pick an item of the toolbar, navigation, options or popup menu showing
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
+scroll <view>              scroll a list to its end
+call <state>               the phone's state changes (offhook, idle, ringing)
 back | home | return       the back key, leave the app, come back to it
 wait <ms>                  let the app work for a while
 quit";
 
         private static readonly int SettleMilliseconds = 700;
         private static int _snackbarsSeen;
+        private static int _deviceIntentsSeen;
 
         public static int Main(string[] args)
         {
@@ -105,6 +110,13 @@ quit";
                 case "undo":
                     (Snackbar.Shown.LastOrDefault() ?? throw new ArgumentException("No snackbar")).PerformAction();
                     break;
+                case "scroll":
+                    var list = Screen.Find(host, argument) as Android.Support.V7.Widget.RecyclerView ?? throw new ArgumentException("No list " + argument);
+                    list.SmoothScrollToPosition(list.GetAdapter().ItemCount - 1);
+                    break;
+                case "call":
+                    host.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged).PutExtra(TelephonyManager.ExtraState, argument.ToUpperInvariant()));
+                    break;
                 case "back":
                     host.Back();
                     break;
@@ -135,6 +147,11 @@ quit";
             }
 
             _snackbarsSeen = snackbars.Count;
+            foreach (var intent in host.DeviceIntents.Skip(_deviceIntentsSeen).ToList())
+            {
+                Console.WriteLine($"  [device] {intent.Action} {intent.Data}");
+                _deviceIntentsSeen++;
+            }
         }
     }
 }

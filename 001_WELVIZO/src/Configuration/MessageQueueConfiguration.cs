@@ -32,6 +32,7 @@ namespace WELVIZO.Configuration
             MessageQueue.Init<LongRunningAsyncOperationMvxMessage>();
             
             MessageQueue.Init<VisitorListAutoRefreshStarted>();
+            MessageQueue.Init<CallListAutoRefreshStarted>();
             
             MessageQueue.Init<ItemRemovedMvxMessage<Ticket>>();
             MessageQueue.Init<ItemRemovedMvxMessage<TicketDetails>>();

@@ -258,6 +258,21 @@ namespace WELVIZO.ViewModels.Tabs
 
         public async Task AutoReloadData()
         {
+            // Skips auto refresh until the first load has finished.
+            if (!IsListLoaded)
+            {
+                return;
+            }
+
+            try
+            {
+                var itemsToReload = await GetItemsForRefresh();
+                ItemsSource.Edit(innerList => OnReload(innerList, itemsToReload));
+            }
+            catch (Exception e)
+            {
+                ExceptionGuard.OnException(e);
+            }
         }
 
         private void OnCallLogCreateMessage(ItemPublishedMvxMessage<WELVIZO.Model.ServiceObjects.ResponseResults.CreateCallResponse> msg)

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using WELVIZO.Commands;
 using WELVIZO.ViewModels.Tickets.Filter;
 using WELVIZO.ViewModels.Tickets;
@@ -10,6 +12,8 @@ using WELVIZO.Messenging.Messages.Visitor;
 using WELVIZO.Messenging.Observers;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.CallLogs;
+using WELVIZO.Services.Jobs;
+using WELVIZO.Services.Storage;
 using static WELVIZO.Services.ServicesLocation;
 using MvvmCross.Commands;
 
@@ -21,8 +25,12 @@ namespace WELVIZO.ViewModels.Tabs
     /// </summary>
     public class CallLogsTabViewModel : BaseFilterTabViewModel<CallLogsListViewModel, LoadableItemViewModel<CallLog>>
     {
-        public CallLogsTabViewModel()
+        private readonly IStorageService _storageService;
+        private Job callListRefreshJob;
+
+        public CallLogsTabViewModel(IStorageService storageService)
         {
+            _storageService = storageService;
             MessageObservers.AddObservers(new InvokeActionMessageObserver<CallListRefreshRequestMessage>(async msg =>
             {
                 // SelectedViewModel is not null-checked here, unlike in Resumed.
@@ -72,6 +80,30 @@ namespace WELVIZO.ViewModels.Tabs
             SelectedViewModel.OnSearch(x);
         });
 
+        public override async Task Load()
+        {
+            await base.Load();
+            var refreshInterval = await _storageService.SafeGet<int>(Services.SettingsConstants.IntervalRefreshKey);
+            if (refreshInterval == 0) refreshInterval = Services.SettingsConstants.DefaultRefreshIntervalInSeconds;
+            callListRefreshJob = new CallListRefreshJob(Timer, _storageService)
+            {
+                ExecutePeriod = TimeSpan.FromSeconds(refreshInterval)
+            };
+            callListRefreshJob.Start();
+        }
+
+        public override void Paused()
+        {
+            base.Paused();
+            callListRefreshJob?.Stop();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            callListRefreshJob?.Stop();
+        }
+
         protected override async void OnSelectedFilterChanged()
         {
             base.OnSelectedFilterChanged();
@@ -87,6 +119,7 @@ namespace WELVIZO.ViewModels.Tabs
             // Queued update messages are resent before the reload, so changes held back while the
             // tab was inactive are applied.
             MessageQueue.ResendAndClearMessages<CallLogUpdatedMvxMessage>();
+            callListRefreshJob?.Start();
             if (SelectedViewModel != null)
             {
                 await SelectedViewModel.AutoReloadData();

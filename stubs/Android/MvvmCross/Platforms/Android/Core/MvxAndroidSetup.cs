@@ -8,6 +8,8 @@ using MvvmCross.Core;
 using MvvmCross.Platforms.Android.Binding;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
+using MvvmCross.Plugin.PhoneCall;
+using MvvmCross.Plugin.PhoneCall.Platforms.Android;
 using MvvmCross.Plugin.PictureChooser;
 using MvvmCross.Presenters;
 using MvvmCross.UI;
@@ -17,7 +19,7 @@ namespace MvvmCross.Platforms.Android.Core
 {
     // Adds the Android platform to the portable pipeline: application context, lifetime listener and
     // current top activity, views container, presenter, inline view dispatcher, native visibility and
-    // colour, picture chooser, default Android target bindings and default binding names.
+    // colour, picture chooser, phone call, default Android target bindings and default binding names.
     public abstract class MvxAndroidSetup : MvxSetup
     {
         public Context ApplicationContext { get; private set; }
@@ -40,6 +42,7 @@ namespace MvvmCross.Platforms.Android.Core
             iocProvider.RegisterSingleton<IMvxNativeVisibility>(new MvxAndroidVisibility());
             iocProvider.RegisterSingleton<IMvxNativeColor>(new MvxAndroidColor());
             iocProvider.RegisterSingleton<IMvxPictureChooserTask>(new MvxPictureChooserTask());
+            iocProvider.RegisterSingleton<IMvxPhoneCallTask>(new MvxPhoneCallTask(ApplicationContext));
         }
 
         protected virtual IMvxAndroidCurrentTopActivity CreateAndroidCurrentTopActivity()
