@@ -22,9 +22,11 @@ check <view>               toggle a check box or switch
 menu <item id|title>       pick an item of the toolbar, navigation, options or popup menu showing
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
+close <view|text>          tap the close icon of a chip
 scroll <view>              scroll a list to its end
-call <state>               the phone's state changes (offhook, idle, ringing)
+picture <file>             the device has this picture: the next one picked or taken, and its newest photo
 back | home | return       the back key, leave the app, come back to it
+call <state>               the phone's state changes (offhook, idle, ringing)
 wait <ms>                  let the app work for a while
 quit";
 
@@ -110,12 +112,16 @@ quit";
                 case "undo":
                     (Snackbar.Shown.LastOrDefault() ?? throw new ArgumentException("No snackbar")).PerformAction();
                     break;
+                case "close":
+                    (Screen.Find(host, argument) as Android.Support.Design.Chip.Chip ?? throw new ArgumentException("No chip " + argument)).PerformCloseIconClick();
+                    break;
                 case "scroll":
                     var list = Screen.Find(host, argument) as Android.Support.V7.Widget.RecyclerView ?? throw new ArgumentException("No list " + argument);
                     list.SmoothScrollToPosition(list.GetAdapter().ItemCount - 1);
                     break;
-                case "call":
-                    host.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged).PutExtra(TelephonyManager.ExtraState, argument.ToUpperInvariant()));
+                case "picture":
+                    MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(System.IO.File.OpenRead(argument));
+                    Android.Content.ContentResolver.Photos.Enqueue(System.IO.Path.GetFullPath(argument));
                     break;
                 case "back":
                     host.Back();
@@ -125,6 +131,9 @@ quit";
                     break;
                 case "return":
                     host.MoveToForeground();
+                    break;
+                case "call":
+                    host.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged).PutExtra(TelephonyManager.ExtraState, argument.ToUpperInvariant()));
                     break;
                 default:
                     Console.WriteLine("Unknown command; `help` lists them.");

@@ -12,7 +12,6 @@ using WELVIZO.Commands;
 using WELVIZO.Droid.Common.Pager;
 using WELVIZO.Droid.Common.ValueConverters;
 using WELVIZO.Droid.Common.Views;
-using WELVIZO.Droid.Extensions.ActionWrappers;
 using WELVIZO.Droid.Messenging.Observers;
 using WELVIZO.Messenging.Observers.Base;
 using WELVIZO.Model;
@@ -109,7 +108,7 @@ namespace WELVIZO.Droid.Fragments.CallLogs
             // Each row bind creates a fresh binding set for that holder.
             recyclerView.NonExpandableAdapter.MvxViewHolderBound += view_MvxViewHolderBound;
             // The next page is fetched once the list is scrolled to its last row.
-            recyclerView.AddOnScrollListener(new ScrolledToEndActionWrapper(() => ViewModel.LoadMoreCommand.Execute()));
+            recyclerView.AddOnScrollListener(new LoadMoreOnScrollListener(() => ViewModel.LoadMoreCommand.Execute()));
 
             var bindingSet = this.CreateBindingSet<CallLogListFragment, CallLogsListViewModel>();
             {
