@@ -65,6 +65,8 @@ namespace WELVIZO.ViewModels.CallLogs
             MessageObservers.AddObservers(new InvokeActionMessageObserver<AddCallLogNoteResult>(
                 msg =>
                 {
+                    // A failed note comes with no text and adds nothing.
+                    if (!msg.IsSuccess) return;
                     (ExpandableItems.First(x => x is ExpandableItem<CallLogNote>) as ExpandableItem<CallLogNote>).Add(new CallLogNote
                         {
                             CommentBody = msg.NoteContent, 
