@@ -179,6 +179,32 @@ namespace WELVIZO.Example
             _instrumentation.CallActivityOnResume(Top);
         }
 
+        /// <summary>
+        /// A push data message arrives: Android hands it to the app's messaging service.
+        /// </summary>
+        public void DeliverPush(IDictionary<string, string> data)
+        {
+            var message = new Firebase.Messaging.RemoteMessage.Builder("welvizo");
+            foreach (var pair in data)
+            {
+                message.AddData(pair.Key, pair.Value);
+            }
+
+            var type = typeof(MainApplication).Assembly.GetTypes()
+                .First(x => x.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
+            var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
+            service.OnCreate();
+            service.OnMessageReceived(message.Build());
+        }
+
+        /// <summary>
+        /// The user taps a notification in the shade (by its position, oldest first).
+        /// </summary>
+        public void TapNotification(int index)
+        {
+            NotificationManager.Tap(NotificationManager.Active[index].Key);
+        }
+
         private void Destroy(Activity activity)
         {
             if (activity.State >= ActivityState.Resumed)

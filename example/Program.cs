@@ -21,6 +21,8 @@ menu <item id|title>       pick an item of the toolbar, navigation, options or p
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
 back | home | return       the back key, leave the app, come back to it
+push <json> | push tap <n> a push data message arrives ({""title"":..,""alert"":..,""custom"":{""a"":{""type"":""call"",""id"":""1""}}}),
+                           or the user taps the n-th notification shown (from 0)
 wait <ms>                  let the app work for a while
 quit";
 
@@ -114,6 +116,23 @@ quit";
                 case "return":
                     host.MoveToForeground();
                     break;
+                case "push":
+                    if (argument.StartsWith("tap"))
+                    {
+                        host.TapNotification(int.Parse(argument.Substring(3).Trim()));
+                        break;
+                    }
+
+                    host.DeliverPush(Newtonsoft.Json.Linq.JObject.Parse(argument).Properties()
+                        .ToDictionary(x => x.Name, x => x.Value.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)x.Value : x.Value.ToString(Newtonsoft.Json.Formatting.None)));
+                    Settle();
+                    var shade = Android.App.NotificationManager.Active;
+                    for (var i = 0; i < shade.Count; i++)
+                    {
+                        Console.WriteLine($"  [notification {i}] {shade[i].Value.ContentTitle}: {shade[i].Value.ContentText}");
+                    }
+
+                    return;
                 default:
                     Console.WriteLine("Unknown command; `help` lists them.");
                     return;

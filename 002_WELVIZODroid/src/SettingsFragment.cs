@@ -7,6 +7,7 @@ using Android.Widget;
 using WELVIZO.Model;
 using WELVIZO.ViewModels;
 using WELVIZO.ViewModels.Base;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.Preference;
 using SwitchPreference = Android.Support.V14.Preferences.SwitchPreference;
 
@@ -93,6 +94,19 @@ namespace WELVIZO.Droid
 		public override void OnCreatePreferences(Bundle savedInstanceState, string rootKey)
 		{
 			AddPreferencesFromResource(Resource.Xml.preferences);
+
+			intervalRefreshKey = (ListPreference)FindPreference("interval_refresh");
+			notificationCallbackSwitch = (SwitchPreference)FindPreference("callback_notifications");
+			repeatedNotificationsSwitch = (SwitchPreference)FindPreference("repeated_chat_notifications");
+			intervalRefreshKey.PreferenceChange += IntervalRefreshKey_PreferenceChange;
+			notificationCallbackSwitch.PreferenceChange += NotificationCallbackSwitch_PreferenceChange;
+			repeatedNotificationsSwitch.PreferenceChange += RepeatedNotificationsSwitch_PreferenceChange;
+
+			var bindingSet = this.CreateBindingSet<SettingsFragment, SettingsViewModel>();
+			bindingSet.Bind(this).For(x => x.IntervalRefresh).To(x => x.IntervalRefreshValue);
+			bindingSet.Bind(this).For(x => x.IsCallbackNotificationEnabled).To(x => x.IsCallbackNotificationEnabled);
+			bindingSet.Bind(this).For(x => x.IsRepeatedChatNotificationsEnabled).To(x => x.IsRepeatChatNotificationsEnabled);
+			bindingSet.Apply();
 		}
 
 		public override void OnPause()

@@ -101,12 +101,14 @@ namespace WELVIZO.StubServer.Http
             }
         }
 
-        // Everything but sign-in, password reset, file downloads and the socket (which checks its
+        // Everything but sign-in, password reset, sign-out (whose body carries the access token, as
+        // the app has dropped its session by then), file downloads and the socket (which checks its
         // own ?token=) needs "Authorization: Bearer <valid access token>".
         public static async Task Authenticate(HttpContext context, Func<Task> next, Store store)
         {
             var path = context.Request.Path;
             var open = path.StartsWithSegments("/oauth") || path.StartsWithSegments("/api/password/reset")
+                       || path.StartsWithSegments("/api/operator/sign_out")
                        || path.StartsWithSegments("/files") || path.StartsWithSegments("/socket");
             if (!open)
             {

@@ -40,9 +40,15 @@ namespace WELVIZO.StubServer.Routes
             {
                 var body = await Body(context);
                 var deviceId = Query(context, "device_id") ?? (string)body["device_id"];
+                var account = store.Tokens.Validate((string)body["access_token"]);
+                if (account == null)
+                {
+                    return Json(new JObject { ["error"] = "invalid_token", ["message"] = "A valid access token is needed." }, 401);
+                }
+
                 lock (store.Sync)
                 {
-                    Me(context).DeviceIds.Remove(deviceId);
+                    account.DeviceIds.Remove(deviceId);
                 }
 
                 return Ok(message: "Signed out.");

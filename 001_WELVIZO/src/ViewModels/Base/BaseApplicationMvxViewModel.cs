@@ -24,7 +24,8 @@ using MvvmCross.ViewModels;
 namespace WELVIZO.ViewModels.Base
 {
     /// <summary>
-    /// Both flags start true, so message observers run only between Resumed and Paused.
+    /// IsPaused starts true, so message observers run only between Resumed and Paused;
+    /// IsAppInBackground starts false, as a view model is made while the app is in front.
     /// </summary>
     public class BaseApplicationMvxViewModel<TInitParams> : MvxViewModel<TInitParams>, IBaseApplicationViewModel, IDisposable
         where TInitParams : class
@@ -34,7 +35,7 @@ namespace WELVIZO.ViewModels.Base
         private bool isOperatorOnline;
         private IAppInfo _appInfo;
         public bool IsPaused { get; private set; } = true;
-        public bool IsAppInBackground { get; private set; } = true;
+        public bool IsAppInBackground { get; private set; }
 
         public BaseApplicationMvxViewModel()
         {

@@ -258,6 +258,11 @@ namespace WELVIZO.ViewModels.Tabs
 
         public async Task AutoReloadData()
         {
+            // Skipped until the first load has finished.
+            if (IsListLoaded)
+            {
+                await ReloadData();
+            }
         }
 
         private void OnCallLogCreateMessage(ItemPublishedMvxMessage<WELVIZO.Model.ServiceObjects.ResponseResults.CreateCallResponse> msg)

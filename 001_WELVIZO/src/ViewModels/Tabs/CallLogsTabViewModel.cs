@@ -10,6 +10,8 @@ using WELVIZO.Messenging.Messages.Visitor;
 using WELVIZO.Messenging.Observers;
 using WELVIZO.Model;
 using WELVIZO.Model.ServiceObjects.CallLogs;
+using WELVIZO.Services.Jobs;
+using WELVIZO.Services.Storage;
 using static WELVIZO.Services.ServicesLocation;
 using MvvmCross.Commands;
 
@@ -21,6 +23,8 @@ namespace WELVIZO.ViewModels.Tabs
     /// </summary>
     public class CallLogsTabViewModel : BaseFilterTabViewModel<CallLogsListViewModel, LoadableItemViewModel<CallLog>>
     {
+        private readonly Job _callListRefreshJob = new CallListRefreshJob(Timer, MvvmCross.Mvx.IoCProvider.Resolve<IStorageService>());
+
         public CallLogsTabViewModel()
         {
             MessageObservers.AddObservers(new InvokeActionMessageObserver<CallListRefreshRequestMessage>(async msg =>
@@ -87,10 +91,23 @@ namespace WELVIZO.ViewModels.Tabs
             // Queued update messages are resent before the reload, so changes held back while the
             // tab was inactive are applied.
             MessageQueue.ResendAndClearMessages<CallLogUpdatedMvxMessage>();
+            _callListRefreshJob.Start();
             if (SelectedViewModel != null)
             {
                 await SelectedViewModel.AutoReloadData();
             }
+        }
+
+        public override void Paused()
+        {
+            base.Paused();
+            _callListRefreshJob.Stop();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            _callListRefreshJob.Stop();
         }
 
         protected override string FilterCacheKey => AkavacheKeys.CallLogFiltersCacheKey;

@@ -119,7 +119,7 @@ new TranscriptChatSubPresenter(),
             {
                 // These are the main tab screens; the view model of the fragment currently in the
                 // main container is closed before the new tab is shown.
-                if (new[] { typeof(TicketsListViewModel), typeof(CallLogsTabViewModel), typeof(VisitorTabViewModel), typeof(AgentsTabViewModel), typeof(KnowledgeTabViewModel), typeof(ProfileViewModel) }.Contains(request.ViewModelType))
+                if (new[] { typeof(TicketsListViewModel), typeof(CallLogsTabViewModel), typeof(VisitorTabViewModel), typeof(AgentsTabViewModel), typeof(KnowledgeTabViewModel), typeof(ProfileViewModel), typeof(SettingsViewModelStub) }.Contains(request.ViewModelType))
                 {
                     var mainActivity = CurrentActivity as WELVIZO.Droid.Activities.MainActivity;
                     if (mainActivity != null)
@@ -128,6 +128,16 @@ new TranscriptChatSubPresenter(),
                         if (fragment != null)
                         {
                             Mvx.IoCProvider.Create<IMvxNavigationService>().Close(fragment.ViewModel);
+                        }
+
+                        // The sections shown in the other main containers are left as well.
+                        foreach (var containerId in new[] { Resource.Id.content_frame, Resource.Id.fl_content, Resource.Id.LAYOUT_MAIN_LEFT_LEFT_SUBLAYOUT }.Where(x => x != attribute.FragmentContentId))
+                        {
+                            var other = mainActivity.SupportFragmentManager.FindFragmentById(containerId);
+                            if (other != null)
+                            {
+                                mainActivity.SupportFragmentManager.BeginTransaction().Remove(other).CommitNow();
+                            }
                         }
                     }
                 }

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using WELVIZO.Services;
+using WELVIZO.Droid.Services.Notifications.Handlers;
 using WELVIZO.Services.Authentication;
 using WELVIZO.Services.Notifications.Presenter;
 using Newtonsoft.Json;
@@ -51,8 +52,8 @@ namespace WELVIZO.Droid.Services.Notifications
         {
         }
 
-        // Builder hook handed to OneSignal. It keeps the received result, but Extend does not
-        // alter the builder.
+        // Builder hook handed to OneSignal: the received result is shown through
+        // DroidNotificationCompatBuilder, so a tap opens MainActivity with its data.
         private class NotificationExtender : Java.Lang.Object, NotificationCompat.IExtender
         {
             private readonly OSNotificationReceivedResult _notificationReceivedResult;
@@ -71,7 +72,10 @@ namespace WELVIZO.Droid.Services.Notifications
 
             public NotificationCompat.Builder Extend(NotificationCompat.Builder builder)
             {
-                return builder;
+                var payload = _notificationReceivedResult.Payload;
+                return new DroidNotificationCompatBuilder().ConfigureNotificationBuilder(Application.Context,
+                    new Com.OneSignal.Abstractions.OSNotificationPayload { title = payload.Title, body = payload.Body, additionalData = new System.Collections.Generic.Dictionary<string, object>(payload.AdditionalData ?? new System.Collections.Generic.Dictionary<string, object>()) },
+                    builder, (NotificationManager)Application.Context.GetSystemService(Context.NotificationService));
             }
         }
     }

@@ -23,9 +23,31 @@ namespace Android.Support.V7.Preferences
 
         public string Key { get; set; }
 
-        public string Title { get; set; }
+        private string title;
+        private string summary;
 
-        public string Summary { get; set; }
+        public string Title
+        {
+            get => title;
+            set
+            {
+                title = value;
+                Changed?.Invoke();
+            }
+        }
+
+        public string Summary
+        {
+            get => summary;
+            set
+            {
+                summary = value;
+                Changed?.Invoke();
+            }
+        }
+
+        // Stand-in only: refreshes the row that shows this preference.
+        internal Action Changed;
 
         public bool Enabled { get; set; } = true;
 
@@ -70,6 +92,25 @@ namespace Android.Support.V7.Preferences
             {
                 Enabled = ResourceReferences.ResolveBoolean(Context, enabled);
             }
+        }
+
+        // Stand-in only: the row a preference list shows: its title and summary; a tap on it is a tap on the preference.
+        internal virtual View CreateView(Context context)
+        {
+            var row = new Android.Widget.LinearLayout(context) { Orientation = Android.Widget.Orientation.Vertical };
+            var titleView = new Android.Widget.TextView(context);
+            var summaryView = new Android.Widget.TextView(context);
+            row.AddView(titleView);
+            row.AddView(summaryView);
+            row.Click += (s, e) => PerformClick();
+            Changed += () =>
+            {
+                titleView.Text = Title;
+                summaryView.Text = Summary;
+                row.Enabled = Enabled;
+            };
+            Changed();
+            return row;
         }
 
         internal static string Attr(XElement element, string name) => element.Attributes().FirstOrDefault(a => a.Name.LocalName == name)?.Value;
@@ -160,7 +201,65 @@ namespace Android.Support.V7.Preferences
         {
         }
 
-        public bool Checked { get; set; }
+        private bool isChecked;
+
+        public bool Checked
+        {
+            get => isChecked;
+            set
+            {
+                isChecked = value;
+                Changed?.Invoke();
+            }
+        }
+
+        // Stand-in only: a switch that shows the title and the state; a tap or toggle on it is a tap on the preference.
+        internal override View CreateView(Context context)
+        {
+            var row = new Android.Widget.LinearLayout(context) { Orientation = Android.Widget.Orientation.Vertical };
+            var widget = new PreferenceSwitch(context, this);
+            var summaryView = new Android.Widget.TextView(context);
+            row.AddView(widget);
+            row.AddView(summaryView);
+            Changed += () =>
+            {
+                widget.Text = Title;
+                widget.Show(Checked);
+                summaryView.Text = Summary;
+            };
+            Changed();
+            return row;
+        }
+
+        private sealed class PreferenceSwitch : Android.Widget.Switch
+        {
+            private readonly TwoStatePreference preference;
+
+            public PreferenceSwitch(Context context, TwoStatePreference preference) : base(context)
+            {
+                this.preference = preference;
+            }
+
+            public void Show(bool value) => base.Checked = value;
+
+            public override bool Checked
+            {
+                get => base.Checked;
+                set
+                {
+                    if (value != preference.Checked)
+                    {
+                        preference.PerformClick();
+                    }
+                }
+            }
+
+            public override bool PerformClick()
+            {
+                preference.PerformClick();
+                return true;
+            }
+        }
 
         protected override void OnClick()
         {
@@ -213,13 +312,37 @@ namespace Android.Support.V7.Preferences
 
         public string[] EntryValues { get; set; } = new string[0];
 
-        public string Value { get; set; }
+        private string value;
+
+        public string Value
+        {
+            get => value;
+            set
+            {
+                this.value = value;
+                Changed?.Invoke();
+            }
+        }
 
         public string Entry => FindIndexOfValue(Value) is int index && index >= 0 ? Entries.ElementAtOrDefault(index) : null;
 
         public int FindIndexOfValue(string value) => Array.IndexOf(EntryValues, value);
 
         public void SetValueIndex(int index) => Value = EntryValues[index];
+
+        // As Android: a tap opens a dialog listing the entries, the current one checked.
+        protected override void OnClick()
+        {
+            new Android.App.AlertDialog.Builder(Context)
+                .SetTitle(Title)
+                .SetSingleChoiceItems(Entries, FindIndexOfValue(Value), (s, e) =>
+                {
+                    ((Android.App.Dialog)s).Dismiss();
+                    PickEntry(e.Which);
+                })
+                .SetNegativeButton("Cancel", (s, e) => { })
+                .Show();
+        }
 
         // Stand-in only: the user picks the entry at index in the list dialog.
         public void PickEntry(int index)
@@ -274,9 +397,25 @@ namespace Android.Support.V7.Preferences
             OnCreatePreferences(savedInstanceState, Arguments?.GetString("android.support.v7.preference.PreferenceFragmentCompat.PREFERENCE_ROOT"));
         }
 
+        // As Android: the preferences as a list of rows.
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            return new Android.Widget.FrameLayout(inflater.Context);
+            var list = new Android.Widget.LinearLayout(inflater.Context) { Orientation = Android.Widget.Orientation.Vertical };
+            AddRows(list, PreferenceScreen);
+            return list;
+        }
+
+        private static void AddRows(ViewGroup list, PreferenceGroup group)
+        {
+            for (var i = 0; group != null && i < group.PreferenceCount; i++)
+            {
+                var preference = group.GetPreference(i);
+                if (preference.Visible)
+                {
+                    list.AddView(preference.CreateView(list.Context));
+                }
+                AddRows(list, preference as PreferenceGroup);
+            }
         }
 
         public Preference FindPreference(string key) => PreferenceScreen?.FindPreference(key);

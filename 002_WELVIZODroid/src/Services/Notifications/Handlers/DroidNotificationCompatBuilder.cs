@@ -58,7 +58,7 @@ namespace WELVIZO.Droid.Services.Notifications.Handlers
             return typeof(MainActivity);
         }
 
-        protected NotificationCompat.Builder ConfigureNotificationBuilder(Context context, OSNotificationPayload notificationData, NotificationCompat.Builder notificationBuilder, NotificationManager manager)
+        public NotificationCompat.Builder ConfigureNotificationBuilder(Context context, OSNotificationPayload notificationData, NotificationCompat.Builder notificationBuilder, NotificationManager manager)
         {
             // On devices before API 26 these defaults and the priority decide alerting. The sound
             // is a raw resource addressed by an android.resource URI.
