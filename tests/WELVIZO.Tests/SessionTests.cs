@@ -98,16 +98,24 @@ namespace WELVIZO.Tests
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "LoginActivity");
         });
 
-        // An online operator is taken offline; an offline one is not put online.
+        // An online operator (also one gone online since signing in) is taken offline; an offline
+        // one is not put online.
         [Theory]
-        [InlineData("sam", "secret2")]
-        [InlineData("operator", "secret")]
-        public Task SignOutAsksFirstThenUnsubscribesLeavesTheOperatorOfflineAndClearsTheSession(string username, string password) => MainLooper.Run(async () =>
+        [InlineData("sam", "secret2", false)]
+        [InlineData("operator", "secret", false)]
+        [InlineData("operator", "secret", true)]
+        public Task SignOutAsksFirstThenUnsubscribesLeavesTheOperatorOfflineAndClearsTheSession(string username, string password, bool goOnline) => MainLooper.Run(async () =>
         {
             await using var app = await AppSession.Start();
             await SignIn(app, username, password);
             var account = Account(app, username);
             await app.WaitFor(() => account.DeviceIds.Contains(PlayerId));
+            if (goOnline)
+            {
+                app.Tap("imageViewProfileButtonSelector");
+                Screen.PickMenuItem(app.Host, "Go online");
+                await app.WaitFor(() => account.Agent.IsOnline);
+            }
 
             await Menu(app, "Sign out");
             await WaitForDialog(app, UserInterface.Logout_Content);

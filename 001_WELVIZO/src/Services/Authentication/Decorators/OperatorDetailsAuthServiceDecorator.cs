@@ -76,7 +76,7 @@ namespace WELVIZO.Services.Authentication.Decorators
             // check and the toggle must come before the inner sign-out.
             if (await IsLoggedIn())
             {
-                var agent = (await GetUserToken()).Results.OperatorData;
+                var agent = await _storageService.SafeGet<Model.ServiceObjects.People.Agent>(AkavacheKeys.CurrentAgentCacheKey);
                 // The toggle flips the status, so it is called only for an online operator; an
                 // offline one would be put online.
                 if (agent.IsOnline)
