@@ -210,6 +210,11 @@ namespace Android.Support.V4.App
             fragment.IsAdded = false;
             fragment.IsRemoving = true;
             MoveToExpectedState(fragment);
+            // As Android: the menu items a removed fragment added go with it.
+            if (fragment.HasOptionsMenu && fragment.MenuVisibility)
+            {
+                Host?.InvalidateOptionsMenu();
+            }
         }
 
         internal void DetachFragment(Fragment fragment)
