@@ -36,7 +36,18 @@ namespace WELVIZO.Example
         {
             return Dialog.Showing.Reverse().Select(x => (x as AlertDialog)?.View ?? x.Window.DecorView)
                 .Where(x => x != null)
-                .Concat(new[] { host.Top?.Window.DecorView }.Where(x => x != null));
+                .Concat(new[] { host.Top?.Window.DecorView }.Where(x => x != null))
+                .Concat(host.Top == null ? Enumerable.Empty<View>() : ActionViews(host));
+        }
+
+        /// <summary>
+        /// The action views (a search field, say) that the menus showing put on the toolbar.
+        /// </summary>
+        private static IEnumerable<View> ActionViews(AndroidHost host)
+        {
+            return Menus(host).SelectMany(menu => Enumerable.Range(0, menu.Size()).Select(menu.GetItem))
+                .Where(x => x.IsVisible && x.ActionView != null)
+                .Select(x => x.ActionView);
         }
 
         public static View Find(AndroidHost host, string name)
@@ -153,6 +164,11 @@ namespace WELVIZO.Example
                     {
                         text.AppendLine("  menu: " + string.Join(" | ", items.Select(x => $"{IdName(x.ItemId)} \"{x.TitleFormatted}\"")));
                     }
+                }
+
+                foreach (var actionView in ActionViews(host))
+                {
+                    Dump(text, actionView, 2);
                 }
             }
 
