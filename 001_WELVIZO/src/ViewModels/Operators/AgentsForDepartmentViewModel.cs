@@ -60,8 +60,9 @@ namespace WELVIZO.ViewModels.Operators
         public override void Prepare(DepartmentDetailsNavigationData parameter)
         {
             base.Prepare(parameter);
-            // The list is seeded directly from the navigation data. GetItems reads Agents, which
-            // this class never assigns.
+            // The list is seeded directly from the navigation data; GetItems reads the same agents
+            // on every load.
+            Agents = parameter.Agents;
             this.ItemsSource.AddRange(parameter.Agents);
             DepartmentName = parameter.Department.Name;
         }
