@@ -438,7 +438,7 @@ namespace Android.Support.Design.Widget
         public string Hint { get; set; }
     }
 
-    // Tabs follow the view pager's adapter titles; selecting a tab moves the pager.
+    // Tabs follow the view pager's adapter titles, each shown as a view; selecting a tab moves the pager.
     public partial class TabLayout : HorizontalScrollView
     {
         private readonly List<Tab> tabs = new List<Tab>();
@@ -477,6 +477,15 @@ namespace Android.Support.Design.Widget
             for (var i = 0; i < (adapter?.Count ?? 0); i++)
             {
                 tabs.Add(new Tab(this, i, adapter.GetPageTitleFormatted(i)?.ToString()));
+            }
+
+            // As on Android, each tab is a view showing its title; a touch selects it.
+            RemoveAllViews();
+            foreach (var tab in tabs)
+            {
+                var view = new TextView(Context) { Text = tab.Text };
+                view.Click += (sender, args) => tab.Select();
+                AddView(view);
             }
         }
 
