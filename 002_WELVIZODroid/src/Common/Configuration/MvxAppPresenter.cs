@@ -43,7 +43,8 @@ namespace WELVIZO.Droid.Common.Configuration
                 new FeedbackMvxSubpresenter(),
                 new CannedResponseMvxSubPresenter(),
 new TranscriptChatSubPresenter(),
-                        new SelectTranslationLanguagesPairSubPresenter()
+                        new SelectTranslationLanguagesPairSubPresenter(),
+                new MenuMvxSubPresenter()
             };
         }
 
