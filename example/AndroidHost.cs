@@ -50,7 +50,7 @@ namespace WELVIZO.Example
 
             if (SynchronizationContext.Current == null)
             {
-                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
             }
 
             var host = new AndroidHost();
@@ -177,6 +177,21 @@ namespace WELVIZO.Example
             _instrumentation.CallActivityOnRestart(Top);
             _instrumentation.CallActivityOnStart(Top);
             _instrumentation.CallActivityOnResume(Top);
+        }
+
+        /// <summary>
+        /// The main thread's context as the app sees it on Android: work posted to it (the rest
+        /// of an awaiting method, an ObserveOn) runs with it as the current context again.
+        /// </summary>
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => base.Post(x =>
+            {
+                SetSynchronizationContext(this);
+                d(x);
+            }, state);
+
+            public override SynchronizationContext CreateCopy() => this;
         }
 
         private void Destroy(Activity activity)
