@@ -35,11 +35,11 @@ namespace WELVIZO.ViewModels.Visitors.DetailsTabs {
 		public string VisitorId { get; set; }
 
 		/// <summary>
-		/// Always returns no items, so paging never adds history. The list holds only what
-		/// Initialize or FromViewModel supplied.
+		/// The first page is what the list holds and paging adds nothing, so the list keeps only
+		/// what Initialize or FromViewModel supplied.
 		/// </summary>
 		protected override Task <IEnumerable <NavigationHistoryItem>> GetItems (int startIndex) {
-			return Task.FromResult(Enumerable.Empty <NavigationHistoryItem>());			
+			return Task.FromResult(startIndex == 0 ? ItemsSource.Items.ToList() : Enumerable.Empty <NavigationHistoryItem>());			
 		}
 	}
 }

@@ -9,6 +9,8 @@ using WELVIZO.Droid.Common.Extensions;
 using WELVIZO.ViewModels.Menu;
 using WELVIZO.ViewModels.Menu.Chat;
 using WELVIZO.ViewModels.Tickets.Filter;
+using WELVIZO.ViewModels.Visitors;
+using WELVIZO.ViewModels.Visitors.DetailsTabs;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using MvvmCross.ViewModels;
@@ -31,6 +33,12 @@ namespace WELVIZO.Droid.Common.Configuration.Helpers
             {
                 _resolvers.Add(viewModelType, () => ResolveForScreen(viewModelType));
             }
+
+            // The visitor details tabs show the parts their host holds.
+            _resolvers.Add(typeof(VisitorDetailsGeneralViewModel), () => ScreenViewModels().OfType<VisitorDetailsViewModel>().First().General);
+            _resolvers.Add(typeof(VisitorDetailsCallHistoryViewModel), () => ScreenViewModels().OfType<VisitorDetailsViewModel>().First().CallHistory);
+            _resolvers.Add(typeof(VisitorDetailsNavHistoryViewModel), () => ScreenViewModels().OfType<VisitorDetailsViewModel>().First().NavHistory);
+            _resolvers.Add(typeof(VisitorDetailsNotesViewModel), () => ScreenViewModels().OfType<VisitorDetailsViewModel>().First().Notes);
         }
 
         public bool HasRegisteredCustomViewModelResolver(Type viewModelType) => _resolvers.ContainsKey(viewModelType);
