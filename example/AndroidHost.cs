@@ -48,10 +48,7 @@ namespace WELVIZO.Example
                 ContextImpl.Default.DataDirectory = dataDirectory;
             }
 
-            if (SynchronizationContext.Current == null)
-            {
-                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
-            }
+            EnterMainThread();
 
             var host = new AndroidHost();
             AndroidSystem.Current = host;
@@ -155,6 +152,7 @@ namespace WELVIZO.Example
         /// </summary>
         public void Back()
         {
+            EnterMainThread();
             _instrumentation.CallActivityOnBackPressed(Top);
         }
 
@@ -163,6 +161,7 @@ namespace WELVIZO.Example
         /// </summary>
         public void MoveToBackground()
         {
+            EnterMainThread();
             IsInBackground = true;
             _instrumentation.CallActivityOnPause(Top);
             _instrumentation.CallActivityOnStop(Top);
@@ -173,11 +172,20 @@ namespace WELVIZO.Example
         /// </summary>
         public void MoveToForeground()
         {
+            EnterMainThread();
             IsInBackground = false;
             _instrumentation.CallActivityOnRestart(Top);
             _instrumentation.CallActivityOnStart(Top);
             _instrumentation.CallActivityOnResume(Top);
         }
+
+        /// <summary>
+        /// The user's touches and keys, and Android's calls into the app, come on its main thread:
+        /// the calling thread gets that thread's context.
+        /// </summary>
+        public static void EnterMainThread() => SynchronizationContext.SetSynchronizationContext(MainThread);
+
+        private static readonly SynchronizationContext MainThread = new MainThreadContext();
 
         /// <summary>
         /// The main thread's context as the app sees it on Android: work posted to it (the rest

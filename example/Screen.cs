@@ -41,6 +41,7 @@ namespace WELVIZO.Example
 
         public static View Find(AndroidHost host, string name)
         {
+            AndroidHost.EnterMainThread();
             var index = 1;
             var hash = name.LastIndexOf('#');
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n))
@@ -106,6 +107,7 @@ namespace WELVIZO.Example
 
         public static void PickMenuItem(AndroidHost host, string name)
         {
+            AndroidHost.EnterMainThread();
             foreach (var menu in Menus(host))
             {
                 var item = Enumerable.Range(0, menu.Size()).Select(menu.GetItem)
@@ -122,6 +124,7 @@ namespace WELVIZO.Example
 
         public static void PressDialog(string which)
         {
+            AndroidHost.EnterMainThread();
             var dialog = Dialog.Showing.LastOrDefault() as AlertDialog ?? throw new ArgumentException("No dialog");
             if (Enum.TryParse<DialogButtonType>(which, true, out var button) && !int.TryParse(which, out _))
             {
