@@ -129,7 +129,17 @@ namespace Android.Support.V7.Widget
         // Stand-in only: the holders of all items, in adapter order.
         public IReadOnlyList<ViewHolder> ViewHolders => holders;
 
+        // Android changes a list only on its main thread; the stand-in has none, so one change
+        // at a time.
         internal void Rebuild()
+        {
+            lock (holders)
+            {
+                RebuildItems();
+            }
+        }
+
+        private void RebuildItems()
         {
             foreach (var holder in holders)
             {
@@ -157,12 +167,20 @@ namespace Android.Support.V7.Widget
 
         internal void Rebind(int positionStart, int itemCount, Java.Lang.Object payload)
         {
+            lock (holders)
+            {
+                RebindItems(positionStart, itemCount, payload);
+            }
+        }
+
+        private void RebindItems(int positionStart, int itemCount, Java.Lang.Object payload)
+        {
             for (var position = positionStart; position < positionStart + itemCount && position < holders.Count; position++)
             {
                 var holder = holders[position];
                 if (holder.ItemViewType != adapter.GetItemViewType(position))
                 {
-                    Rebuild();
+                    RebuildItems();
                     return;
                 }
                 adapter.BindViewHolder(holder, position, payload == null ? new List<Java.Lang.Object>() : new List<Java.Lang.Object> { payload });
