@@ -12,6 +12,7 @@ using WELVIZO.Model.ServiceObjects.CallLogs;
 using WELVIZO.Model.ServiceObjects.Chat;
 using WELVIZO.Model.ServiceObjects.ResponseResults;
 using WELVIZO.Model.ServiceObjects.Tickets;
+using WELVIZO.Model.ServiceObjects.Visitor;
 using WELVIZO.RestApi;
 using WELVIZO.Services;
 using WELVIZO.Services.Rest;
@@ -49,6 +50,13 @@ namespace WELVIZO.Commands.VisitorDetailsVM
             {
                 await TransferToTicket(tappedTicketItem);
                 return;
+            }
+
+            if (item is CallItem callItem)
+            {
+                // A call of the visitor's history carries only its id; the rest comes with its
+                // details.
+                item = new LoadableItemViewModel<CallLog>(new CallLog { Id = callItem.Id });
             }
 
             if (item is LoadableItemViewModel<CallLog> tappedCallLogItem)
@@ -110,9 +118,9 @@ namespace WELVIZO.Commands.VisitorDetailsVM
                 
                     // The details response lacks the list row's display fields, so they are copied
                     // over from the tapped item before the details screen opens.
-                    applicationCallLogDetailsResponse.Results.CountryCode = tappedItem.Item.CountryCode;
-                    applicationCallLogDetailsResponse.Results.Title = tappedItem.Item.Title;
-                    applicationCallLogDetailsResponse.Results.Subtitle = tappedItem.Item.Subtitle;
+                    applicationCallLogDetailsResponse.Results.CountryCode = tappedItem.Item.CountryCode ?? applicationCallLogDetailsResponse.Results.CountryCode;
+                    applicationCallLogDetailsResponse.Results.Title = tappedItem.Item.Title ?? applicationCallLogDetailsResponse.Results.Title;
+                    applicationCallLogDetailsResponse.Results.Subtitle = tappedItem.Item.Subtitle ?? applicationCallLogDetailsResponse.Results.Subtitle;
                     // A missing notes list becomes an empty sequence, so the details screen gets a
                     // non-null collection.
                     applicationCallLogDetailsResponse.Results.Notes = applicationCallLogDetailsResponse.Results.Notes ?? Enumerable.Empty<CallLogNote>();
