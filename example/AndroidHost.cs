@@ -61,8 +61,24 @@ namespace WELVIZO.Example
             return host;
         }
 
+        /// <summary>
+        /// Intents that no activity of the app handles (a web page, a phone call): other apps
+        /// take them over.
+        /// </summary>
+        public List<Intent> OpenedOutside { get; } = new List<Intent>();
+
         public void StartActivity(Context from, Intent intent)
         {
+            if (intent.Component == null)
+            {
+                lock (_lock)
+                {
+                    OpenedOutside.Add(intent);
+                }
+
+                return;
+            }
+
             var type = intent.Component.Type;
             var attribute = type.GetCustomAttribute<ActivityAttribute>();
             Activity previous;

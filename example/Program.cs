@@ -26,6 +26,7 @@ quit";
 
         private static readonly int SettleMilliseconds = 700;
         private static int _snackbarsSeen;
+        private static int _openedOutsideSeen;
 
         public static int Main(string[] args)
         {
@@ -135,6 +136,12 @@ quit";
             }
 
             _snackbarsSeen = snackbars.Count;
+            foreach (var intent in host.OpenedOutside.Skip(_openedOutsideSeen).ToList())
+            {
+                Console.WriteLine($"  [opened outside the app] {intent.Action} {intent.Data}");
+            }
+
+            _openedOutsideSeen = host.OpenedOutside.Count;
         }
     }
 }
