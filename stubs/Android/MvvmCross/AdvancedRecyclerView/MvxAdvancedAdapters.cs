@@ -13,6 +13,7 @@ using MvvmCross.AdvancedRecyclerView.ViewHolders;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Droid.Support.V7.RecyclerView.Model;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using SupportRecyclerView = Android.Support.V7.Widget.RecyclerView;
 
 namespace MvvmCross.AdvancedRecyclerView.ViewHolders
@@ -125,6 +126,18 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters
         protected override MvxRecyclerViewHolder CreateViewHolder(View itemView, IMvxBindingContext bindingContext, int viewType)
             => new MvxAdvancedRecyclerViewHolder(itemView, bindingContext);
 
+        // Header and footer rows are no items: a touch on them is no item click.
+        public override SupportRecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            if (viewType == HeaderViewType || viewType == FooterViewType)
+            {
+                var bindingContext = new MvxAndroidBindingContext(() => parent.Context);
+                return CreateViewHolder(InflateViewForHolder(parent, viewType, bindingContext), bindingContext, viewType);
+            }
+
+            return base.OnCreateViewHolder(parent, viewType);
+        }
+
         public override void OnBindViewHolder(SupportRecyclerView.ViewHolder holder, int position)
         {
             var viewType = GetItemViewType(position);
@@ -184,9 +197,29 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters.Expandable
         {
         }
 
-        public event Action<MvxExpandableItemAdapterBoundedArgs> GroupItemBound;
+        private Action<MvxExpandableItemAdapterBoundedArgs> _groupItemBound;
+        private Action<MvxExpandableItemAdapterBoundedArgs> _childItemBound;
 
-        public event Action<MvxExpandableItemAdapterBoundedArgs> ChildItemBound;
+        // As for the rows of any list: a late subscriber sees them bound at the next layout.
+        public event Action<MvxExpandableItemAdapterBoundedArgs> GroupItemBound
+        {
+            add
+            {
+                _groupItemBound += value;
+                NotifyDataSetChanged();
+            }
+            remove => _groupItemBound -= value;
+        }
+
+        public event Action<MvxExpandableItemAdapterBoundedArgs> ChildItemBound
+        {
+            add
+            {
+                _childItemBound += value;
+                NotifyDataSetChanged();
+            }
+            remove => _childItemBound -= value;
+        }
 
         public MvxExpandableDataConverter ExpandableDataConverter { get; set; }
 
@@ -258,7 +291,7 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters.Expandable
                 | (IsGroupExpanded(row.Key) ? MvxExpandableRecyclerViewHolder.FlagIsExpanded : 0)
                 | (isGroup && _changedGroups.Remove(groupId) ? MvxExpandableRecyclerViewHolder.FlagIsUpdated : 0);
             var args = new MvxExpandableItemAdapterBoundedArgs(dataContext, expandableHolder);
-            (isGroup ? GroupItemBound : ChildItemBound)?.Invoke(args);
+            (isGroup ? _groupItemBound : _childItemBound)?.Invoke(args);
         }
 
         private void OnGroupTapped(MvxExpandableRecyclerViewHolder holder)

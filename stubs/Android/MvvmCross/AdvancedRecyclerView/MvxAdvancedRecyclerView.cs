@@ -46,14 +46,34 @@ namespace MvvmCross.AdvancedRecyclerView
             adapter.ItemTemplateSelector = MvxRecyclerViewAttributes.BuildTemplateSelector(attrs);
             adapter.HeaderLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxHeaderLayoutId", 0) ?? 0;
             adapter.FooterLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxFooterLayoutId", 0) ?? 0;
-            adapter.HeaderBound += args => MvxHeaderViewHolderBound?.Invoke(args);
-            adapter.FooterBound += args => MvxFooterViewHolderBound?.Invoke(args);
+            adapter.HeaderBound += args => _mvxHeaderViewHolderBound?.Invoke(args);
+            adapter.FooterBound += args => _mvxFooterViewHolderBound?.Invoke(args);
             Adapter = adapter;
         }
 
-        public event Action<MvxViewHolderBoundEventArgs> MvxHeaderViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> _mvxHeaderViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> _mvxFooterViewHolderBound;
 
-        public event Action<MvxViewHolderBoundEventArgs> MvxFooterViewHolderBound;
+        // As for the rows: a late subscriber sees the header and footer bound at the next layout.
+        public event Action<MvxViewHolderBoundEventArgs> MvxHeaderViewHolderBound
+        {
+            add
+            {
+                _mvxHeaderViewHolderBound += value;
+                Adapter?.NotifyDataSetChanged();
+            }
+            remove => _mvxHeaderViewHolderBound -= value;
+        }
+
+        public event Action<MvxViewHolderBoundEventArgs> MvxFooterViewHolderBound
+        {
+            add
+            {
+                _mvxFooterViewHolderBound += value;
+                Adapter?.NotifyDataSetChanged();
+            }
+            remove => _mvxFooterViewHolderBound -= value;
+        }
 
         public IMvxRecyclerAdapter AdvancedRecyclerViewAdapter => Adapter;
     }

@@ -42,7 +42,19 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         private IEnumerable _itemsSource;
         private IMvxTemplateSelector _itemTemplateSelector;
 
-        public event Action<MvxViewHolderBoundEventArgs> MvxViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> _mvxViewHolderBound;
+
+        // Android binds the rows at its next layout, after the code that subscribes: a late
+        // subscriber sees every row bound.
+        public event Action<MvxViewHolderBoundEventArgs> MvxViewHolderBound
+        {
+            add
+            {
+                _mvxViewHolderBound += value;
+                NotifyDataSetChanged();
+            }
+            remove => _mvxViewHolderBound -= value;
+        }
 
         public ICommand ItemClick { get; set; }
 
@@ -141,7 +153,7 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
             (holder as IMvxRecyclerViewHolder)?.BindingContext.ClearAllBindings();
         }
 
-        protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) => MvxViewHolderBound?.Invoke(obj);
+        protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) => _mvxViewHolderBound?.Invoke(obj);
 
         protected virtual void OnItemsSourceChanged()
         {
