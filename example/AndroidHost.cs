@@ -48,6 +48,7 @@ namespace WELVIZO.Example
                 ContextImpl.Default.DataDirectory = dataDirectory;
             }
 
+            Application.SynchronizationContext = MainThread;
             EnterMainThread();
 
             var host = new AndroidHost();

@@ -26,6 +26,9 @@ namespace Android.App
         // The application context of the running app (the current Application).
         public static Context Context => (Context)current ?? ContextImpl.Default;
 
+        // The main thread's context (set by the host that plays Android's main thread).
+        public static System.Threading.SynchronizationContext SynchronizationContext { get; set; }
+
         public override Context ApplicationContext => this;
 
         public virtual void OnCreate()

@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross's Android layer (MvvmCross.Platforms.Android.Views): only the members WELVIZO calls.
 using System;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.Views;
 using MvvmCross.Platforms.Android.Presenters;
@@ -10,7 +11,8 @@ using MvvmCross.Views;
 
 namespace MvvmCross.Platforms.Android.Views
 {
-    // There is no separate UI thread here: actions run inline, requests go straight to the presenter.
+    // There is no separate UI thread here: actions run inline, with the main thread's context,
+    // requests go straight to the presenter.
     public class MvxAndroidViewDispatcher : IMvxViewDispatcher
     {
         private readonly IMvxAndroidViewPresenter _presenter;
@@ -22,22 +24,31 @@ namespace MvvmCross.Platforms.Android.Views
 
         public bool RequestMainThreadAction(Action action, bool maskExceptions = true)
         {
-            if (!maskExceptions)
-            {
-                action();
-                return true;
-            }
-
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(global::Android.App.Application.SynchronizationContext ?? previous);
             try
             {
-                action();
-            }
-            catch (Exception exception)
-            {
-                Trace.TraceError("Main thread action failed: " + exception);
-            }
+                if (!maskExceptions)
+                {
+                    action();
+                    return true;
+                }
 
-            return true;
+                try
+                {
+                    action();
+                }
+                catch (Exception exception)
+                {
+                    Trace.TraceError("Main thread action failed: " + exception);
+                }
+
+                return true;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
 
         public Task<bool> ShowViewModel(MvxViewModelRequest request) => _presenter.Show(request);
