@@ -10,13 +10,13 @@ namespace WELVIZO.Model
         public SelectedTranslationCountries(CountryCode selectedFrom,
                                             CountryCode selectedTo)
         {
-            MyLanguage = selectedFrom;
-            CustomerLanguage = selectedTo;
+            CustomerLanguage = selectedFrom;
+            MyLanguage = selectedTo;
         }
 
         /// <summary>
-        /// Set only through the constructor: selectedFrom becomes MyLanguage, selectedTo becomes
-        /// CustomerLanguage.
+        /// Set only through the constructor: selectedFrom (the customer's language) becomes
+        /// CustomerLanguage, selectedTo becomes MyLanguage.
         /// </summary>
         public CountryCode MyLanguage { get; }
 
