@@ -36,6 +36,23 @@ namespace WELVIZO.Example
 
         public bool IsInBackground { get; private set; }
 
+        static AndroidHost()
+        {
+            Plugin.FilePicker.FilePickerImplementation.Showing += ShowPicker;
+            MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.Showing += ShowPicker;
+        }
+
+        /// <summary>
+        /// A file or photo picker is another app's screen: the app's screen leaves the front while
+        /// the user picks, and comes back.
+        /// </summary>
+        private static void ShowPicker()
+        {
+            var host = AndroidSystem.Current as AndroidHost;
+            host?.MoveToBackground();
+            host?.MoveToForeground();
+        }
+
         /// <summary>
         /// Starts the app as a new process would; the app's private storage lies in dataDirectory
         /// (the stand-in's default folder when none is given), so a second start sees what the first stored.

@@ -20,6 +20,7 @@ check <view>               toggle a check box or switch
 menu <item id|title>       pick an item of the toolbar, navigation, options or popup menu showing
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
+file <path> | photo <path> the file or photo the user picks when the app next asks for one
 back | home | return       the back key, leave the app, come back to it
 wait <ms>                  let the app work for a while
 quit";
@@ -105,6 +106,12 @@ quit";
                     break;
                 case "undo":
                     (Snackbar.Shown.LastOrDefault() ?? throw new ArgumentException("No snackbar")).PerformAction();
+                    break;
+                case "file":
+                    Plugin.FilePicker.FilePickerImplementation.NextPicks.Enqueue(new Plugin.FilePicker.Abstractions.FileData(System.IO.Path.GetFileName(argument), System.IO.File.ReadAllBytes(argument)));
+                    break;
+                case "photo":
+                    MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(argument)));
                     break;
                 case "back":
                     host.Back();

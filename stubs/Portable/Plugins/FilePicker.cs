@@ -72,8 +72,13 @@ namespace Plugin.FilePicker
     {
         public static ConcurrentQueue<FileData> NextPicks { get; } = new ConcurrentQueue<FileData>();
 
+        // Stand-in only: the picker's screen comes in front of the app and goes again (the host
+        // moves the app's screen through that).
+        public static event Action Showing;
+
         public Task<FileData> PickFile(string[] allowedTypes = null)
         {
+            Showing?.Invoke();
             return Task.FromResult(NextPicks.TryDequeue(out var file) ? file : null);
         }
     }

@@ -12,12 +12,20 @@ namespace MvvmCross.Platforms.Android.Views
     {
         public static ConcurrentQueue<Stream> NextPictures { get; } = new ConcurrentQueue<Stream>();
 
+        // The gallery or camera comes in front of the app and goes again (the host moves the
+        // app's screen through that).
+        public static event System.Action Showing;
+
         public Task<Stream> ChoosePictureFromLibraryAsync(int maxPixelDimension, int percentQuality) => Task.FromResult(Next());
 
         public Task<Stream> ChoosePictureFromLibrary(int maxPixelDimension, int percentQuality) => Task.FromResult(Next());
 
         public Task<Stream> TakePictureAsync(int maxPixelDimension, int percentQuality) => Task.FromResult(Next());
 
-        private static Stream Next() => NextPictures.TryDequeue(out var picture) ? picture : null;
+        private static Stream Next()
+        {
+            Showing?.Invoke();
+            return NextPictures.TryDequeue(out var picture) ? picture : null;
+        }
     }
 }
