@@ -36,6 +36,23 @@ namespace WELVIZO.Example
 
         public bool IsInBackground { get; private set; }
 
+        static AndroidHost()
+        {
+            Plugin.FilePicker.FilePickerImplementation.Showing += ShowPicker;
+            MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.Showing += ShowPicker;
+        }
+
+        /// <summary>
+        /// A file or photo picker is another app's screen: the app's screen leaves the front while
+        /// the user picks, and comes back.
+        /// </summary>
+        private static void ShowPicker()
+        {
+            var host = AndroidSystem.Current as AndroidHost;
+            host?.MoveToBackground();
+            host?.MoveToForeground();
+        }
+
         /// <summary>
         /// Starts the app as a new process would; the app's private storage lies in dataDirectory
         /// (the stand-in's default folder when none is given), so a second start sees what the first stored.
@@ -48,10 +65,8 @@ namespace WELVIZO.Example
                 ContextImpl.Default.DataDirectory = dataDirectory;
             }
 
-            if (SynchronizationContext.Current == null)
-            {
-                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
-            }
+            Application.SynchronizationContext = MainThread;
+            EnterMainThread();
 
             var host = new AndroidHost();
             AndroidSystem.Current = host;
@@ -64,8 +79,24 @@ namespace WELVIZO.Example
             return host;
         }
 
+        /// <summary>
+        /// Intents that no activity of the app handles (a web page, a phone call): other apps
+        /// take them over.
+        /// </summary>
+        public List<Intent> OpenedOutside { get; } = new List<Intent>();
+
         public void StartActivity(Context from, Intent intent)
         {
+            if (intent.Component == null)
+            {
+                lock (_lock)
+                {
+                    OpenedOutside.Add(intent);
+                }
+
+                return;
+            }
+
             var type = intent.Component.Type;
             var attribute = type.GetCustomAttribute<ActivityAttribute>();
             Activity previous;
@@ -155,6 +186,7 @@ namespace WELVIZO.Example
         /// </summary>
         public void Back()
         {
+            EnterMainThread();
             _instrumentation.CallActivityOnBackPressed(Top);
         }
 
@@ -163,6 +195,7 @@ namespace WELVIZO.Example
         /// </summary>
         public void MoveToBackground()
         {
+            EnterMainThread();
             IsInBackground = true;
             _instrumentation.CallActivityOnPause(Top);
             _instrumentation.CallActivityOnStop(Top);
@@ -173,11 +206,20 @@ namespace WELVIZO.Example
         /// </summary>
         public void MoveToForeground()
         {
+            EnterMainThread();
             IsInBackground = false;
             _instrumentation.CallActivityOnRestart(Top);
             _instrumentation.CallActivityOnStart(Top);
             _instrumentation.CallActivityOnResume(Top);
         }
+
+        /// <summary>
+        /// The user's touches and keys, and Android's calls into the app, come on its main thread:
+        /// the calling thread gets that thread's context.
+        /// </summary>
+        public static void EnterMainThread() => SynchronizationContext.SetSynchronizationContext(MainThread);
+
+        private static readonly SynchronizationContext MainThread = new MainThreadContext();
 
         /// <summary>
         /// The main thread's context as the app sees it on Android: work posted to it (the rest

@@ -20,12 +20,14 @@ check <view>               toggle a check box or switch
 menu <item id|title>       pick an item of the toolbar, navigation, options or popup menu showing
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
+file <path> | photo <path> the file or photo the user picks when the app next asks for one
 back | home | return       the back key, leave the app, come back to it
 wait <ms>                  let the app work for a while
 quit";
 
         private static readonly int SettleMilliseconds = 700;
         private static int _snackbarsSeen;
+        private static int _openedOutsideSeen;
 
         public static int Main(string[] args)
         {
@@ -105,6 +107,12 @@ quit";
                 case "undo":
                     (Snackbar.Shown.LastOrDefault() ?? throw new ArgumentException("No snackbar")).PerformAction();
                     break;
+                case "file":
+                    Plugin.FilePicker.FilePickerImplementation.NextPicks.Enqueue(new Plugin.FilePicker.Abstractions.FileData(System.IO.Path.GetFileName(argument), System.IO.File.ReadAllBytes(argument)));
+                    break;
+                case "photo":
+                    MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(argument)));
+                    break;
                 case "back":
                     host.Back();
                     break;
@@ -135,6 +143,12 @@ quit";
             }
 
             _snackbarsSeen = snackbars.Count;
+            foreach (var intent in host.OpenedOutside.Skip(_openedOutsideSeen).ToList())
+            {
+                Console.WriteLine($"  [opened outside the app] {intent.Action} {intent.Data}");
+            }
+
+            _openedOutsideSeen = host.OpenedOutside.Count;
         }
     }
 }
