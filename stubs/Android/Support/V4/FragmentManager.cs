@@ -412,21 +412,6 @@ namespace Android.Support.V4.App
                     view.Visibility = ViewStates.Gone;
                 }
                 f.OnViewCreated(view, null);
-                // Android binds a list's rows in the layout pass after the view is created, so
-                // handlers set in OnViewCreated see every row.
-                LayOut(view);
-            }
-        }
-
-        private static void LayOut(View view)
-        {
-            if (view is Android.Support.V7.Widget.RecyclerView list)
-            {
-                list.Rebuild();
-            }
-            foreach (var child in (view as ViewGroup)?.Children.ToList() ?? new List<View>())
-            {
-                LayOut(child);
             }
         }
 
