@@ -20,6 +20,20 @@ namespace WELVIZO.Model.ServiceObjects.DepartamentRelated
         [JsonProperty("email")]
         public string Email { get; set; }
 
+        /// <summary>
+        /// Each agent carries its own copy of its department; copies with one id are one
+        /// department (agents are grouped by it).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is Department department && department.Id == Id;
+        }
+
+        public override int GetHashCode()
+        {
+            return Id?.GetHashCode() ?? 0;
+        }
+
         [JsonIgnore]
         public bool IsSelected
         {
@@ -40,30 +54,16 @@ namespace WELVIZO.Model.ServiceObjects.DepartamentRelated
             OnPropertyChanged(nameof(Description));
         }
 
-        /// <summary>
-        /// Each agent carries its own copy of its department; copies with one id are one
-        /// department (agents are grouped by it), shown by its name.
-        /// </summary>
-        public override bool Equals(object obj)
-        {
-            return obj is Department department && department.Id == Id;
-        }
-
-        public override int GetHashCode()
-        {
-            return Id?.GetHashCode() ?? 0;
-        }
-
-        public override string ToString()
-        {
-            return Name;
-        }
-
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public override string ToString()
+        {
+            return Name ?? string.Empty;
         }
     }
 }
