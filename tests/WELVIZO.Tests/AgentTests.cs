@@ -4,13 +4,9 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Views;
 using Android.Widget;
-using MvvmCross;
-using MvvmCross.Navigation;
 using Newtonsoft.Json.Linq;
 using WELVIZO.Example;
-using WELVIZO.Model.Utilities;
 using WELVIZO.StubServer.Data;
-using WELVIZO.ViewModels.Operators;
 using Xunit;
 
 namespace WELVIZO.Tests
@@ -187,15 +183,19 @@ namespace WELVIZO.Tests
         }
 
         [Fact]
-        public async Task APickerForOnlineOperatorsListsOnlyThoseOnline()
+        public async Task TransferringAChatPicksAmongTheOnlineOperatorsOnly()
         {
             await using var app = await AppSession.Start();
             await app.SignIn();
+            await app.WaitFor(() => Shows(app, "Maria Garcia"));
+            app.Tap("Maria Garcia");
+            await app.WaitFor(() => Shows(app, "ChatAcceptChat"));
+            app.Tap("ChatAcceptChat");
+            await app.WaitFor(() => Shows(app, "Chat accepted."));
             app.Server.Store.FindOperator("1").Agent.IsOnline = false;
-            AndroidHost.EnterMainThread();
-            await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PickOperatorViewModel, WrappedValueType<bool>>(new WrappedValueType<bool>(true));
-            await app.WaitFor(() => Shows(app, "textViewDepartmentName"));
 
+            app.Tap("ChatAcceptChat");
+            await app.WaitFor(() => Shows(app, "textViewDepartmentName"));
             app.Tap("textViewDepartmentName#2");
 
             await app.WaitFor(() => Shows(app, "Sam Support"));
