@@ -36,11 +36,23 @@ namespace WELVIZO.Example
         {
             return Dialog.Showing.Reverse().Select(x => (x as AlertDialog)?.View ?? x.Window.DecorView)
                 .Where(x => x != null)
-                .Concat(new[] { host.Top?.Window.DecorView }.Where(x => x != null));
+                .Concat(new[] { host.Top?.Window.DecorView }.Where(x => x != null))
+                .Concat(host.Top == null ? Enumerable.Empty<View>() : ActionViews(host));
+        }
+
+        /// <summary>
+        /// The action views (a search field, say) that the menus showing put on the toolbar.
+        /// </summary>
+        private static IEnumerable<View> ActionViews(AndroidHost host)
+        {
+            return Menus(host).SelectMany(menu => Enumerable.Range(0, menu.Size()).Select(menu.GetItem))
+                .Where(x => x.IsVisible && x.ActionView != null)
+                .Select(x => x.ActionView);
         }
 
         public static View Find(AndroidHost host, string name)
         {
+            AndroidHost.EnterMainThread();
             var index = 1;
             var hash = name.LastIndexOf('#');
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n))
@@ -106,6 +118,7 @@ namespace WELVIZO.Example
 
         public static void PickMenuItem(AndroidHost host, string name)
         {
+            AndroidHost.EnterMainThread();
             foreach (var menu in Menus(host))
             {
                 var item = Enumerable.Range(0, menu.Size()).Select(menu.GetItem)
@@ -122,6 +135,7 @@ namespace WELVIZO.Example
 
         public static void PressDialog(string which)
         {
+            AndroidHost.EnterMainThread();
             var dialog = Dialog.Showing.LastOrDefault() as AlertDialog ?? throw new ArgumentException("No dialog");
             if (Enum.TryParse<DialogButtonType>(which, true, out var button) && !int.TryParse(which, out _))
             {
@@ -153,6 +167,11 @@ namespace WELVIZO.Example
                     {
                         text.AppendLine("  menu: " + string.Join(" | ", items.Select(x => $"{IdName(x.ItemId)} \"{x.TitleFormatted}\"")));
                     }
+                }
+
+                foreach (var actionView in ActionViews(host))
+                {
+                    Dump(text, actionView, 2);
                 }
             }
 
