@@ -36,7 +36,17 @@ namespace WELVIZO.Example
         {
             return Dialog.Showing.Reverse().Select(x => (x as AlertDialog)?.View ?? x.Window.DecorView)
                 .Where(x => x != null)
-                .Concat(new[] { host.Top?.Window.DecorView }.Where(x => x != null));
+                .Concat(new[] { host.Top?.Window.DecorView }.Where(x => x != null))
+                .Concat(ActionViews(host));
+        }
+
+        // The action views expanded in the toolbar (a search field, say).
+        private static IEnumerable<View> ActionViews(AndroidHost host)
+        {
+            var menu = host.Top?.OptionsMenu;
+            return menu == null
+                ? Enumerable.Empty<View>()
+                : Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Where(x => x.IsVisible && x.IsActionViewExpanded).Select(x => x.ActionView).ToList();
         }
 
         public static View Find(AndroidHost host, string name)
@@ -146,6 +156,11 @@ namespace WELVIZO.Example
             if (top != null)
             {
                 Dump(text, top.Window.DecorView, 1);
+                foreach (var view in ActionViews(host))
+                {
+                    Dump(text, view, 1);
+                }
+
                 foreach (var menu in Menus(host))
                 {
                     var items = Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Where(x => x.IsVisible).ToList();

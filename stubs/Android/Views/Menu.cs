@@ -116,6 +116,13 @@ namespace Android.Views
         bool CollapseActionView();
     }
 
+    public interface ICollapsibleActionView
+    {
+        void OnActionViewExpanded();
+
+        void OnActionViewCollapsed();
+    }
+
     public interface IMenuItemOnMenuItemClickListener : Android.Runtime.IJavaObject
     {
         bool OnMenuItemClick(IMenuItem item);
@@ -193,7 +200,17 @@ namespace Android.Views
 
         public bool PerformIdentifierAction(int id, int flags)
         {
-            return FindItem(id) is MenuItemImpl item && item.Invoke();
+            if (!(FindItem(id) is MenuItemImpl item))
+            {
+                return false;
+            }
+            var invoked = item.Invoke();
+            // As Android's MenuBuilder: tapping an item whose action view collapses expands that view.
+            if (item.ShowAsActionFlags.HasFlag(ShowAsAction.CollapseActionView))
+            {
+                invoked |= item.ExpandActionView();
+            }
+            return invoked;
         }
 
         public void Close()
@@ -343,6 +360,7 @@ namespace Android.Views
                 return false;
             }
             IsActionViewExpanded = true;
+            (ActionView as ICollapsibleActionView)?.OnActionViewExpanded();
             return true;
         }
 
@@ -353,6 +371,7 @@ namespace Android.Views
                 return false;
             }
             IsActionViewExpanded = false;
+            (ActionView as ICollapsibleActionView)?.OnActionViewCollapsed();
             return true;
         }
 

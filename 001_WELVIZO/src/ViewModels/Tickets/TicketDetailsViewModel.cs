@@ -49,7 +49,8 @@ namespace WELVIZO.ViewModels.Tickets
                     // already be built, so a note result that comes in before load finishes throws
                     // instead of being ignored.
                     ExpandableItem<Comment> comments = ExpandableItems!.First(x => x is ExpandableItem<Comment>) as ExpandableItem<Comment>;
-                    if (comments != null)
+                    // A failed note comes with no text and adds nothing.
+                    if (comments != null && msg.IsSuccess)
                     {
                         // The comment is built on the device with a random id and the current UTC
                         // time, so the list shows the note at once without fetching the ticket

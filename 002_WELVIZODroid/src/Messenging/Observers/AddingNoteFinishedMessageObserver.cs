@@ -35,12 +35,12 @@ namespace WELVIZO.Droid.Messenging.Observers
                 }
                 else
                 {
-                    // The dialog layout must contain all four ids, or the calls below throw
-                    // NullReferenceException.
-                    var saveButton = dialog.FindViewById<Button>(Resource.Id.buttonSaveNote);
-                    var cancelButton = dialog.FindViewById<Button>(Resource.Id.buttonCancelNote);
-                    var editNoteLayout = dialog.FindViewById<EditText>(Resource.Id.editNoteText);
-                    var progressLayout = dialog.FindViewById<ProgressBar>(Resource.Id.noteProgress);
+                    // The ticket note dialog (AlertDialog_AddNote) and the call-log one
+                    // (note_dialog) name their buttons and progress differently.
+                    var saveButton = dialog.FindViewById<Button>(Resource.Id.positiveButton) ?? dialog.FindViewById<Button>(Resource.Id.okButton);
+                    var cancelButton = dialog.FindViewById<Button>(Resource.Id.negativeButton) ?? dialog.FindViewById<Button>(Resource.Id.cancelButton);
+                    var editNoteLayout = dialog.FindViewById<EditText>(Resource.Id.noteField);
+                    var progressLayout = dialog.FindViewById<ProgressBar>(Resource.Id.progressBar) ?? dialog.FindViewById<ProgressBar>(Resource.Id.progress);
                     saveButton.Animate().Alpha(1).SetInterpolator(new FastOutLinearInInterpolator());
                     progressLayout.Animate().Alpha(0).SetInterpolator(new FastOutLinearInInterpolator());
                     editNoteLayout.Enabled = true;

@@ -66,9 +66,8 @@ namespace WELVIZO.Droid.Messenging.Observers
             public override void OnDismissed(Java.Lang.Object transientBottomBar, int e)
             {
                 base.OnDismissed(transientBottomBar, e);
-                // The after-hidden action runs on every dismissal, including an undo click, except
-                // when a newer snackbar replaces this one.
-                if (e != BaseTransientBottomBar.BaseCallback.DismissEventConsecutive)
+                // The after-hidden action runs on every dismissal but the undo click.
+                if (e != BaseTransientBottomBar.BaseCallback.DismissEventAction)
                 {
                    _snackbarDismissedNotByAction();
                 }

@@ -46,14 +46,35 @@ namespace MvvmCross.AdvancedRecyclerView
             adapter.ItemTemplateSelector = MvxRecyclerViewAttributes.BuildTemplateSelector(attrs);
             adapter.HeaderLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxHeaderLayoutId", 0) ?? 0;
             adapter.FooterLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxFooterLayoutId", 0) ?? 0;
-            adapter.HeaderBound += args => MvxHeaderViewHolderBound?.Invoke(args);
-            adapter.FooterBound += args => MvxFooterViewHolderBound?.Invoke(args);
+            adapter.HeaderBound += args => headerBound?.Invoke(args);
+            adapter.FooterBound += args => footerBound?.Invoke(args);
             Adapter = adapter;
         }
 
-        public event Action<MvxViewHolderBoundEventArgs> MvxHeaderViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> headerBound;
+        private Action<MvxViewHolderBoundEventArgs> footerBound;
 
-        public event Action<MvxViewHolderBoundEventArgs> MvxFooterViewHolderBound;
+        // Android binds rows at the next layout pass, after the code that changed the data has added
+        // its handlers; here rows are bound at once, so adding a handler binds them again.
+        public event Action<MvxViewHolderBoundEventArgs> MvxHeaderViewHolderBound
+        {
+            add
+            {
+                headerBound += value;
+                GetAdapter().NotifyItemRangeChanged(0, GetAdapter().ItemCount);
+            }
+            remove => headerBound -= value;
+        }
+
+        public event Action<MvxViewHolderBoundEventArgs> MvxFooterViewHolderBound
+        {
+            add
+            {
+                footerBound += value;
+                GetAdapter().NotifyItemRangeChanged(0, GetAdapter().ItemCount);
+            }
+            remove => footerBound -= value;
+        }
 
         public IMvxRecyclerAdapter AdvancedRecyclerViewAdapter => Adapter;
     }

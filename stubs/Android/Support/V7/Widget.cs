@@ -102,7 +102,7 @@ namespace Android.Support.V7.Widget
     }
 
     // A search field: the query lives in the search_src_text EditText; close and search icons are child views.
-    public partial class SearchView : LinearLayout
+    public partial class SearchView : LinearLayout, ICollapsibleActionView
     {
         private readonly EditText queryText;
         private readonly ImageView closeButton;

@@ -42,7 +42,19 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         private IEnumerable _itemsSource;
         private IMvxTemplateSelector _itemTemplateSelector;
 
-        public event Action<MvxViewHolderBoundEventArgs> MvxViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> mvxViewHolderBound;
+
+        // Android binds rows at the next layout pass, after the code that changed the data has added
+        // its handlers; here rows are bound at once, so adding a handler binds them again.
+        public event Action<MvxViewHolderBoundEventArgs> MvxViewHolderBound
+        {
+            add
+            {
+                mvxViewHolderBound += value;
+                NotifyItemRangeChanged(0, ItemCount);
+            }
+            remove => mvxViewHolderBound -= value;
+        }
 
         public ICommand ItemClick { get; set; }
 
@@ -141,7 +153,7 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
             (holder as IMvxRecyclerViewHolder)?.BindingContext.ClearAllBindings();
         }
 
-        protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) => MvxViewHolderBound?.Invoke(obj);
+        protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) => mvxViewHolderBound?.Invoke(obj);
 
         protected virtual void OnItemsSourceChanged()
         {

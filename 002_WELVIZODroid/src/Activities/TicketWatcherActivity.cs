@@ -1,0 +1,17 @@
+using Android.App;
+using Android.Content.PM;
+using Android.Views;
+using WELVIZO.Droid.Activities.Base;
+using WELVIZO.ViewModels.Tickets;
+
+namespace WELVIZO.Droid.Activities
+{
+    /// <summary>
+    /// The ticket's watcher screen; its view model offers nothing to bind yet.
+    /// </summary>
+    [Activity(Theme = "@style/mainActivityTheme", WindowSoftInputMode = SoftInput.AdjustResize, ScreenOrientation = ScreenOrientation.Portrait)]
+    public class TicketWatcherActivity : BaseApplicationMvxActivity<TicketWatcherViewModel, string>
+    {
+        public override int LayoutId => Resource.Layout.activity_ticket_watcher;
+    }
+}

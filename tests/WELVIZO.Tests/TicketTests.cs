@@ -1,0 +1,184 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Support.Design.Chip;
+using Android.Support.Design.Widget;
+using Android.Widget;
+using WELVIZO.Example;
+using Xunit;
+
+namespace WELVIZO.Tests
+{
+    public class TicketTests
+    {
+        private static async Task<AppSession> StartOnTickets()
+        {
+            var app = await AppSession.Start();
+            await app.SignIn();
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets"));
+            Screen.PickMenuItem(app.Host, "navigation_item_tickets");
+            await app.WaitFor(() => Shows(app, "Cannot log in to my account"));
+            return app;
+        }
+
+        private static async Task<AppSession> StartOnTicket(string subject)
+        {
+            var app = await StartOnTickets();
+            app.Tap(subject);
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "Recent Action Date"));
+            return app;
+        }
+
+        private static bool Shows(AppSession app, string text) => Screen.Describe(app.Host).Contains(text);
+
+        private static bool Toasted(string text) => Snackbar.Shown.Any(x => x.Text != null && x.Text.Contains(text));
+
+        private static Model.ServiceObjects.Tickets.TicketDetails Ticket(AppSession app, long id)
+        {
+            lock (app.Server.Store.Sync)
+            {
+                return app.Server.Store.Tickets.FirstOrDefault(x => x.Id == id);
+            }
+        }
+
+        [Fact]
+        public async Task SearchOfThreeCharactersFindsOneTicketAndTwoCharactersKeepTheList()
+        {
+            await using var app = await StartOnTickets();
+            await app.WaitFor(() => Shows(app, "m_search"));
+            Screen.PickMenuItem(app.Host, "m_search");
+            app.Type("search_src_text", "Inv");
+            await app.WaitFor(() => Shows(app, "Invoice shows wrong amount") && !Shows(app, "Cannot log in to my account"));
+
+            app.Type("search_src_text", "In");
+            await app.WaitFor(() => Shows(app, "Cannot log in to my account") && Shows(app, "Feature request: dark mode"));
+        }
+
+        [Fact]
+        public async Task DetailsShowTheTicketWithItsTagsAndComments()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            await app.WaitFor(() => Shows(app, "Pricing") && Shows(app, "Checking with accounting.") && Shows(app, "Working - Olivia Operator"));
+        }
+
+        [Fact]
+        public async Task AcceptAssignsTheTicketToTheOperator()
+        {
+            await using var app = await StartOnTicket("Cannot log in to my account");
+            app.Tap("Accept");
+            await app.WaitFor(() => Ticket(app, 1).AssignedToId == 1 && !Shows(app, "Accept"));
+        }
+
+        [Fact]
+        public async Task AssignThroughThePickerSetsTheChosenOperator()
+        {
+            await using var app = await StartOnTicket("Cannot log in to my account");
+            app.Tap("Assign");
+            await app.WaitFor(() => Shows(app, "Support"));
+            app.Tap("Support");
+            await app.WaitFor(() => Shows(app, "Sam Support"));
+            app.Tap("Sam Support");
+            await app.WaitFor(() => Ticket(app, 1).AssignedToId == 2);
+        }
+
+        [Fact]
+        public async Task ResolveWithANoteClosesTheTicketAndTheDetails()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            app.Tap("resolveTicketButton");
+            await app.WaitFor(() => Shows(app, "noteField"));
+            app.Type("noteField", "Refund sent.");
+            app.Tap("positiveButton");
+            await app.WaitFor(() => Ticket(app, 2).TicketStatus == Model.ServiceObjects.Tickets.TicketStatus.Closed);
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "MainActivity");
+            Assert.Equal("Refund sent.", Ticket(app, 2).Comments.Last().Text);
+        }
+
+        [Fact]
+        public async Task DeleteAsksFirstThenRemovesTheTicketFromServerAndList()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            Screen.PickMenuItem(app.Host, "deleteActionItem");
+            await app.WaitFor(() => Android.App.Dialog.Showing.Any());
+            Screen.PressDialog("negative");
+            await Task.Delay(300);
+            Assert.NotNull(Ticket(app, 2));
+
+            Screen.PickMenuItem(app.Host, "deleteActionItem");
+            await app.WaitFor(() => Android.App.Dialog.Showing.Any());
+            Screen.PressDialog("positive");
+            await app.WaitFor(() => Ticket(app, 2) == null && app.Host.Top?.GetType().Name == "MainActivity");
+            await app.WaitFor(() => !Shows(app, "Invoice shows wrong amount"));
+        }
+
+        [Fact]
+        public async Task AddNoteAddsACommentAndAnEmptyNoteCannotBeSent()
+        {
+            await using var app = await StartOnTicket("Cannot log in to my account");
+            app.Tap("Add note");
+            await app.WaitFor(() => Shows(app, "noteField"));
+            app.Type("noteField", "   ");
+            Assert.False(app.Find("positiveButton").Enabled);
+            app.Type("noteField", "Called the customer.");
+            app.Tap("positiveButton");
+            await app.WaitFor(() => Ticket(app, 1).Comments.Any(x => x.Text == "Called the customer.") && Shows(app, "Called the customer."));
+        }
+
+        [Fact]
+        public async Task TagsAreAddedRemovedResetAndSaved()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            app.Tap("addTagChip");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketTagsActivity" && Shows(app, "VIP"));
+            app.Tap("VIP");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "VIP"));
+
+            Screen.PickMenuItem(app.Host, "resetChangesActionItem");
+            await app.WaitFor(() => !Shows(app, "VIP"));
+
+            ((Chip)app.Find("Pricing")).PerformCloseIconClick();
+            await app.WaitFor(() => !Shows(app, "Pricing"));
+            app.Tap("addTagChip");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketTagsActivity" && Shows(app, "VIP"));
+            app.Tap("VIP");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "VIP"));
+            app.Tap("saveChangesButton");
+            await app.WaitFor(() => Ticket(app, 2).Tags.SequenceEqual(new[] { "11" }));
+        }
+
+        [Fact]
+        public async Task AddToKnowledgeBaseMakesAnArticle()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            app.Tap("Add to knowledge base");
+            await app.WaitFor(() => Ticket(app, 2).IsAddedToKnowledge);
+            lock (app.Server.Store.Sync)
+            {
+                Assert.Contains(app.Server.Store.Articles, x => x.Title == "Invoice shows wrong amount");
+            }
+        }
+
+        [Fact]
+        public async Task WatchersOpenTheWatcherScreen()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            app.Tap("Watch ticket");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketWatcherActivity");
+        }
+    }
+}
+namespace WELVIZO.Tests
+{
+    public class ScratchTests
+    {
+        [Fact]
+        public async Task Debug()
+        {
+            await using var app = await AppSession.Start();
+            await app.SignIn();
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets"));
+            Screen.PickMenuItem(app.Host, "navigation_item_tickets");
+            await Task.Delay(3000);
+            System.Console.WriteLine("DBG " + Screen.Describe(app.Host));
+        }
+    }
+}
