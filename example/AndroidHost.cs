@@ -50,7 +50,7 @@ namespace WELVIZO.Example
 
             if (SynchronizationContext.Current == null)
             {
-                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
             }
 
             var host = new AndroidHost();
@@ -195,6 +195,34 @@ namespace WELVIZO.Example
             lock (_lock)
             {
                 _task.Remove(activity);
+            }
+        }
+
+        /// <summary>
+        /// What Android's main thread has, a context to come back to: the work the app posts to it
+        /// (continuations, Rx ObserveOn) runs on a pool thread that has this context as its own, so the
+        /// app finds one wherever it goes on.
+        /// </summary>
+        public sealed class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => base.Post(x => Run(d, x), state);
+
+            public override void Send(SendOrPostCallback d, object state) => Run(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
+
+            private void Run(SendOrPostCallback d, object state)
+            {
+                var previous = Current;
+                SetSynchronizationContext(this);
+                try
+                {
+                    d(state);
+                }
+                finally
+                {
+                    SetSynchronizationContext(previous);
+                }
             }
         }
     }

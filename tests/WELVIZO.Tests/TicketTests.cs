@@ -10,13 +10,23 @@ namespace WELVIZO.Tests
 {
     public class TicketTests
     {
+        /// <summary>
+        /// The test's thread plays the app's main thread, whose context the app's searches come back to.
+        /// </summary>
+        internal static Task<AppSession> StartApp()
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            return AppSession.Start();
+        }
+
         private static async Task<AppSession> StartOnTickets()
         {
-            var app = await AppSession.Start();
+            var app = await StartApp();
             await app.SignIn();
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets"));
+            // The first screen (visitors) is up with its menu before the user goes on.
+            await app.WaitFor(() => Shows(app, "navigation_item_tickets") && Shows(app, "m_filter"));
             Screen.PickMenuItem(app.Host, "navigation_item_tickets");
-            await app.WaitFor(() => Shows(app, "Cannot log in to my account"));
+            await app.WaitFor(() => Shows(app, "Cannot log in to my account") && Shows(app, "m_search"));
             return app;
         }
 
@@ -41,16 +51,17 @@ namespace WELVIZO.Tests
         }
 
         [Fact]
-        public async Task SearchOfThreeCharactersFindsOneTicketAndTwoCharactersKeepTheList()
+        public async Task SearchStartsAtThreeCharacters()
         {
             await using var app = await StartOnTickets();
-            await app.WaitFor(() => Shows(app, "m_search"));
             Screen.PickMenuItem(app.Host, "m_search");
-            app.Type("search_src_text", "Inv");
-            await app.WaitFor(() => Shows(app, "Invoice shows wrong amount") && !Shows(app, "Cannot log in to my account"));
-
+            app.Type("search_src_text", "Fea");
+            // Two characters at once after it: no search of their own, "Fea" is searched.
             app.Type("search_src_text", "In");
-            await app.WaitFor(() => Shows(app, "Cannot log in to my account") && Shows(app, "Feature request: dark mode"));
+            await app.WaitFor(() => Shows(app, "Feature request: dark mode") && !Shows(app, "Invoice shows wrong amount") && !Shows(app, "Cannot log in"));
+
+            app.Type("search_src_text", "Invoice");
+            await app.WaitFor(() => Shows(app, "Invoice shows wrong amount") && !Shows(app, "Feature request") && !Shows(app, "Cannot log in"));
         }
 
         [Fact]
@@ -173,12 +184,22 @@ namespace WELVIZO.Tests
         [Fact]
         public async Task Debug()
         {
-            await using var app = await AppSession.Start();
+            await using var app = await TicketTests.StartApp();
             await app.SignIn();
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets"));
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets") && Screen.Describe(app.Host).Contains("m_filter"));
             Screen.PickMenuItem(app.Host, "navigation_item_tickets");
-            await Task.Delay(3000);
-            System.Console.WriteLine("DBG " + Screen.Describe(app.Host));
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("m_search") && Screen.Describe(app.Host).Contains("Cannot log in"));
+            app.Tap("Cannot log in to my account");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Screen.Describe(app.Host).Contains("Recent Action Date"));
+            app.Tap("Add note");
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("noteField"));
+            app.Type("noteField", "Called the customer.");
+            app.Tap("positiveButton");
+            await Task.Delay(2000);
+            var vm = ((WELVIZO.Droid.Activities.TicketDetailsActivity)app.Host.Top).ViewModel;
+            lock (app.Server.Store.Sync) System.Console.WriteLine("DBG store=" + string.Join("|", app.Server.Store.Tickets.First(x => x.Id == 1).Comments.Select(x => x.Text)));
+            System.Console.WriteLine("DBG vm=" + string.Join("|", vm.ExpandableItems.Select(x => x.GetType().Name + ":" + x.Count())));
+            System.Console.WriteLine("DBG snack=" + string.Join("|", Snackbar.Shown.Select(x => x.Text)));
         }
     }
 }

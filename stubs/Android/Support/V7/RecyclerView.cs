@@ -129,7 +129,16 @@ namespace Android.Support.V7.Widget
         // Stand-in only: the holders of all items, in adapter order.
         public IReadOnlyList<ViewHolder> ViewHolders => holders;
 
+        // The stand-in's lists may be changed from more than one thread; rows are built one change at a time.
         internal void Rebuild()
+        {
+            lock (holders)
+            {
+                RebuildRows();
+            }
+        }
+
+        private void RebuildRows()
         {
             foreach (var holder in holders)
             {
@@ -156,6 +165,14 @@ namespace Android.Support.V7.Widget
         }
 
         internal void Rebind(int positionStart, int itemCount, Java.Lang.Object payload)
+        {
+            lock (holders)
+            {
+                RebindRows(positionStart, itemCount, payload);
+            }
+        }
+
+        private void RebindRows(int positionStart, int itemCount, Java.Lang.Object payload)
         {
             for (var position = positionStart; position < positionStart + itemCount && position < holders.Count; position++)
             {
