@@ -11,7 +11,8 @@ namespace WELVIZO.Tests
     public class TicketTests
     {
         /// <summary>
-        /// The test's thread plays the app's main thread, whose context the app's searches come back to.
+        /// The test's thread plays the app's main thread, whose context the app's work comes back to
+        /// (set before the test's first await, so that its awaits keep it).
         /// </summary>
         internal static Task<AppSession> StartApp()
         {
@@ -19,9 +20,15 @@ namespace WELVIZO.Tests
             return AppSession.Start();
         }
 
-        private static async Task<AppSession> StartOnTickets()
+        private static Task<AppSession> StartOnTickets()
         {
-            var app = await StartApp();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            return OpenTickets();
+        }
+
+        private static async Task<AppSession> OpenTickets()
+        {
+            var app = await AppSession.Start();
             await app.SignIn();
             // The first screen (visitors) is up with its menu before the user goes on.
             await app.WaitFor(() => Shows(app, "navigation_item_tickets") && Shows(app, "m_filter"));
@@ -30,11 +37,18 @@ namespace WELVIZO.Tests
             return app;
         }
 
-        private static async Task<AppSession> StartOnTicket(string subject)
+        private static Task<AppSession> StartOnTicket(string subject)
         {
-            var app = await StartOnTickets();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            return OpenTicket(subject);
+        }
+
+        private static async Task<AppSession> OpenTicket(string subject)
+        {
+            var app = await OpenTickets();
             app.Tap(subject);
-            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "Recent Action Date"));
+            // The header's status is written once the screen has set up its views.
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "Recent Action Date") && Shows(app, "statusName: "));
             return app;
         }
 
@@ -190,16 +204,17 @@ namespace WELVIZO.Tests
             Screen.PickMenuItem(app.Host, "navigation_item_tickets");
             await app.WaitFor(() => Screen.Describe(app.Host).Contains("m_search") && Screen.Describe(app.Host).Contains("Cannot log in"));
             app.Tap("Cannot log in to my account");
-            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Screen.Describe(app.Host).Contains("Recent Action Date"));
-            app.Tap("Add note");
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("noteField"));
-            app.Type("noteField", "Called the customer.");
-            app.Tap("positiveButton");
-            await Task.Delay(2000);
-            var vm = ((WELVIZO.Droid.Activities.TicketDetailsActivity)app.Host.Top).ViewModel;
-            lock (app.Server.Store.Sync) System.Console.WriteLine("DBG store=" + string.Join("|", app.Server.Store.Tickets.First(x => x.Id == 1).Comments.Select(x => x.Text)));
-            System.Console.WriteLine("DBG vm=" + string.Join("|", vm.ExpandableItems.Select(x => x.GetType().Name + ":" + x.Count())));
-            System.Console.WriteLine("DBG snack=" + string.Join("|", Snackbar.Shown.Select(x => x.Text)));
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Screen.Describe(app.Host).Contains("statusName: "));
+            app.Tap("Assign");
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("Support"));
+            app.Tap("Support");
+            await Task.Delay(1500);
+            var rv = (Android.Support.V7.Widget.RecyclerView)app.Find("advancedRecyclerView");
+            foreach (var h in rv.ViewHolders)
+            {
+                var dc = (h as MvvmCross.Droid.Support.V7.RecyclerView.IMvxRecyclerViewHolder)?.DataContext;
+                System.Console.WriteLine($"DBG holder type={h.ItemViewType} dc={dc?.GetType().FullName} views={string.Join(",", Screen.All(h.ItemView).Select(v => v.GetType().Name + ":" + (v as TextView)?.Text))}");
+            }
         }
     }
 }

@@ -184,9 +184,30 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters.Expandable
         {
         }
 
-        public event Action<MvxExpandableItemAdapterBoundedArgs> GroupItemBound;
+        private Action<MvxExpandableItemAdapterBoundedArgs> groupItemBound;
+        private Action<MvxExpandableItemAdapterBoundedArgs> childItemBound;
 
-        public event Action<MvxExpandableItemAdapterBoundedArgs> ChildItemBound;
+        // Android binds rows at the next layout pass, after the code that changed the data has added
+        // its handlers; here rows are bound at once, so adding a handler binds them again.
+        public event Action<MvxExpandableItemAdapterBoundedArgs> GroupItemBound
+        {
+            add
+            {
+                groupItemBound += value;
+                NotifyItemRangeChanged(0, ItemCount);
+            }
+            remove => groupItemBound -= value;
+        }
+
+        public event Action<MvxExpandableItemAdapterBoundedArgs> ChildItemBound
+        {
+            add
+            {
+                childItemBound += value;
+                NotifyItemRangeChanged(0, ItemCount);
+            }
+            remove => childItemBound -= value;
+        }
 
         public MvxExpandableDataConverter ExpandableDataConverter { get; set; }
 
@@ -258,7 +279,7 @@ namespace MvvmCross.AdvancedRecyclerView.Adapters.Expandable
                 | (IsGroupExpanded(row.Key) ? MvxExpandableRecyclerViewHolder.FlagIsExpanded : 0)
                 | (isGroup && _changedGroups.Remove(groupId) ? MvxExpandableRecyclerViewHolder.FlagIsUpdated : 0);
             var args = new MvxExpandableItemAdapterBoundedArgs(dataContext, expandableHolder);
-            (isGroup ? GroupItemBound : ChildItemBound)?.Invoke(args);
+            (isGroup ? groupItemBound : childItemBound)?.Invoke(args);
         }
 
         private void OnGroupTapped(MvxExpandableRecyclerViewHolder holder)
