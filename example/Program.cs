@@ -20,6 +20,8 @@ check <view>               toggle a check box or switch
 menu <item id|title>       pick an item of the toolbar, navigation, options or popup menu showing
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
+close <view|text>          tap the close icon of a chip
+picture <file>             the device has this picture: the next one picked or taken, and its newest photo
 back | home | return       the back key, leave the app, come back to it
 wait <ms>                  let the app work for a while
 quit";
@@ -104,6 +106,13 @@ quit";
                     break;
                 case "undo":
                     (Snackbar.Shown.LastOrDefault() ?? throw new ArgumentException("No snackbar")).PerformAction();
+                    break;
+                case "close":
+                    (Screen.Find(host, argument) as Android.Support.Design.Chip.Chip ?? throw new ArgumentException("No chip " + argument)).PerformCloseIconClick();
+                    break;
+                case "picture":
+                    MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(System.IO.File.OpenRead(argument));
+                    Android.Content.ContentResolver.Photos.Enqueue(System.IO.Path.GetFullPath(argument));
                     break;
                 case "back":
                     host.Back();

@@ -125,8 +125,9 @@ namespace WELVIZO.Tests
             Screen.PickMenuItem(app.Host, "deleteActionItem");
             await app.WaitFor(() => Android.App.Dialog.Showing.Any());
             Screen.PressDialog("negative");
-            await Task.Delay(300);
+            await app.WaitFor(() => !Android.App.Dialog.Showing.Any());
             Assert.NotNull(Ticket(app, 2));
+            Assert.Equal("TicketDetailsActivity", app.Host.Top.GetType().Name);
 
             Screen.PickMenuItem(app.Host, "deleteActionItem");
             await app.WaitFor(() => Android.App.Dialog.Showing.Any());
@@ -189,8 +190,60 @@ namespace WELVIZO.Tests
             app.Tap("Watch ticket");
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketWatcherActivity");
         }
+        [Fact]
+        public async Task CreateTicketFromTheFormWithAnAssigneeAndAPictureFromTheLibrary()
+        {
+            await using var app = await StartOnTickets();
+            app.Tap("btn_add_new");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "AddTicketActivity" && Shows(app, "fieldText"));
+            app.Type("fieldText#1", "Jane Roe");
+            app.Type("fieldText#2", "jane.roe@example.test");
+            app.Type("fieldText#3", "Printer on fire");
+            app.Type("fieldText#4", "It smokes when printing.");
+            MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(new System.IO.MemoryStream(new byte[] { 1, 2, 3 }));
+            app.Tap("valueLayout");
+            Screen.PickMenuItem(app.Host, "choose_from_library");
+            await app.WaitFor(() => Shows(app, ".png"));
+            app.Tap("Assigned Operator");
+            await app.WaitFor(() => Shows(app, "textViewDepartmentName: Support"));
+            app.Tap("Support");
+            await app.WaitFor(() => Shows(app, "Sam Support"));
+            app.Tap("Sam Support");
+            await app.WaitFor(() => Shows(app, "Sam Support") && !Shows(app, "textViewDepartmentName"));
+            app.Tap("saveChangesButton");
+
+            await app.WaitFor(() => Android.App.Dialog.Showing.Any());
+            Screen.PressDialog("positive");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "MainActivity" && Shows(app, "Printer on fire"));
+            lock (app.Server.Store.Sync)
+            {
+                var ticket = app.Server.Store.Tickets.Single(x => x.Subject == "Printer on fire");
+                Assert.Equal(2, ticket.AssignedToId);
+                Assert.Equal("jane.roe@example.test", ticket.VisitorEmail);
+                Assert.Single(app.Server.Store.Attachments);
+            }
+        }
+
+        [Theory]
+        [InlineData("choose_from_library")]
+        [InlineData("take_new_photo")]
+        [InlineData("use_last_photo_taken")]
+        public async Task AnAttachmentComesFromEachSourceOfTheUploadMenu(string source)
+        {
+            await using var app = await StartOnTickets();
+            var picture = System.IO.Path.Combine(app.DataDirectory, "photo.png");
+            System.IO.File.WriteAllBytes(picture, new byte[] { 1, 2, 3 });
+            MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(System.IO.File.OpenRead(picture));
+            Android.Content.ContentResolver.Photos.Enqueue(picture);
+            app.Tap("btn_add_new");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "AddTicketActivity" && Shows(app, "valueLayout"));
+            app.Tap("valueLayout");
+            Screen.PickMenuItem(app.Host, source);
+            await app.WaitFor(() => Shows(app, ".png"));
+        }
     }
 }
+
 namespace WELVIZO.Tests
 {
     public class ScratchTests
@@ -213,7 +266,6 @@ namespace WELVIZO.Tests
             foreach (var h in rv.ViewHolders)
             {
                 var dc = (h as MvvmCross.Droid.Support.V7.RecyclerView.IMvxRecyclerViewHolder)?.DataContext;
-                System.Console.WriteLine($"DBG holder type={h.ItemViewType} dc={dc?.GetType().FullName} views={string.Join(",", Screen.All(h.ItemView).Select(v => v.GetType().Name + ":" + (v as TextView)?.Text))}");
             }
         }
     }

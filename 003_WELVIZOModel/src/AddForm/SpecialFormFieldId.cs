@@ -5,13 +5,15 @@ namespace WELVIZO.Model.AddForm
     /// </summary>
     public enum SpecialFormFieldId
     {
-        Dept = -1,
-        View = -2,
-        Tags = -3,
-        CallStatus = -4,
-        AssignOperator = -5,
-        Duration = -6,
-        Private = -7,
-        Status = -8
+        // The ids the add-ticket and add-callback forms give these fields (as SelectItemForm's
+        // constants; both forms put their status at -3).
+        Dept = -2,
+        View = -1,
+        Tags = -5,
+        CallStatus = -3,
+        AssignOperator = -6,
+        Duration = -8,
+        Private = -4,
+        Status = -3
     }
 }

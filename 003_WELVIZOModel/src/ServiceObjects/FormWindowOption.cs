@@ -12,5 +12,10 @@ namespace WELVIZO.Model.ServiceObjects
 
         [JsonProperty("is_selected")]
         public bool IsSelected { get; set; }
+
+        public override string ToString()
+        {
+            return Label ?? string.Empty;
+        }
     }
 }

@@ -169,10 +169,30 @@ namespace Android.Content
 
     public partial class ContentResolver : Java.Lang.Object
     {
-        // The stand-in device has no content providers with data: every query answers an empty cursor.
+        // Stand-in only: the photos on the device (file paths, in the order they were taken), which
+        // the host program or a test puts there.
+        public static System.Collections.Concurrent.ConcurrentQueue<string> Photos { get; } = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        // The media store's images answer the photos, newest first (the order the app asks for);
+        // every other query answers an empty cursor.
         public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            return new Android.Database.MatrixCursor(projection ?? new string[0]);
+            var cursor = new Android.Database.MatrixCursor(projection ?? new string[0]);
+            if (Equals(uri, Android.Provider.MediaStore.Images.Media.ExternalContentUri))
+            {
+                var photos = System.Linq.Enumerable.ToList(Photos);
+                for (var i = photos.Count - 1; i >= 0; i--)
+                {
+                    cursor.AddRow(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(projection ?? new string[0], column =>
+                        column == Android.Provider.MediaStore.Images.ImageColumns.Id ? i
+                        : column == Android.Provider.MediaStore.Images.ImageColumns.Data ? photos[i]
+                        : column == Android.Provider.MediaStore.Images.ImageColumns.DateTaken ? (object)i
+                        : column == Android.Provider.MediaStore.Images.ImageColumns.MimeType ? "image/png"
+                        : (object)"Camera")));
+                }
+            }
+
+            return cursor;
         }
     }
 }

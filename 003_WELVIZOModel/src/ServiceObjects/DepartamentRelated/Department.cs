@@ -46,5 +46,10 @@ namespace WELVIZO.Model.ServiceObjects.DepartamentRelated
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        public override string ToString()
+        {
+            return Name ?? string.Empty;
+        }
     }
 }

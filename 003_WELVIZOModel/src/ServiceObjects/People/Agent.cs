@@ -78,6 +78,11 @@ namespace WELVIZO.Model.ServiceObjects.People
             set => SetField(ref _isLoggingOutInProgress, value);
         }
 
+        public override string ToString()
+        {
+            return Fullname ?? string.Empty;
+        }
+
         public void OnNameChanged()
         {
             OnPropertyChanged(nameof(Fullname));
