@@ -200,16 +200,53 @@ namespace WELVIZO.Example
 
         /// <summary>
         /// What Android's main thread has, a context to come back to: the work the app posts to it
-        /// (continuations, Rx ObserveOn) runs on a pool thread that has this context as its own, so the
-        /// app finds one wherever it goes on.
+        /// (continuations, Rx ObserveOn) runs in the order posted, one piece at a time, on a pool
+        /// thread that has this context as its own, so the app finds one wherever it goes on.
         /// </summary>
         public sealed class MainThreadContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object state) => base.Post(x => Run(d, x), state);
+            private readonly Queue<KeyValuePair<SendOrPostCallback, object>> _posted = new Queue<KeyValuePair<SendOrPostCallback, object>>();
+            private bool _draining;
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (_posted)
+                {
+                    _posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
+                    if (_draining)
+                    {
+                        return;
+                    }
+
+                    _draining = true;
+                }
+
+                ThreadPool.QueueUserWorkItem(_ => Drain());
+            }
 
             public override void Send(SendOrPostCallback d, object state) => Run(d, state);
 
             public override SynchronizationContext CreateCopy() => this;
+
+            private void Drain()
+            {
+                while (true)
+                {
+                    KeyValuePair<SendOrPostCallback, object> next;
+                    lock (_posted)
+                    {
+                        if (_posted.Count == 0)
+                        {
+                            _draining = false;
+                            return;
+                        }
+
+                        next = _posted.Dequeue();
+                    }
+
+                    Run(next.Key, next.Value);
+                }
+            }
 
             private void Run(SendOrPostCallback d, object state)
             {

@@ -98,6 +98,25 @@ namespace WELVIZO.StubServer.Routes
                 }
             });
 
+            // ?system=…&name=…&content=<JSON with the filled fields>
+            app.MapPost("/api/filter/{filterId}", (string filterId, HttpContext context) =>
+            {
+                var name = Query(context, "name");
+                if (string.IsNullOrWhiteSpace(name))
+                {
+                    return Fail("A filter name is needed.");
+                }
+
+                var fields = ReadFields(Query(context, "content"));
+                lock (store.Sync)
+                {
+                    var filter = Find(store, filterId, Me(context));
+                    filter.Name = name.Trim();
+                    filter.Fields = fields;
+                    return Ok(message: "Filter " + filter.Name + " saved.");
+                }
+            });
+
             app.MapDelete("/api/filter/{filterId}", (string filterId, HttpContext context) =>
             {
                 lock (store.Sync)

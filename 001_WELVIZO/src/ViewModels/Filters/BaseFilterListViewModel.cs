@@ -20,13 +20,13 @@ namespace WELVIZO.ViewModels.Filters
         public BaseFilterListViewModel(IRestService restService)
             : base(restService)
         {
-            // Published filters are appended unsorted. The Sort in GetObservableChangeSet then
-            // places them by Id.
+            // A published filter only announces that one was added (it carries no id or name), so
+            // the list is fetched again.
             MessageObservers?
                 .AddObservers(new InvokeActionMessageObserver<Messenging.Messages.ItemPublishedMvxMessage<Model.ServiceObjects.Tickets.Filter>>(
-                    message =>
+                    async message =>
                     {
-                        ItemsSource.Add(new LoadableItemViewModel<Model.ServiceObjects.Tickets.Filter>(message.PublishedItem));
+                        await ReloadData();
                     }
                 ))
             ;

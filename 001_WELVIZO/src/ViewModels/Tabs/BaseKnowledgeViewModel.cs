@@ -20,7 +20,7 @@ namespace WELVIZO.ViewModels.Tabs
     {
         public MvxCommand FiltersMaintenceCommand => new MvxExceptionGuardedCommand(() =>
         {
-            ShowViewModel<TListViewModel>();
+            ShowViewModel<KnowledgeFilterListViewModel>();
         });
         public MvxCommand<string> SearchCommand => new MvxExceptionGuardedCommand<string>(x =>
         {

@@ -131,6 +131,18 @@ namespace WELVIZO.Droid.Fragments.Tabs
             base.OnPause();
         }
 
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            // The saved filters of this list, to add, open or remove.
+            if (item.ItemId == Resource.Id.m_filters_maintenance)
+            {
+                ViewModel.FiltersMaintenceCommand.Execute();
+                return true;
+            }
+
+            return base.OnOptionsItemSelected(item);
+        }
+
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
             menu.Clear();

@@ -78,6 +78,18 @@ namespace WELVIZO.Droid.Fragments.Tabs
             base.OnResume();
         }
 
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            // The saved filters of this list, to add, open or remove.
+            if (item.ItemId == Resource.Id.m_filters_maintenance)
+            {
+                ViewModel.FiltersMaintenceCommand.Execute();
+                return true;
+            }
+
+            return base.OnOptionsItemSelected(item);
+        }
+
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
             // Clearing first keeps items from earlier fragments out of this menu before inflating

@@ -70,6 +70,9 @@ namespace WELVIZO.ViewModels.Base.Filtering
 
         public void RestoreOrginalData()
         {
+            Name = _filterDetailsResponse.FilterName;
+            Fields = _filterDetailsResponse.FilterContent.Payload.Fields.Select(FieldDetailsViewModel.Build).ToList();
+            RaiseAllPropertiesChanged();
         }
     }
 }
