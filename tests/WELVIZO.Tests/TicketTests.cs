@@ -4,6 +4,17 @@ using Android.Support.Design.Chip;
 using Android.Support.Design.Widget;
 using Android.Widget;
 using WELVIZO.Example;
+using WELVIZO.Model.AddForm;
+using WELVIZO.Model.ServiceObjects;
+using WELVIZO.Model.ServiceObjects.DepartamentRelated;
+using WELVIZO.Model.ServiceObjects.People;
+using WELVIZO.Model.ServiceObjects.Tickets;
+using WELVIZO.Model.Ticket;
+using WELVIZO.PlatformSpecific;
+using WELVIZO.RestApi.Model.ApiResponses;
+using WELVIZO.RestApi.Model.Requests;
+using WELVIZO.Services.Pickers;
+using WELVIZO.ViewModels.Tickets;
 using Xunit;
 
 namespace WELVIZO.Tests
@@ -54,9 +65,9 @@ namespace WELVIZO.Tests
 
         private static bool Shows(AppSession app, string text) => Screen.Describe(app.Host).Contains(text);
 
-        private static bool Toasted(string text) => Snackbar.Shown.Any(x => x.Text != null && x.Text.Contains(text));
+        private static bool ToastedSince(int shown, string text) => Snackbar.Shown.Skip(shown).Any(x => x.Text != null && x.Text.Contains(text));
 
-        private static Model.ServiceObjects.Tickets.TicketDetails Ticket(AppSession app, long id)
+        private static TicketDetails Ticket(AppSession app, long id)
         {
             lock (app.Server.Store.Sync)
             {
@@ -93,16 +104,18 @@ namespace WELVIZO.Tests
             await app.WaitFor(() => Ticket(app, 1).AssignedToId == 1 && !Shows(app, "Accept"));
         }
 
-        [Fact]
-        public async Task AssignThroughThePickerSetsTheChosenOperator()
+        [Theory]
+        [InlineData("Cannot log in to my account", 1)]
+        [InlineData("Invoice shows wrong amount", 2)]
+        public async Task AssignOrReassignThroughThePickerSetsTheChosenOperator(string subject, long id)
         {
-            await using var app = await StartOnTicket("Cannot log in to my account");
+            await using var app = await StartOnTicket(subject);
             app.Tap("Assign");
-            await app.WaitFor(() => Shows(app, "Support"));
+            await app.WaitFor(() => Shows(app, "textViewDepartmentName: Support"));
             app.Tap("Support");
-            await app.WaitFor(() => Shows(app, "Sam Support"));
-            app.Tap("Sam Support");
-            await app.WaitFor(() => Ticket(app, 1).AssignedToId == 2);
+            await app.WaitFor(() => Shows(app, "advancedRecyclerView") && Shows(app, "Sam Support"));
+            Screen.Tap(Screen.All(app.Find("advancedRecyclerView")).OfType<Android.Widget.TextView>().First(x => x.Text == "Sam Support"));
+            await app.WaitFor(() => Ticket(app, id).AssignedToId == 2);
         }
 
         [Fact]
@@ -241,32 +254,97 @@ namespace WELVIZO.Tests
             Screen.PickMenuItem(app.Host, source);
             await app.WaitFor(() => Shows(app, ".png"));
         }
-    }
-}
 
-namespace WELVIZO.Tests
-{
-    public class ScratchTests
-    {
         [Fact]
-        public async Task Debug()
+        public async Task TagsRemovedAndAddedBackSendNothingForThatTag()
         {
-            await using var app = await TicketTests.StartApp();
-            await app.SignIn();
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("navigation_item_tickets") && Screen.Describe(app.Host).Contains("m_filter"));
-            Screen.PickMenuItem(app.Host, "navigation_item_tickets");
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("m_search") && Screen.Describe(app.Host).Contains("Cannot log in"));
-            app.Tap("Cannot log in to my account");
-            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Screen.Describe(app.Host).Contains("statusName: "));
-            app.Tap("Assign");
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("Support"));
-            app.Tap("Support");
-            await Task.Delay(1500);
-            var rv = (Android.Support.V7.Widget.RecyclerView)app.Find("advancedRecyclerView");
-            foreach (var h in rv.ViewHolders)
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            ((Chip)app.Find("Pricing")).PerformCloseIconClick();
+            await app.WaitFor(() => !Shows(app, "Pricing"));
+            foreach (var tag in new[] { "Pricing", "VIP" })
             {
-                var dc = (h as MvvmCross.Droid.Support.V7.RecyclerView.IMvxRecyclerViewHolder)?.DataContext;
+                app.Tap("addTagChip");
+                await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketTagsActivity" && Shows(app, tag));
+                app.Tap(tag);
+                await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "Chip [ ]: " + tag));
             }
+
+            var shown = Snackbar.Shown.Count;
+            app.Tap("saveChangesButton");
+            await app.WaitFor(() => ToastedSince(shown, "Tags for the requested ticket have been updated."));
+            Assert.Equal(new[] { "12", "11" }, Ticket(app, 2).Tags);
+        }
+
+        [Theory]
+        // status, assigned to, who looks (id, admin, permission): accept, assign, reassign, resolve, delete, resolve button
+        [InlineData(TicketStatus.Open, 0, "2", false, "", true, true, false, false, false, false)]
+        [InlineData(TicketStatus.Working, 2, "2", false, "", false, false, false, true, false, true)]
+        [InlineData(TicketStatus.Working, 1, "2", false, "reassign_tickets", true, false, true, false, false, false)]
+        [InlineData(TicketStatus.Working, 1, "2", false, "manage_tickets_permission", true, false, false, true, false, false)]
+        [InlineData(TicketStatus.Closed, 2, "2", true, "", false, false, false, false, true, false)]
+        [InlineData(TicketStatus.Open, 3, "2", false, "manage_delete_tickets", true, false, false, false, true, false)]
+        public void WhatAnOperatorMayDoFollowsTheTicketAndTheirPermissions(TicketStatus status, int assignedTo, string operatorId, bool admin, string permission,
+            bool accept, bool assign, bool reassign, bool resolve, bool delete, bool resolveButton)
+        {
+            var ticket = new TicketDetails { TicketStatus = status, AssignedToId = assignedTo };
+            var agent = new Agent { Id = operatorId, IsAdmin = admin, Permissions = new[] { permission } };
+
+            Assert.Equal(accept, ticket.CanAcceptTicket(int.Parse(operatorId)));
+            Assert.Equal(assign, ticket.CanAssignTicket());
+            Assert.Equal(reassign, ticket.CanReassignTicket(agent));
+            Assert.Equal(resolve, ticket.CanResolveTicket(agent));
+            Assert.Equal(delete, ticket.CanDeleteTicket(agent));
+            Assert.Equal(resolveButton, ticket.CanAcknowledgeTicket(int.Parse(operatorId)));
+        }
+
+        private sealed class PhoneInfo : IAppInfo
+        {
+            public string ApplicationVersion => "1";
+
+            public bool IsTabletDevice => false;
+
+            public PlatformSpecific.OperatingSystem OperatingSystem => PlatformSpecific.OperatingSystem.Android;
+        }
+
+        [Fact]
+        public void TheNewTicketFormPutsRequiredFieldsFirstAndItsRequestCarriesTheChosenValues()
+        {
+            var form = new AddNewTicketViewModel(null, new PickOperatorService(), null, new PhoneInfo());
+            form.Prepare(new AddTicketDetails
+            {
+                AvailableDepartments = new[] { new Department { Id = "1", Name = "Sales" }, new Department { Id = "2", Name = "Support" } },
+                FormSettings = new[] { new FormSettings { WindowId = 7, Name = "Ticket form" } },
+                CurrentViewId = 7,
+                FormWindowFields = new[]
+                {
+                    new FormWindowField { CrmFieldId = 3, FieldId = 103, FieldLabel = "Subject", FieldOrder = 1, FieldRequired = true, FieldTypeId = 5 },
+                    new FormWindowField { CrmFieldId = 15, FieldId = 106, FieldLabel = "Priority", FieldOrder = 2, FieldTypeId = 15,
+                        Options = new[] { new FormWindowOption { Label = "Low", Value = "low" }, new FormWindowOption { Label = "High", Value = "high" } } },
+                    new FormWindowField { CrmFieldId = 12, FieldId = 109, FieldLabel = "Screenshot", FieldOrder = 3, FieldTypeId = 12 }
+                }
+            });
+
+            var required = form.FormFields[0].Items.Cast<IFormField>().ToList();
+            var optional = form.FormFields[1].Items.Cast<IFormField>().ToList();
+            Assert.Equal(new[] { "Form Window", "Assigned Deparment", "Subject", "Is private ticket?" }, required.Select(x => x.UniqueId));
+            Assert.Equal(new[] { "Ticket Status", "Assigned Operator", "Priority", "Screenshot" }, optional.Select(x => x.UniqueId));
+            Assert.IsType<FileUploadForm>(optional.Last());
+            Assert.False(form.CanSubmitData);
+
+            ((TextFieldForm)required[2]).EnteredText = "Printer on fire";
+            ((SelectItemForm)required[1]).SelectedItem = ((SelectItemForm)required[1]).Items.Last();
+            ((AssignOperatorForm)optional[1]).AssignedOperator = new Agent { Id = "3" };
+            Assert.True(form.CanSubmitData);
+
+            var request = form.CreateTicketRequest();
+            Assert.Equal("2", request.Dept);
+            Assert.Equal("7", request.ViewId);
+            Assert.Equal("3", request.AssignedOperatorId);
+            Assert.Equal("false", request.IsPrivate);
+            Assert.Equal(TicketStatus.Open, request.TicketStatus);
+            Assert.Equal("Printer on fire", request.Fields["fld_1_103_3"]);
+            Assert.Equal("low", request.Fields["fld_2_106_15"]);
+            Assert.False(request.Fields.ContainsKey("fld_3_109_12"));
         }
     }
 }
