@@ -21,6 +21,7 @@ menu <item id|title>       pick an item of the toolbar, navigation, options or p
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
 close <view|text>          tap the close icon of a chip
+scroll <view>              scroll a list to its end
 picture <file>             the device has this picture: the next one picked or taken, and its newest photo
 back | home | return       the back key, leave the app, come back to it
 wait <ms>                  let the app work for a while
@@ -109,6 +110,10 @@ quit";
                     break;
                 case "close":
                     (Screen.Find(host, argument) as Android.Support.Design.Chip.Chip ?? throw new ArgumentException("No chip " + argument)).PerformCloseIconClick();
+                    break;
+                case "scroll":
+                    var list = Screen.Find(host, argument) as Android.Support.V7.Widget.RecyclerView ?? throw new ArgumentException("No list " + argument);
+                    list.SmoothScrollToPosition(list.GetAdapter().ItemCount - 1);
                     break;
                 case "picture":
                     MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(System.IO.File.OpenRead(argument));

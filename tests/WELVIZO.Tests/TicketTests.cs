@@ -76,6 +76,30 @@ namespace WELVIZO.Tests
         }
 
         [Fact]
+        public async Task TheListShowsTwentyTicketsAndTheNextPageWhenScrolledToItsEnd()
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            await using var app = await AppSession.Start();
+            lock (app.Server.Store.Sync)
+            {
+                for (var id = 4; id <= 25; id++)
+                {
+                    app.Server.Store.Tickets.Add(new TicketDetails { Id = id, Subject = "Question " + id, DepartmentId = "1", Comments = new Comment[0], Watchers = new Agent[0] });
+                }
+            }
+
+            await app.SignIn();
+            await app.WaitFor(() => Shows(app, "navigation_item_tickets") && Shows(app, "m_filter"));
+            Screen.PickMenuItem(app.Host, "navigation_item_tickets");
+            await app.WaitFor(() => Shows(app, "Question 25") && Shows(app, "Question 6"));
+            Assert.False(Shows(app, "Question 5"));
+
+            var list = (Android.Support.V7.Widget.RecyclerView)app.Find("BaseRecyclerView");
+            list.SmoothScrollToPosition(list.GetAdapter().ItemCount - 1);
+            await app.WaitFor(() => Shows(app, "Question 4") && Shows(app, "Cannot log in to my account"));
+        }
+
+        [Fact]
         public async Task SearchStartsAtThreeCharacters()
         {
             await using var app = await StartOnTickets();

@@ -83,6 +83,8 @@ namespace WELVIZO.Droid.Fragments.Ticket
             emptyViewProgress = inflatedView.FindViewById(Resource.Id.rl_empty_view_progress);
 
             var recyclerView = RecyclerView as MvxAdvancedNonExpandableRecyclerView;
+            // The next page of tickets comes when the list is scrolled to its end.
+            recyclerView.AddOnScrollListener(new LoadMoreOnScrollListener(() => ViewModel.LoadMoreCommand.Execute()));
 
             var activity = Activity as MainActivity;
 
