@@ -63,6 +63,10 @@ namespace WELVIZO.Tests
             return app;
         }
 
+        // The file upload row's value (the other choices' values are plain texts).
+        private static Android.Views.View UploadField(AppSession app) =>
+            Screen.All(app.Find("recyclerView")).First(x => x.Id == WELVIZO.Droid.Resource.Id.valueLayout && x is Android.Widget.LinearLayout);
+
         private static bool Shows(AppSession app, string text) => Screen.Describe(app.Host).Contains(text);
 
         private static bool ToastedSince(int shown, string text) => Snackbar.Shown.Skip(shown).Any(x => x.Text != null && x.Text.Contains(text));
@@ -237,13 +241,18 @@ namespace WELVIZO.Tests
             app.Type("fieldText#2", "jane.roe@example.test");
             app.Type("fieldText#3", "Printer on fire");
             app.Type("fieldText#4", "It smokes when printing.");
+            app.Tap("Sales");
+            await app.WaitFor(() => Android.App.Dialog.Showing.Any());
+            Screen.PressDialog("Support");
+            Screen.PressDialog("positive");
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("TextView: Assigned Deparment\n          valueLayout: Support".Replace("\n", System.Environment.NewLine)));
             MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(new System.IO.MemoryStream(new byte[] { 1, 2, 3 }));
-            app.Tap("valueLayout");
+            Screen.Tap(UploadField(app));
             Screen.PickMenuItem(app.Host, "choose_from_library");
             await app.WaitFor(() => Shows(app, ".png"));
             app.Tap("Assigned Operator");
             await app.WaitFor(() => Shows(app, "textViewDepartmentName: Support"));
-            app.Tap("Support");
+            app.Tap("textViewDepartmentName#2");
             await app.WaitFor(() => Shows(app, "Sam Support"));
             app.Tap("Sam Support");
             await app.WaitFor(() => Shows(app, "Sam Support") && !Shows(app, "textViewDepartmentName"));
@@ -256,6 +265,7 @@ namespace WELVIZO.Tests
             {
                 var ticket = app.Server.Store.Tickets.Single(x => x.Subject == "Printer on fire");
                 Assert.Equal(2, ticket.AssignedToId);
+                Assert.Equal("2", ticket.DepartmentId);
                 Assert.Equal("jane.roe@example.test", ticket.VisitorEmail);
                 Assert.Single(app.Server.Store.Attachments);
             }
@@ -274,7 +284,7 @@ namespace WELVIZO.Tests
             Android.Content.ContentResolver.Photos.Enqueue(picture);
             app.Tap("btn_add_new");
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "AddTicketActivity" && Shows(app, "valueLayout"));
-            app.Tap("valueLayout");
+            Screen.Tap(UploadField(app));
             Screen.PickMenuItem(app.Host, source);
             await app.WaitFor(() => Shows(app, ".png"));
         }

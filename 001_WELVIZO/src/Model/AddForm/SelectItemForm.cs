@@ -35,6 +35,7 @@ namespace WELVIZO.Model.AddForm {
                     _selectedItem = value;
                     OnPropertyChanged();
                     OnPropertyChanged(nameof(IsSelected));
+                    OnPropertyChanged(nameof(SelectedItemText));
                 }
             }
         }
