@@ -191,6 +191,27 @@ namespace WELVIZO.Tests
         }
 
         [Fact]
+        public async Task AFailedNoteLeavesTheDialogOpenForAnotherTryAndAddsNoComment()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            lock (app.Server.Store.Sync)
+            {
+                Ticket(app, 2).TicketStatus = TicketStatus.Closed;
+            }
+
+            app.Tap("Add note");
+            await app.WaitFor(() => Shows(app, "noteField"));
+            app.Type("noteField", "Refund sent.");
+            var shown = Snackbar.Shown.Count;
+            app.Tap("positiveButton");
+            await app.WaitFor(() => ToastedSince(shown, "is closed"));
+            await app.WaitFor(() => app.Find("noteField").Enabled && app.Find("negativeButton").Enabled && app.Find("positiveButton").Alpha == 1);
+            Assert.Equal(1, Ticket(app, 2).Comments.Count());
+            // A comment the screen adds itself would name the operator by user name.
+            Assert.DoesNotContain(Screen.All(app.Find("recyclerView")).OfType<Android.Widget.TextView>(), x => x.Text == "operator");
+        }
+
+        [Fact]
         public async Task TagsAreAddedRemovedResetAndSaved()
         {
             await using var app = await StartOnTicket("Invoice shows wrong amount");
