@@ -155,7 +155,7 @@ namespace WELVIZO.Tests
             app.Type("noteField", "Refund sent.");
             app.Tap("positiveButton");
             await app.WaitFor(() => Ticket(app, 2).TicketStatus == Model.ServiceObjects.Tickets.TicketStatus.Closed);
-            await app.WaitFor(() => app.Host.Top?.GetType().Name == "MainActivity");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "MainActivity" && !Android.App.Dialog.Showing.Any());
             Assert.Equal("Refund sent.", Ticket(app, 2).Comments.Last().Text);
         }
 

@@ -347,6 +347,7 @@ namespace WELVIZO.Droid.Activities
             // The observers get lambdas rather than values, so they read the dialog and views as
             // they are when a message arrives.
             yield return new AddingTicketNoteFinishedMessageObserver(() => _addNoteDialog);
+            yield return new TicketResolvedNoteFinishedMessageObserver(() => _addNoteDialog);
             // During long operations the save bar is swapped with its progress view.
             yield return new ReplaceViewOnLongOperationMessageObserver(() => saveChangesProgress, () => saveChangesLayout, true);
         }
