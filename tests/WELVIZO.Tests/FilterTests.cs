@@ -62,6 +62,8 @@ namespace WELVIZO.Tests
             app.Tap("saveFilterButton");
             await app.WaitFor(() => Filter(app, "Escalated only") != null);
             Assert.Equal("closed", Filter(app, "Escalated only").Fields.Single(x => x.Name == "status").Value);
+            app.Host.Back();
+            await app.WaitFor(() => Shows(app, "CallLogFilterListActivity") && Shows(app, "TextView: Escalated only"));
         }
 
         [Fact]
@@ -92,7 +94,7 @@ namespace WELVIZO.Tests
             app.Tap("Billing");
             await app.WaitFor(() => Shows(app, "filterName: Billing") && Shows(app, "invoice"));
             app.Tap("removeFilterButton");
-            await app.WaitFor(() => Filter(app, "Billing") == null && Shows(app, "KnowledgeFilterListActivity"));
+            await app.WaitFor(() => Filter(app, "Billing") == null && Shows(app, "KnowledgeFilterListActivity") && !Shows(app, "TextView: Billing"));
         }
 
         [Theory]

@@ -34,6 +34,8 @@ namespace WELVIZO.Commands.CallLogFilterRelated
             {
                 ServicesLocation.Messenger.Publish(new ToastMvxMessage(this, response.Results.Message));
                 _viewModel.Close();
+                // Announces the change, so the filter list is fetched again without it.
+                ServicesLocation.Messenger.Publish(new ItemPublishedMvxMessage<Model.ServiceObjects.Tickets.Filter>(new Model.ServiceObjects.Tickets.Filter(), this));
             }, error => ServicesLocation.Messenger.Publish(new ToastMvxMessage(this, error) { Style = ToastMvxMessage.ToastStyle.Error })));
         }
     }

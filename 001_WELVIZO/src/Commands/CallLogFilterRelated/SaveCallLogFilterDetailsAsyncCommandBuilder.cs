@@ -43,6 +43,8 @@ namespace WELVIZO.Commands.CallLogFilterRelated
             {
                 _viewModel.OnFilterDataUpdated();
                 ServicesLocation.Messenger.Publish(new ToastMvxMessage(this, FilterUIResources.FilterUpdatedSuccessfully));
+                // Announces the change, so the filter list is fetched again with the new name.
+                ServicesLocation.Messenger.Publish(new ItemPublishedMvxMessage<Model.ServiceObjects.Tickets.Filter>(new Model.ServiceObjects.Tickets.Filter(), this));
             }, error => ServicesLocation.Messenger.Publish(new ToastMvxMessage(this, error) { Style = ToastMvxMessage.ToastStyle.Error })));
         }
     }
