@@ -12,8 +12,7 @@ namespace WELVIZO.Tests
     {
         private static Task<AppSession> StartOnSavedFilters(string tab, string listed)
         {
-            // The test's thread plays the app's main thread (see TicketTests.StartApp).
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            TicketTests.PlayMainThread();
             return OpenSavedFilters(tab, listed);
         }
 

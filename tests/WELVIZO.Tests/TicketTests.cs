@@ -25,15 +25,12 @@ namespace WELVIZO.Tests
         /// The test's thread plays the app's main thread, whose context the app's work comes back to
         /// (set before the test's first await, so that its awaits keep it).
         /// </summary>
-        internal static Task<AppSession> StartApp()
-        {
+        internal static void PlayMainThread() =>
             System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
-            return AppSession.Start();
-        }
 
         private static Task<AppSession> StartOnTickets()
         {
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            PlayMainThread();
             return OpenTickets();
         }
 
@@ -50,7 +47,7 @@ namespace WELVIZO.Tests
 
         private static Task<AppSession> StartOnTicket(string subject)
         {
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            PlayMainThread();
             return OpenTicket(subject);
         }
 
@@ -82,7 +79,7 @@ namespace WELVIZO.Tests
         [Fact]
         public async Task TheListShowsTwentyTicketsAndTheNextPageWhenScrolledToItsEnd()
         {
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            PlayMainThread();
             await using var app = await AppSession.Start();
             lock (app.Server.Store.Sync)
             {
