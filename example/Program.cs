@@ -20,7 +20,10 @@ check <view>               toggle a check box or switch
 menu <item id|title>       pick an item of the toolbar, navigation, options or popup menu showing
 dialog <button|item>       press a dialog's button (positive, negative, neutral) or pick an item (by index or text)
 undo                       press the action of the last snackbar
-file <path> | photo <path> the file or photo the user picks when the app next asks for one
+close <view|text>          tap the close icon of a chip
+scroll <view>              scroll a list to its end
+file <path>                the file the user picks when the app next asks for one
+picture <file>             the device has this picture: the next one picked or taken, and its newest photo
 back | home | return       the back key, leave the app, come back to it
 push <json> | push tap <n> a push data message arrives ({""title"":..,""alert"":..,""custom"":{""a"":{""type"":""call"",""id"":""1""}}}),
                            or the user taps the n-th notification shown (from 0)
@@ -112,8 +115,16 @@ quit";
                 case "file":
                     Plugin.FilePicker.FilePickerImplementation.NextPicks.Enqueue(new Plugin.FilePicker.Abstractions.FileData(System.IO.Path.GetFileName(argument), System.IO.File.ReadAllBytes(argument)));
                     break;
-                case "photo":
-                    MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(argument)));
+                case "close":
+                    (Screen.Find(host, argument) as Android.Support.Design.Chip.Chip ?? throw new ArgumentException("No chip " + argument)).PerformCloseIconClick();
+                    break;
+                case "scroll":
+                    var list = Screen.Find(host, argument) as Android.Support.V7.Widget.RecyclerView ?? throw new ArgumentException("No list " + argument);
+                    list.SmoothScrollToPosition(list.GetAdapter().ItemCount - 1);
+                    break;
+                case "picture":
+                    MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.NextPictures.Enqueue(System.IO.File.OpenRead(argument));
+                    Android.Content.ContentResolver.Photos.Enqueue(System.IO.Path.GetFullPath(argument));
                     break;
                 case "back":
                     host.Back();

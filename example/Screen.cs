@@ -160,6 +160,11 @@ namespace WELVIZO.Example
             if (top != null)
             {
                 Dump(text, top.Window.DecorView, 1);
+                foreach (var view in ActionViews(host))
+                {
+                    Dump(text, view, 1);
+                }
+
                 foreach (var menu in Menus(host))
                 {
                     var items = Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Where(x => x.IsVisible).ToList();
