@@ -94,6 +94,13 @@ namespace Android.Support.V7.Widget
             SetScrollState(ScrollStateIdle);
         }
 
+        // Stand-in only: the list scrolls by whole items, down until its last item is the first one showing.
+        public bool CanScrollVertically(int direction)
+        {
+            var first = layoutManager?.FirstVisiblePosition ?? 0;
+            return direction < 0 ? first > 0 : first < (adapter?.ItemCount ?? 0) - 1;
+        }
+
         // Stand-in only: the user starts or stops dragging the list.
         public void SetScrollState(int state)
         {
