@@ -171,14 +171,28 @@ namespace WELVIZO.Example
                 wasTop = _task.Last() == activity;
             }
 
-            Destroy(activity);
-            var below = Top;
+            // As on Android: the finishing activity pauses, the one below comes back, and only
+            // then is the finishing one stopped and destroyed.
+            Activity below;
+            lock (_lock)
+            {
+                var index = _task.IndexOf(activity);
+                below = index > 0 ? _task[index - 1] : null;
+            }
+
             if (wasTop && below != null && !IsInBackground)
             {
+                if (activity.State == ActivityState.Resumed)
+                {
+                    _instrumentation.CallActivityOnPause(activity);
+                }
+
                 _instrumentation.CallActivityOnRestart(below);
                 _instrumentation.CallActivityOnStart(below);
                 _instrumentation.CallActivityOnResume(below);
             }
+
+            Destroy(activity);
         }
 
         /// <summary>
@@ -238,12 +252,12 @@ namespace WELVIZO.Example
 
         private void Destroy(Activity activity)
         {
-            if (activity.State >= ActivityState.Resumed)
+            if (activity.State == ActivityState.Resumed)
             {
                 _instrumentation.CallActivityOnPause(activity);
             }
 
-            if (activity.State >= ActivityState.Started)
+            if (activity.State >= ActivityState.Started && activity.State < ActivityState.Stopped)
             {
                 _instrumentation.CallActivityOnStop(activity);
             }
