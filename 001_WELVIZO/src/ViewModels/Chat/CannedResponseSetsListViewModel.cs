@@ -28,15 +28,18 @@ namespace WELVIZO.ViewModels.Chat
 
         public string SetName => Parameter?.Sets?.FirstOrDefault(x => x.Id == Parameter.RequestedParentId)?.Name ?? "Canned responses";
 
-        public MvxCommand<CannedResponseItemGroup> ItemSelected => new MvxExceptionGuardedCommand<CannedResponseItemGroup>(group =>
+        /// <summary>
+        /// A row is bound to its group's set or response, and that is what a tap hands in.
+        /// </summary>
+        public MvxCommand<object> ItemSelected => new MvxExceptionGuardedCommand<object>(item =>
         {
-            if (group.IsSetContent)
+            if (item is LoadableItemViewModel<CannedResponseSetItem> setContent)
             {
-                new TransferToCannedResponseSetOrItemAsyncCommandBuilder(RestService, Parameter, this).BuildCommand().Execute(group.SetContent);
+                new TransferToCannedResponseSetOrItemAsyncCommandBuilder(RestService, Parameter, this).BuildCommand().Execute(setContent);
                 return;
             }
 
-            ServicesLocation.Messenger.Publish(new CannedResponseRequestMvxMessage(group.Set.Message, this));
+            ServicesLocation.Messenger.Publish(new CannedResponseRequestMvxMessage(((CannedResponseItem)item).Message, this));
             Close();
         });
 
