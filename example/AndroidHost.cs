@@ -19,6 +19,7 @@ namespace WELVIZO.Example
     {
         private readonly Instrumentation _instrumentation = new Instrumentation();
         private readonly List<Activity> _task = new List<Activity>();
+        private readonly HashSet<Activity> _finishing = new HashSet<Activity>();
         private readonly object _lock = new object();
 
         public Application Application { get; private set; }
@@ -160,7 +161,10 @@ namespace WELVIZO.Example
 
         public void FinishActivity(Activity activity)
         {
+            // As on Android: the finishing activity pauses, the one below (that is not finishing
+            // too) comes back, and only then is the finishing one stopped and destroyed.
             bool wasTop;
+            Activity below;
             lock (_lock)
             {
                 if (!_task.Contains(activity))
@@ -168,16 +172,9 @@ namespace WELVIZO.Example
                     return;
                 }
 
-                wasTop = _task.Last() == activity;
-            }
-
-            // As on Android: the finishing activity pauses, the one below comes back, and only
-            // then is the finishing one stopped and destroyed.
-            Activity below;
-            lock (_lock)
-            {
-                var index = _task.IndexOf(activity);
-                below = index > 0 ? _task[index - 1] : null;
+                wasTop = _task.LastOrDefault(x => !_finishing.Contains(x)) == activity;
+                _finishing.Add(activity);
+                below = _task.LastOrDefault(x => !_finishing.Contains(x));
             }
 
             if (wasTop && below != null && !IsInBackground)
@@ -266,6 +263,7 @@ namespace WELVIZO.Example
             lock (_lock)
             {
                 _task.Remove(activity);
+                _finishing.Remove(activity);
             }
         }
     }
