@@ -28,6 +28,7 @@ quit";
         private static readonly int SettleMilliseconds = 700;
         private static int _snackbarsSeen;
         private static int _openedOutsideSeen;
+        private static int _tutorialsSeen;
 
         public static int Main(string[] args)
         {
@@ -149,6 +150,13 @@ quit";
             }
 
             _openedOutsideSeen = host.OpenedOutside.Count;
+            var tutorials = Com.Wooplr.Spotlight.Utils.SpotlightSequence.Shown;
+            foreach (var tutorial in tutorials.Skip(_tutorialsSeen))
+            {
+                Console.WriteLine($"  [tutorial] {tutorial}");
+            }
+
+            _tutorialsSeen = tutorials.Count;
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using WELVIZO.Services.Storage;
+using MvvmCross;
 
 namespace WELVIZO.Services
 {
@@ -22,11 +24,14 @@ namespace WELVIZO.Services
         /// </summary>
         public const string CallLogResolveKey = nameof(CallLogResolveKey);
 
+        /// <summary>
+        /// A tutorial is shown until it is marked finished on this device.
+        /// </summary>
         public static async Task<bool> ShouldShowTutorial(string key)
         {
             try
             {
-                return false;
+                return !await Mvx.IoCProvider.Resolve<IStorageService>().SafeGet<bool>(key);
             }
             catch (Exception)
             {
@@ -36,6 +41,7 @@ namespace WELVIZO.Services
 
         public static async Task MarkTutorialAsFinished(string key)
         {
+            await Mvx.IoCProvider.Resolve<IStorageService>().Store(key, true);
         }
     }
 }

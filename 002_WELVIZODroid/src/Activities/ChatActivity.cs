@@ -15,6 +15,7 @@ using WELVIZO.Messenging.Messages;
 using WELVIZO.Messenging.Messages.Chat;
 using WELVIZO.Messenging.Observers;
 using WELVIZO.Messenging.Observers.Base;
+using WELVIZO.Model;
 using WELVIZO.Model.Navigation;
 using WELVIZO.Resources;
 using WELVIZO.RestApi.Model.Navigation;
@@ -71,7 +72,12 @@ namespace WELVIZO.Droid.Activities
             {
                 if (_chatTutorialController != null)
                 {
-                    _chatTutorialController.ChatState = ViewModel.OperatorChatState;
+                    // The tutorial knows a chat awaiting acceptance as pending and the operator's
+                    // own chat as accepted.
+                    var state = ViewModel.OperatorChatState;
+                    _chatTutorialController.ChatState = state == OperatorChatState.AwaitingAccept ? OperatorChatState.PendingAccepted
+                        : state == OperatorChatState.AssignedCurrentOperator ? OperatorChatState.Accepted
+                        : state;
                     _ = _chatTutorialController.ShowTutorialIfRequired();
                 }
             });
