@@ -55,20 +55,17 @@ namespace WELVIZO.Configuration.NinjectConfig.Modules
             builder.RegisterType<RefitRestService>()
                    .Named<IRestService>(RefitRestServiceRetryProxyName);
 
-            // Unnamed IRestService requests get this undecorated instance.
-            builder.RegisterType<RefitRestService>()
-                   .As<IRestService>();
-
             //Registers decorators
             builder.Register(c => new RefitRestServiceRetryProxy(
                 c.ResolveNamed<IRestService>(RefitRestServiceRetryProxyName),
                 typeof(ApplicationSetup).GetTypeInfo().Assembly))
                 .Named<IRestService>(RefitRestServiceCachingDecoratorName);
 
-            // Same name as the retry proxy; Autofac resolves the last registration, so this name
-            // yields the caching decorator.
+            // The IRestService the services get: the caching decorator around the retry proxy
+            // around the plain RefitRestService.
             builder.RegisterType<RefitRestServiceCachingDecorator>()
-                .Named<IRestService>(RefitRestServiceCachingDecoratorName);
+                .As<IRestService>()
+                .WithParameter(ResolvedParameter.ForNamed<IRestService>(RefitRestServiceCachingDecoratorName));
 
         }
     }
