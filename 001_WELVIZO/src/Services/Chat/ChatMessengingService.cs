@@ -20,7 +20,7 @@ namespace WELVIZO.Services.Chat
     {
         /// <summary>
         /// Keyed by chat id; a channel is present only between a successful Build and its removal
-        /// by DisconnectFromChat or DisconnectFromSockets.
+        /// by a refused join, DisconnectFromChat or DisconnectFromSockets.
         /// </summary>
         private readonly ConcurrentDictionary<string, ChatChannelDataService> _activeChannels;
         private Socket activeSocket;
@@ -116,7 +116,7 @@ namespace WELVIZO.Services.Chat
 
         /// <summary>
         /// Requires an open or connecting socket; the builder registers the channel in the shared
-        /// dictionary before the join is awaited.
+        /// dictionary before the join is awaited, and a refused join takes it out again.
         /// </summary>
         public async Task<Response<JoinChatResponse>> JoinToChannel(IChatChannelDataServiceBuilder chatChannelDataServiceBuilder)
         {
@@ -131,7 +131,14 @@ namespace WELVIZO.Services.Chat
                 return createChannelResult.CloneFailedResponse<JoinChatResponse>();
             }
 
-            return await createChannelResult.Results.Join().ConfigureAwait(false);
+            var joinResponse = await createChannelResult.Results.Join().ConfigureAwait(false);
+            // A refused join leaves no channel behind, so a later attempt can join again.
+            if (!joinResponse.IsSuccess)
+            {
+                _activeChannels.TryRemove(createChannelResult.Results.ChatId, out _);
+            }
+
+            return joinResponse;
         }
 
         public async Task<Response> SendToChannel(string chatId, string chatMessage)

@@ -39,6 +39,8 @@ namespace WELVIZO.Services.Chat
 
         public async Task<Response<JoinChatResponse>> Connect(string jwtToken)
         {
+            // The source of this call: Disconnect swaps the field for a fresh one.
+            var disconnectCancellationTokenSource = _disconnectCancellationTokenSource;
             // Retries forever on cancellation or on a failed response, pausing retry² seconds
             // capped at 8: 1, 4, then 8 seconds for every later attempt.
             var result = await Policy.Handle<Exception>(x => x is TaskCanceledException)
@@ -52,15 +54,15 @@ namespace WELVIZO.Services.Chat
                                            // Checked on each attempt, so a Disconnect made during
                                            // a pause stops the loop before another connection is
                                            // tried.
-                                           if (_disconnectCancellationTokenSource.IsCancellationRequested)
+                                           if (disconnectCancellationTokenSource.IsCancellationRequested)
                                                throw new TaskCanceledException();
                                            var res = await _clientChatChannelMessageService.Connect(jwtToken);
                                            return res;
-                                       }, _disconnectCancellationTokenSource.Token);
+                                       }, disconnectCancellationTokenSource.Token);
             
             // A cancellation during the final attempt can still return a result, so the caller is
             // told about the disconnect instead of receiving it.
-            if (_disconnectCancellationTokenSource.IsCancellationRequested)
+            if (disconnectCancellationTokenSource.IsCancellationRequested)
                 throw new TaskCanceledException();
 
             return result;
