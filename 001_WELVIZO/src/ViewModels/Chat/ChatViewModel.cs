@@ -171,6 +171,15 @@ namespace WELVIZO.ViewModels.Chat
         public bool HasActiveChat => !string.IsNullOrEmpty(ChatSessionId);
 
         /// <summary>
+        /// Whether the operator may take the chat depends on the operator's permissions too.
+        /// </summary>
+        protected override void OnCurrentOperatorChanged()
+        {
+            base.OnCurrentOperatorChanged();
+            RaisePropertyChanged(() => CanAssignReassignChat);
+        }
+
+        /// <summary>
         /// Command properties build a new command on every get, so callers should not expect the
         /// same instance back.
         /// </summary>
