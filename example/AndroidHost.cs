@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -234,15 +235,27 @@ namespace WELVIZO.Example
 
         /// <summary>
         /// The main thread's context as the app sees it on Android: work posted to it (the rest
-        /// of an awaiting method, an ObserveOn) runs with it as the current context again.
+        /// of an awaiting method, an ObserveOn) runs one piece at a time, in order, on the
+        /// main looper's thread, with this context as the current one.
         /// </summary>
         private sealed class MainThreadContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object state) => base.Post(x =>
+            private readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public MainThreadContext()
             {
-                SetSynchronizationContext(this);
-                d(x);
-            }, state);
+                new Thread(() =>
+                {
+                    SetSynchronizationContext(this);
+                    foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    {
+                        callback(state);
+                    }
+                })
+                { IsBackground = true, Name = "main" }.Start();
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 
             public override SynchronizationContext CreateCopy() => this;
         }
