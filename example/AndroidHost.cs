@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -19,6 +20,7 @@ namespace WELVIZO.Example
     {
         private readonly Instrumentation _instrumentation = new Instrumentation();
         private readonly List<Activity> _task = new List<Activity>();
+        private readonly HashSet<Activity> _finishing = new HashSet<Activity>();
         private readonly object _lock = new object();
 
         public Application Application { get; private set; }
@@ -160,7 +162,10 @@ namespace WELVIZO.Example
 
         public void FinishActivity(Activity activity)
         {
+            // As on Android: the finishing activity pauses, the one below (that is not finishing
+            // too) comes back, and only then is the finishing one stopped and destroyed.
             bool wasTop;
+            Activity below;
             lock (_lock)
             {
                 if (!_task.Contains(activity))
@@ -168,17 +173,24 @@ namespace WELVIZO.Example
                     return;
                 }
 
-                wasTop = _task.Last() == activity;
+                wasTop = _task.LastOrDefault(x => !_finishing.Contains(x)) == activity;
+                _finishing.Add(activity);
+                below = _task.LastOrDefault(x => !_finishing.Contains(x));
             }
 
-            Destroy(activity);
-            var below = Top;
             if (wasTop && below != null && !IsInBackground)
             {
+                if (activity.State == ActivityState.Resumed)
+                {
+                    _instrumentation.CallActivityOnPause(activity);
+                }
+
                 _instrumentation.CallActivityOnRestart(below);
                 _instrumentation.CallActivityOnStart(below);
                 _instrumentation.CallActivityOnResume(below);
             }
+
+            Destroy(activity);
         }
 
         /// <summary>
@@ -247,14 +259,49 @@ namespace WELVIZO.Example
 
         private static readonly SynchronizationContext MainThread = new MainThreadContext();
 
+        /// <summary>
+        /// The main thread's context as the app sees it on Android: work posted to it (the rest
+        /// of an awaiting method, an ObserveOn) runs one piece at a time, in order, on the
+        /// main looper's thread, with this context as the current one.
+        /// </summary>
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public MainThreadContext()
+            {
+                new Thread(() =>
+                {
+                    SetSynchronizationContext(this);
+                    foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    {
+                        try
+                        {
+                            callback(state);
+                        }
+                        catch (Exception exception)
+                        {
+                            // On a phone the app would crash here; the host says so and goes on.
+                            Console.Error.WriteLine("! The app failed on its main thread: " + exception);
+                        }
+                    }
+                })
+                { IsBackground = true, Name = "main" }.Start();
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
         private void Destroy(Activity activity)
         {
-            if (activity.State >= ActivityState.Resumed)
+            if (activity.State == ActivityState.Resumed)
             {
                 _instrumentation.CallActivityOnPause(activity);
             }
 
-            if (activity.State >= ActivityState.Started)
+            if (activity.State >= ActivityState.Started && activity.State < ActivityState.Stopped)
             {
                 _instrumentation.CallActivityOnStop(activity);
             }
@@ -263,71 +310,7 @@ namespace WELVIZO.Example
             lock (_lock)
             {
                 _task.Remove(activity);
-            }
-        }
-
-        /// <summary>
-        /// What Android's main thread has, a context to come back to: the work the app posts to it
-        /// (continuations, Rx ObserveOn) runs in the order posted, one piece at a time, on a pool
-        /// thread that has this context as its own, so the app finds one wherever it goes on.
-        /// </summary>
-        public sealed class MainThreadContext : SynchronizationContext
-        {
-            private readonly Queue<KeyValuePair<SendOrPostCallback, object>> _posted = new Queue<KeyValuePair<SendOrPostCallback, object>>();
-            private bool _draining;
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                lock (_posted)
-                {
-                    _posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
-                    if (_draining)
-                    {
-                        return;
-                    }
-
-                    _draining = true;
-                }
-
-                ThreadPool.QueueUserWorkItem(_ => Drain());
-            }
-
-            public override void Send(SendOrPostCallback d, object state) => Run(d, state);
-
-            public override SynchronizationContext CreateCopy() => this;
-
-            private void Drain()
-            {
-                while (true)
-                {
-                    KeyValuePair<SendOrPostCallback, object> next;
-                    lock (_posted)
-                    {
-                        if (_posted.Count == 0)
-                        {
-                            _draining = false;
-                            return;
-                        }
-
-                        next = _posted.Dequeue();
-                    }
-
-                    Run(next.Key, next.Value);
-                }
-            }
-
-            private void Run(SendOrPostCallback d, object state)
-            {
-                var previous = Current;
-                SetSynchronizationContext(this);
-                try
-                {
-                    d(state);
-                }
-                finally
-                {
-                    SetSynchronizationContext(previous);
-                }
+                _finishing.Remove(activity);
             }
         }
     }

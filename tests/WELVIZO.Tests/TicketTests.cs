@@ -26,7 +26,7 @@ namespace WELVIZO.Tests
         /// (set before the test's first await, so that its awaits keep it).
         /// </summary>
         internal static void PlayMainThread() =>
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new AndroidHost.MainThreadContext());
+            AndroidHost.EnterMainThread();
 
         private static Task<AppSession> StartOnTickets()
         {
