@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -19,6 +20,7 @@ namespace WELVIZO.Example
     {
         private readonly Instrumentation _instrumentation = new Instrumentation();
         private readonly List<Activity> _task = new List<Activity>();
+        private readonly HashSet<Activity> _finishing = new HashSet<Activity>();
         private readonly object _lock = new object();
 
         public Application Application { get; private set; }
@@ -36,10 +38,22 @@ namespace WELVIZO.Example
 
         public bool IsInBackground { get; private set; }
 
+        static AndroidHost()
+        {
+            Plugin.FilePicker.FilePickerImplementation.Showing += ShowPicker;
+            MvvmCross.Platforms.Android.Views.MvxPictureChooserTask.Showing += ShowPicker;
+        }
+
         /// <summary>
-        /// The intents the app sent to the device's own apps (the dialer, say), in order.
+        /// A file or photo picker is another app's screen: the app's screen leaves the front while
+        /// the user picks, and comes back.
         /// </summary>
-        public List<Intent> DeviceIntents { get; } = new List<Intent>();
+        private static void ShowPicker()
+        {
+            var host = AndroidSystem.Current as AndroidHost;
+            host?.MoveToBackground();
+            host?.MoveToForeground();
+        }
 
         /// <summary>
         /// Starts the app as a new process would; the app's private storage lies in dataDirectory
@@ -53,10 +67,8 @@ namespace WELVIZO.Example
                 ContextImpl.Default.DataDirectory = dataDirectory;
             }
 
-            if (SynchronizationContext.Current == null)
-            {
-                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
-            }
+            Application.SynchronizationContext = MainThread;
+            EnterMainThread();
 
             var host = new AndroidHost();
             AndroidSystem.Current = host;
@@ -69,14 +81,19 @@ namespace WELVIZO.Example
             return host;
         }
 
+        /// <summary>
+        /// Intents that no activity of the app handles (a web page, a phone call): other apps
+        /// take them over.
+        /// </summary>
+        public List<Intent> OpenedOutside { get; } = new List<Intent>();
+
         public void StartActivity(Context from, Intent intent)
         {
             if (intent.Component == null)
             {
-                // The device's own app (the dialer) starts; it is only recorded.
                 lock (_lock)
                 {
-                    DeviceIntents.Add(intent);
+                    OpenedOutside.Add(intent);
                 }
 
                 return;
@@ -145,7 +162,10 @@ namespace WELVIZO.Example
 
         public void FinishActivity(Activity activity)
         {
+            // As on Android: the finishing activity pauses, the one below (that is not finishing
+            // too) comes back, and only then is the finishing one stopped and destroyed.
             bool wasTop;
+            Activity below;
             lock (_lock)
             {
                 if (!_task.Contains(activity))
@@ -153,17 +173,56 @@ namespace WELVIZO.Example
                     return;
                 }
 
-                wasTop = _task.Last() == activity;
+                wasTop = _task.LastOrDefault(x => !_finishing.Contains(x)) == activity;
+                _finishing.Add(activity);
+                below = _task.LastOrDefault(x => !_finishing.Contains(x));
             }
 
-            Destroy(activity);
-            var below = Top;
             if (wasTop && below != null && !IsInBackground)
             {
+                if (activity.State == ActivityState.Resumed)
+                {
+                    _instrumentation.CallActivityOnPause(activity);
+                }
+
                 _instrumentation.CallActivityOnRestart(below);
                 _instrumentation.CallActivityOnStart(below);
                 _instrumentation.CallActivityOnResume(below);
             }
+
+            Destroy(activity);
+        }
+
+        /// <summary>
+        /// The back key: the activity in front handles it.
+        /// </summary>
+        public void Back()
+        {
+            EnterMainThread();
+            _instrumentation.CallActivityOnBackPressed(Top);
+        }
+
+        /// <summary>
+        /// The user leaves the app (home key): the activity in front is paused and stopped.
+        /// </summary>
+        public void MoveToBackground()
+        {
+            EnterMainThread();
+            IsInBackground = true;
+            _instrumentation.CallActivityOnPause(Top);
+            _instrumentation.CallActivityOnStop(Top);
+        }
+
+        /// <summary>
+        /// The user comes back to the app: the activity in front starts and resumes again.
+        /// </summary>
+        public void MoveToForeground()
+        {
+            EnterMainThread();
+            IsInBackground = false;
+            _instrumentation.CallActivityOnRestart(Top);
+            _instrumentation.CallActivityOnStart(Top);
+            _instrumentation.CallActivityOnResume(Top);
         }
 
         /// <summary>
@@ -181,57 +240,82 @@ namespace WELVIZO.Example
         }
 
         /// <summary>
-        /// The back key: the activity in front handles it.
+        /// A push data message arrives: Android hands it to the app's messaging service.
         /// </summary>
-        public void Back()
+        public void DeliverPush(IDictionary<string, string> data)
         {
-            _instrumentation.CallActivityOnBackPressed(Top);
+            var message = new Firebase.Messaging.RemoteMessage.Builder("welvizo");
+            foreach (var pair in data)
+            {
+                message.AddData(pair.Key, pair.Value);
+            }
+
+            var type = typeof(MainApplication).Assembly.GetTypes()
+                .First(x => x.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
+            var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
+            service.OnCreate();
+            service.OnMessageReceived(message.Build());
         }
 
         /// <summary>
-        /// The user leaves the app (home key): the activity in front is paused and stopped.
+        /// The user taps a notification in the shade (by its position, oldest first).
         /// </summary>
-        public void MoveToBackground()
+        public void TapNotification(int index)
         {
-            IsInBackground = true;
-            _instrumentation.CallActivityOnPause(Top);
-            _instrumentation.CallActivityOnStop(Top);
+            NotificationManager.Tap(NotificationManager.Active[index].Key);
         }
 
         /// <summary>
-        /// The user comes back to the app: the activity in front starts and resumes again.
+        /// The user's touches and keys, and Android's calls into the app, come on its main thread:
+        /// the calling thread gets that thread's context.
         /// </summary>
-        public void MoveToForeground()
-        {
-            IsInBackground = false;
-            _instrumentation.CallActivityOnRestart(Top);
-            _instrumentation.CallActivityOnStart(Top);
-            _instrumentation.CallActivityOnResume(Top);
-        }
+        public static void EnterMainThread() => SynchronizationContext.SetSynchronizationContext(MainThread);
+
+        private static readonly SynchronizationContext MainThread = new MainThreadContext();
 
         /// <summary>
         /// The main thread's context as the app sees it on Android: work posted to it (the rest
-        /// of an awaiting method, an ObserveOn) runs with it as the current context again.
+        /// of an awaiting method, an ObserveOn) runs one piece at a time, in order, on the
+        /// main looper's thread, with this context as the current one.
         /// </summary>
         private sealed class MainThreadContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object state) => base.Post(x =>
+            private readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public MainThreadContext()
             {
-                SetSynchronizationContext(this);
-                d(x);
-            }, state);
+                new Thread(() =>
+                {
+                    SetSynchronizationContext(this);
+                    foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    {
+                        try
+                        {
+                            callback(state);
+                        }
+                        catch (Exception exception)
+                        {
+                            // On a phone the app would crash here; the host says so and goes on.
+                            Console.Error.WriteLine("! The app failed on its main thread: " + exception);
+                        }
+                    }
+                })
+                { IsBackground = true, Name = "main" }.Start();
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 
             public override SynchronizationContext CreateCopy() => this;
         }
 
         private void Destroy(Activity activity)
         {
-            if (activity.State >= ActivityState.Resumed)
+            if (activity.State == ActivityState.Resumed)
             {
                 _instrumentation.CallActivityOnPause(activity);
             }
 
-            if (activity.State >= ActivityState.Started)
+            if (activity.State >= ActivityState.Started && activity.State < ActivityState.Stopped)
             {
                 _instrumentation.CallActivityOnStop(activity);
             }
@@ -240,6 +324,7 @@ namespace WELVIZO.Example
             lock (_lock)
             {
                 _task.Remove(activity);
+                _finishing.Remove(activity);
             }
         }
     }

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
-using Android.Content;
 using Android.Support.Design.Widget;
-using Android.Telephony;
 using Android.Widget;
 
 namespace WELVIZO.Example
@@ -24,15 +22,19 @@ dialog <button|item>       press a dialog's button (positive, negative, neutral)
 undo                       press the action of the last snackbar
 close <view|text>          tap the close icon of a chip
 scroll <view>              scroll a list to its end
+file <path>                the file the user picks when the app next asks for one
 picture <file>             the device has this picture: the next one picked or taken, and its newest photo
 back | home | return       the back key, leave the app, come back to it
+push <json> | push tap <n> a push data message arrives ({""title"":..,""alert"":..,""custom"":{""a"":{""type"":""call"",""id"":""1""}}}),
+                           or the user taps the n-th notification shown (from 0)
 call <state>               the phone's state changes (offhook, idle, ringing)
 wait <ms>                  let the app work for a while
 quit";
 
         private static readonly int SettleMilliseconds = 700;
         private static int _snackbarsSeen;
-        private static int _deviceIntentsSeen;
+        private static int _openedOutsideSeen;
+        private static int _tutorialsSeen;
 
         public static int Main(string[] args)
         {
@@ -112,6 +114,9 @@ quit";
                 case "undo":
                     (Snackbar.Shown.LastOrDefault() ?? throw new ArgumentException("No snackbar")).PerformAction();
                     break;
+                case "file":
+                    Plugin.FilePicker.FilePickerImplementation.NextPicks.Enqueue(new Plugin.FilePicker.Abstractions.FileData(System.IO.Path.GetFileName(argument), System.IO.File.ReadAllBytes(argument)));
+                    break;
                 case "close":
                     (Screen.Find(host, argument) as Android.Support.Design.Chip.Chip ?? throw new ArgumentException("No chip " + argument)).PerformCloseIconClick();
                     break;
@@ -133,8 +138,25 @@ quit";
                     host.MoveToForeground();
                     break;
                 case "call":
-                    host.SendBroadcast(new Intent(TelephonyManager.ActionPhoneStateChanged).PutExtra(TelephonyManager.ExtraState, argument.ToUpperInvariant()));
+                    host.SendBroadcast(new Android.Content.Intent(Android.Telephony.TelephonyManager.ActionPhoneStateChanged).PutExtra(Android.Telephony.TelephonyManager.ExtraState, argument.ToUpperInvariant()));
                     break;
+                case "push":
+                    if (argument.StartsWith("tap"))
+                    {
+                        host.TapNotification(int.Parse(argument.Substring(3).Trim()));
+                        break;
+                    }
+
+                    host.DeliverPush(Newtonsoft.Json.Linq.JObject.Parse(argument).Properties()
+                        .ToDictionary(x => x.Name, x => x.Value.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)x.Value : x.Value.ToString(Newtonsoft.Json.Formatting.None)));
+                    Settle();
+                    var shade = Android.App.NotificationManager.Active;
+                    for (var i = 0; i < shade.Count; i++)
+                    {
+                        Console.WriteLine($"  [notification {i}] {shade[i].Value.ContentTitle}: {shade[i].Value.ContentText}");
+                    }
+
+                    return;
                 default:
                     Console.WriteLine("Unknown command; `help` lists them.");
                     return;
@@ -156,11 +178,19 @@ quit";
             }
 
             _snackbarsSeen = snackbars.Count;
-            foreach (var intent in host.DeviceIntents.Skip(_deviceIntentsSeen).ToList())
+            foreach (var intent in host.OpenedOutside.Skip(_openedOutsideSeen).ToList())
             {
-                Console.WriteLine($"  [device] {intent.Action} {intent.Data}");
-                _deviceIntentsSeen++;
+                Console.WriteLine($"  [opened outside the app] {intent.Action} {intent.Data}");
             }
+
+            _openedOutsideSeen = host.OpenedOutside.Count;
+            var tutorials = Com.Wooplr.Spotlight.Utils.SpotlightSequence.Shown;
+            foreach (var tutorial in tutorials.Skip(_tutorialsSeen))
+            {
+                Console.WriteLine($"  [tutorial] {tutorial}");
+            }
+
+            _tutorialsSeen = tutorials.Count;
         }
     }
 }

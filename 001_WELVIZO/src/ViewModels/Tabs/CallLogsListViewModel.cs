@@ -258,20 +258,10 @@ namespace WELVIZO.ViewModels.Tabs
 
         public async Task AutoReloadData()
         {
-            // Skips auto refresh until the first load has finished.
-            if (!IsListLoaded)
+            // Skipped until the first load has finished.
+            if (IsListLoaded)
             {
-                return;
-            }
-
-            try
-            {
-                var itemsToReload = await GetItemsForRefresh();
-                ItemsSource.Edit(innerList => OnReload(innerList, itemsToReload));
-            }
-            catch (Exception e)
-            {
-                ExceptionGuard.OnException(e);
+                await ReloadData();
             }
         }
 

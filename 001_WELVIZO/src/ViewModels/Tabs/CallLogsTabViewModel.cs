@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Threading.Tasks;
 using WELVIZO.Commands;
 using WELVIZO.ViewModels.Tickets.Filter;
 using WELVIZO.ViewModels.Tickets;
@@ -25,12 +23,10 @@ namespace WELVIZO.ViewModels.Tabs
     /// </summary>
     public class CallLogsTabViewModel : BaseFilterTabViewModel<CallLogsListViewModel, LoadableItemViewModel<CallLog>>
     {
-        private readonly IStorageService _storageService;
-        private Job callListRefreshJob;
+        private readonly Job _callListRefreshJob = new CallListRefreshJob(Timer, MvvmCross.Mvx.IoCProvider.Resolve<IStorageService>());
 
-        public CallLogsTabViewModel(IStorageService storageService)
+        public CallLogsTabViewModel()
         {
-            _storageService = storageService;
             MessageObservers.AddObservers(new InvokeActionMessageObserver<CallListRefreshRequestMessage>(async msg =>
             {
                 // SelectedViewModel is not null-checked here, unlike in Resumed.
@@ -80,30 +76,6 @@ namespace WELVIZO.ViewModels.Tabs
             SelectedViewModel.OnSearch(x);
         });
 
-        public override async Task Load()
-        {
-            await base.Load();
-            var refreshInterval = await _storageService.SafeGet<int>(Services.SettingsConstants.IntervalRefreshKey);
-            if (refreshInterval == 0) refreshInterval = Services.SettingsConstants.DefaultRefreshIntervalInSeconds;
-            callListRefreshJob = new CallListRefreshJob(Timer, _storageService)
-            {
-                ExecutePeriod = TimeSpan.FromSeconds(refreshInterval)
-            };
-            callListRefreshJob.Start();
-        }
-
-        public override void Paused()
-        {
-            base.Paused();
-            callListRefreshJob?.Stop();
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            callListRefreshJob?.Stop();
-        }
-
         protected override async void OnSelectedFilterChanged()
         {
             base.OnSelectedFilterChanged();
@@ -119,11 +91,23 @@ namespace WELVIZO.ViewModels.Tabs
             // Queued update messages are resent before the reload, so changes held back while the
             // tab was inactive are applied.
             MessageQueue.ResendAndClearMessages<CallLogUpdatedMvxMessage>();
-            callListRefreshJob?.Start();
+            _callListRefreshJob.Start();
             if (SelectedViewModel != null)
             {
                 await SelectedViewModel.AutoReloadData();
             }
+        }
+
+        public override void Paused()
+        {
+            base.Paused();
+            _callListRefreshJob.Stop();
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            _callListRefreshJob.Stop();
         }
 
         protected override string FilterCacheKey => AkavacheKeys.CallLogFiltersCacheKey;

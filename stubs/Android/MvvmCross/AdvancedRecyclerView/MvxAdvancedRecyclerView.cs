@@ -46,34 +46,33 @@ namespace MvvmCross.AdvancedRecyclerView
             adapter.ItemTemplateSelector = MvxRecyclerViewAttributes.BuildTemplateSelector(attrs);
             adapter.HeaderLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxHeaderLayoutId", 0) ?? 0;
             adapter.FooterLayoutAttribute = attrs?.GetAttributeResourceValue(null, "MvxFooterLayoutId", 0) ?? 0;
-            adapter.HeaderBound += args => headerBound?.Invoke(args);
-            adapter.FooterBound += args => footerBound?.Invoke(args);
+            adapter.HeaderBound += args => _mvxHeaderViewHolderBound?.Invoke(args);
+            adapter.FooterBound += args => _mvxFooterViewHolderBound?.Invoke(args);
             Adapter = adapter;
         }
 
-        private Action<MvxViewHolderBoundEventArgs> headerBound;
-        private Action<MvxViewHolderBoundEventArgs> footerBound;
+        private Action<MvxViewHolderBoundEventArgs> _mvxHeaderViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> _mvxFooterViewHolderBound;
 
-        // Android binds rows at the next layout pass, after the code that changed the data has added
-        // its handlers; here rows are bound at once, so adding a handler binds them again.
+        // As for the rows: a late subscriber sees the header and footer bound at the next layout.
         public event Action<MvxViewHolderBoundEventArgs> MvxHeaderViewHolderBound
         {
             add
             {
-                headerBound += value;
-                GetAdapter().NotifyItemRangeChanged(0, GetAdapter().ItemCount);
+                _mvxHeaderViewHolderBound += value;
+                Adapter?.NotifyDataSetChanged();
             }
-            remove => headerBound -= value;
+            remove => _mvxHeaderViewHolderBound -= value;
         }
 
         public event Action<MvxViewHolderBoundEventArgs> MvxFooterViewHolderBound
         {
             add
             {
-                footerBound += value;
-                GetAdapter().NotifyItemRangeChanged(0, GetAdapter().ItemCount);
+                _mvxFooterViewHolderBound += value;
+                Adapter?.NotifyDataSetChanged();
             }
-            remove => footerBound -= value;
+            remove => _mvxFooterViewHolderBound -= value;
         }
 
         public IMvxRecyclerAdapter AdvancedRecyclerViewAdapter => Adapter;

@@ -136,16 +136,17 @@ namespace Android.Support.V7.Widget
         // Stand-in only: the holders of all items, in adapter order.
         public IReadOnlyList<ViewHolder> ViewHolders => holders;
 
-        // The stand-in's lists may be changed from more than one thread; rows are built one change at a time.
+        // Android changes a list only on its main thread; the stand-in has none, so one change
+        // at a time.
         internal void Rebuild()
         {
             lock (holders)
             {
-                RebuildRows();
+                RebuildItems();
             }
         }
 
-        private void RebuildRows()
+        private void RebuildItems()
         {
             foreach (var holder in holders)
             {
@@ -175,18 +176,18 @@ namespace Android.Support.V7.Widget
         {
             lock (holders)
             {
-                RebindRows(positionStart, itemCount, payload);
+                RebindItems(positionStart, itemCount, payload);
             }
         }
 
-        private void RebindRows(int positionStart, int itemCount, Java.Lang.Object payload)
+        private void RebindItems(int positionStart, int itemCount, Java.Lang.Object payload)
         {
             for (var position = positionStart; position < positionStart + itemCount && position < holders.Count; position++)
             {
                 var holder = holders[position];
                 if (holder.ItemViewType != adapter.GetItemViewType(position))
                 {
-                    Rebuild();
+                    RebuildItems();
                     return;
                 }
                 adapter.BindViewHolder(holder, position, payload == null ? new List<Java.Lang.Object>() : new List<Java.Lang.Object> { payload });

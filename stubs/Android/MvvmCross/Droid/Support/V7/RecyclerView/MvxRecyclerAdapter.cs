@@ -42,18 +42,18 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         private IEnumerable _itemsSource;
         private IMvxTemplateSelector _itemTemplateSelector;
 
-        private Action<MvxViewHolderBoundEventArgs> mvxViewHolderBound;
+        private Action<MvxViewHolderBoundEventArgs> _mvxViewHolderBound;
 
-        // Android binds rows at the next layout pass, after the code that changed the data has added
-        // its handlers; here rows are bound at once, so adding a handler binds them again.
+        // Android binds the rows at its next layout, after the code that subscribes: a late
+        // subscriber sees every row bound.
         public event Action<MvxViewHolderBoundEventArgs> MvxViewHolderBound
         {
             add
             {
-                mvxViewHolderBound += value;
-                NotifyItemRangeChanged(0, ItemCount);
+                _mvxViewHolderBound += value;
+                NotifyDataSetChanged();
             }
-            remove => mvxViewHolderBound -= value;
+            remove => _mvxViewHolderBound -= value;
         }
 
         public ICommand ItemClick { get; set; }
@@ -153,7 +153,7 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
             (holder as IMvxRecyclerViewHolder)?.BindingContext.ClearAllBindings();
         }
 
-        protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) => mvxViewHolderBound?.Invoke(obj);
+        protected virtual void OnMvxViewHolderBound(MvxViewHolderBoundEventArgs obj) => _mvxViewHolderBound?.Invoke(obj);
 
         protected virtual void OnItemsSourceChanged()
         {
