@@ -6,7 +6,6 @@ using Android.App;
 using Android.Content;
 using Android.Support.V7.Widget;
 using Android.Telephony;
-using Android.Views;
 using Android.Widget;
 using WELVIZO.Example;
 using WELVIZO.Model.ServiceObjects.CallLogs;
@@ -96,19 +95,16 @@ namespace WELVIZO.Tests
         }
 
         [Theory]
-        [InlineData("sam", "secret2", "Maria Garcia", "Support", "Sam Support", 2)]
-        [InlineData("operator", "secret", "John Smith", "Sales", "Alex Agent", 3)]
-        public async Task AssignPicksAnOperatorOfADepartment(string user, string password, string callback, string department, string agent, int agentId)
+        [InlineData("sam", "secret2", "Maria Garcia", "1", "Support", "Sam Support", 2)]
+        [InlineData("operator", "secret", "John Smith", "2", "Sales", "Alex Agent", 3)]
+        public async Task AssignPicksAnOperatorOfADepartment(string user, string password, string callback, string id, string department, string agent, int agentId)
         {
             await using var app = await Start();
             await OpenCallback(app, callback, user, password);
             app.Tap("status");
-            await app.WaitFor(() => Screen.All(app.Find("frameLayoutFragmentContainer")).OfType<TextView>().Any(x => x.Text == department));
-            Screen.Tap(Screen.All(app.Find("frameLayoutFragmentContainer")).OfType<TextView>().First(x => x.Text == department));
-            await app.WaitFor(() => Screen.All(app.Find("frameLayoutFragmentContainer")).OfType<TextView>().Any(x => x.Text == agent));
-            Screen.Tap(Screen.All(app.Find("frameLayoutFragmentContainer")).OfType<TextView>().First(x => x.Text == agent));
+            await TapInPicker(app, department);
+            await TapInPicker(app, agent);
 
-            var id = callback == "Maria Garcia" ? "1" : "2";
             await app.WaitFor(() => Stored(app, id).AssignedOperatorId == agentId);
             Assert.Equal(CallLogStatus.Assigned, Stored(app, id).Status);
         }
@@ -206,15 +202,18 @@ namespace WELVIZO.Tests
             Assert.Equal((Intent.ActionCall, "tel:+15550123"), (app.Host.OpenedOutside[0].Action, app.Host.OpenedOutside[0].Data.ToString()));
 
             PhoneState(app, TelephonyManager.ExtraStateOffhook);
-            await Task.Delay(2100);
+            var call = System.Diagnostics.Stopwatch.StartNew();
+            await app.WaitFor(() => call.Elapsed.TotalSeconds >= 2);
             PhoneState(app, TelephonyManager.ExtraStateIdle);
+            var lasted = (int)call.Elapsed.TotalSeconds;
             await app.WaitFor(() => app.Host.Top.GetType().Name == "AddCallLogNoteActivity");
-            Assert.Equal(2, Duration(app));
+            Assert.InRange(Duration(app), 2, lasted);
 
+            var duration = Duration(app);
             app.Type("noteField", "Called back");
             app.Tap("okButton");
             await app.WaitFor(() => Stored(app, "2").Notes.Last().CommentBody == "Called back");
-            Assert.Equal(2, Stored(app, "2").Notes.Last().DurationInSeconds);
+            Assert.Equal(duration, Stored(app, "2").Notes.Last().DurationInSeconds);
         }
 
         [Fact]
@@ -222,16 +221,19 @@ namespace WELVIZO.Tests
         {
             await using var app = await Start();
             await OpenCallback(app, "John Smith");
+            // A call that the app did not place.
             PhoneState(app, TelephonyManager.ExtraStateOffhook);
             PhoneState(app, TelephonyManager.ExtraStateIdle);
-            await Task.Delay(500);
-            Assert.Equal("CallLogDetailsActivity", app.Host.Top.GetType().Name);
 
             Screen.PickMenuItem(app.Host, "actionCall");
             PhoneState(app, TelephonyManager.ExtraStateRinging);
             PhoneState(app, TelephonyManager.ExtraStateIdle);
             await app.WaitFor(() => app.Host.Top.GetType().Name == "AddCallLogNoteActivity");
             Assert.Equal(0, Duration(app));
+
+            // One note screen only: back leads to the call-back again.
+            app.Host.Back();
+            await app.WaitFor(() => app.Host.Top.GetType().Name == "CallLogDetailsActivity");
         }
 
         [Fact]
@@ -356,6 +358,13 @@ namespace WELVIZO.Tests
             await app.WaitFor(() => app.Find("search_button") != null);
             app.Tap("search_button");
             app.Type("search_src_text", word);
+        }
+
+        private static async Task TapInPicker(AppSession app, string text)
+        {
+            Func<TextView> item = () => Screen.All(app.Find("frameLayoutFragmentContainer")).OfType<TextView>().FirstOrDefault(x => x.Text == text);
+            await app.WaitFor(() => item() != null);
+            Screen.Tap(item());
         }
 
         private static int Duration(AppSession app) => int.Parse(((TextView)app.Find("callDuration")).Text);
