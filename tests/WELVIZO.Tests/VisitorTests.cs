@@ -91,7 +91,7 @@ namespace WELVIZO.Tests
             await app.SignIn();
             await app.WaitFor(() => VisitorTab(app).Filters?.Count == 3);
             await PickWhenShown(app, "m_filter");
-            await TapWhenShown(app, "Browsing");
+            await TapWhenShown(app, "Browsing#2");
 
             await app.WaitFor(() => VisitorTab(app).SelectedFilter.Name == "Browsing" && !Shows(app, "searchView"));
             Assert.Equal(2, ((TabLayout)app.Find("filter_tabs")).SelectedTabPosition);
