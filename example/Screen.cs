@@ -85,6 +85,12 @@ namespace WELVIZO.Example
         {
             for (var target = view; target != null; target = target.Parent as View)
             {
+                // A disabled view that listens takes the touch and does nothing, as on Android.
+                if (!target.Enabled && target.HasOnClickListeners)
+                {
+                    return;
+                }
+
                 if (hold ? target.PerformLongClick() : target.PerformClick())
                 {
                     return;

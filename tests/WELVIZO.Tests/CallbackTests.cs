@@ -150,6 +150,8 @@ namespace WELVIZO.Tests
             app.Tap("addNoteBtn");
             await app.WaitFor(() => app.Host.Top.GetType().Name == "AddCallLogNoteActivity");
             Assert.False(app.Find("okButton").Enabled);
+            var refusals = NoteRefusals();
+            app.Tap("okButton");
 
             app.Type("noteField", "   ");
             app.Tap("okButton");
@@ -158,6 +160,7 @@ namespace WELVIZO.Tests
 
             await app.WaitFor(() => app.Host.Top.GetType().Name == "CallLogDetailsActivity");
             Assert.Empty(Stored(app, "1").Notes);
+            Assert.Equal(refusals + 1, NoteRefusals());
             Assert.DoesNotContain(Screen.All(app.Find("mainRecyclerView")).OfType<TextView>(), x => x.Text == "operator");
         }
 
@@ -366,6 +369,8 @@ namespace WELVIZO.Tests
             await app.WaitFor(() => item() != null);
             Screen.Tap(item());
         }
+
+        private static int NoteRefusals() => Android.Support.Design.Widget.Snackbar.Shown.Count(x => x.Text == "A note is needed.");
 
         private static int Duration(AppSession app) => int.Parse(((TextView)app.Find("callDuration")).Text);
 
