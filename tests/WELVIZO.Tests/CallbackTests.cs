@@ -174,7 +174,7 @@ namespace WELVIZO.Tests
             app.Type("noteField", "Duplicate");
             app.Tap("okButton");
 
-            await app.WaitFor(() => app.Host.Top.GetType().Name == "MainActivity");
+            await app.WaitFor(() => app.Host.Top.GetType().Name == "MainActivity" && !Dialog.Showing.Any());
             Assert.Null(app.Server.Store.FindCallback("3"));
             await app.WaitFor(() => !Names(app).Contains("Chen Wei"));
         }

@@ -401,6 +401,7 @@ namespace WELVIZO.Droid.Activities
             // The dialog is read lazily because it is created and cleared after the observers are
             // registered.
             yield return new AddingCallLogNoteFinishedMessageObserver(() => _addNoteDialog);
+            yield return new DeleteCallLogNoteFinishedMessageObserver(() => _addNoteDialog);
             yield return new InvokeActionMessageObserver<RequestCallLogTutorialMessage>((msg) =>
             {
                 _callbackTutorialController?.ShowTutorialIfRequired();
