@@ -271,7 +271,46 @@ namespace WELVIZO.Example
         /// </summary>
         public static void EnterMainThread() => SynchronizationContext.SetSynchronizationContext(MainThread);
 
-        private static readonly SynchronizationContext MainThread = new MainThreadContext();
+        private static readonly MainThreadContext MainThread = new MainThreadContext();
+
+        /// <summary>
+        /// Runs the action on the app's main thread and waits for it, as a touch or a call of
+        /// Android's into the app runs there.
+        /// </summary>
+        public static void OnMainThread(Action action)
+        {
+            if (Thread.CurrentThread == MainThread.Thread)
+            {
+                action();
+                return;
+            }
+
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                MainThread.Post(_ =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception exception)
+                    {
+                        error = exception;
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                }, null);
+                done.Wait();
+            }
+
+            if (error != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+            }
+        }
 
         /// <summary>
         /// The main thread's context as the app sees it on Android: work posted to it (the rest
@@ -284,7 +323,7 @@ namespace WELVIZO.Example
 
             public MainThreadContext()
             {
-                new Thread(() =>
+                Thread = new Thread(() =>
                 {
                     SetSynchronizationContext(this);
                     foreach (var (callback, state) in _queue.GetConsumingEnumerable())
@@ -300,8 +339,11 @@ namespace WELVIZO.Example
                         }
                     }
                 })
-                { IsBackground = true, Name = "main" }.Start();
+                { IsBackground = true, Name = "main" };
+                Thread.Start();
             }
+
+            public Thread Thread { get; }
 
             public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 

@@ -38,10 +38,11 @@ quit";
 
         public static int Main(string[] args)
         {
-            var host = AndroidHost.Start(args.Length > 0 ? args[0] : null);
+            AndroidHost host = null;
+            AndroidHost.OnMainThread(() => host = AndroidHost.Start(args.Length > 0 ? args[0] : null));
             Settle();
             Console.WriteLine("WELVIZO is running on the host. Type `help` for the commands.");
-            Show(host);
+            AndroidHost.OnMainThread(() => Show(host));
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -67,7 +68,22 @@ quit";
 
                 try
                 {
-                    Run(host, command, argument);
+                    // The user's actions reach the app on its main thread; the app works on meanwhile.
+                    var acted = command == "wait";
+                    if (acted)
+                    {
+                        Thread.Sleep(int.Parse(argument));
+                    }
+                    else
+                    {
+                        AndroidHost.OnMainThread(() => acted = Run(host, command, argument));
+                    }
+
+                    if (acted)
+                    {
+                        Settle();
+                        AndroidHost.OnMainThread(() => Show(host));
+                    }
                 }
                 catch (Exception e)
                 {
@@ -78,18 +94,14 @@ quit";
             return 0;
         }
 
-        private static void Run(AndroidHost host, string command, string argument)
+        private static bool Run(AndroidHost host, string command, string argument)
         {
             switch (command)
             {
                 case "help":
                     Console.WriteLine(Help);
-                    return;
+                    return false;
                 case "show":
-                    Show(host);
-                    return;
-                case "wait":
-                    Thread.Sleep(int.Parse(argument));
                     break;
                 case "type":
                     var split = argument.Split(new[] { ' ' }, 2);
@@ -149,21 +161,13 @@ quit";
 
                     host.DeliverPush(Newtonsoft.Json.Linq.JObject.Parse(argument).Properties()
                         .ToDictionary(x => x.Name, x => x.Value.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)x.Value : x.Value.ToString(Newtonsoft.Json.Formatting.None)));
-                    Settle();
-                    var shade = Android.App.NotificationManager.Active;
-                    for (var i = 0; i < shade.Count; i++)
-                    {
-                        Console.WriteLine($"  [notification {i}] {shade[i].Value.ContentTitle}: {shade[i].Value.ContentText}");
-                    }
-
-                    return;
+                    break;
                 default:
                     Console.WriteLine("Unknown command; `help` lists them.");
-                    return;
+                    return false;
             }
 
-            Settle();
-            Show(host);
+            return true;
         }
 
         private static void Settle() => Thread.Sleep(SettleMilliseconds);
@@ -171,6 +175,12 @@ quit";
         private static void Show(AndroidHost host)
         {
             Console.Write(Screen.Describe(host));
+            var shade = Android.App.NotificationManager.Active;
+            for (var i = 0; i < shade.Count; i++)
+            {
+                Console.WriteLine($"  [notification {i}] {shade[i].Value.ContentTitle}: {shade[i].Value.ContentText}");
+            }
+
             var snackbars = Snackbar.Shown;
             foreach (var snackbar in snackbars.Skip(_snackbarsSeen))
             {

@@ -166,10 +166,6 @@ namespace WELVIZO.Example
             if (top != null)
             {
                 Dump(text, top.Window.DecorView, 1);
-                foreach (var view in ActionViews(host))
-                {
-                    Dump(text, view, 1);
-                }
 
                 foreach (var menu in Menus(host))
                 {
