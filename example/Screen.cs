@@ -101,11 +101,6 @@ namespace WELVIZO.Example
         public static IEnumerable<IMenu> Menus(AndroidHost host)
         {
             var menus = new List<IMenu>();
-            if (Android.Support.V7.Widget.PopupMenu.Showing != null)
-            {
-                menus.Add(Android.Support.V7.Widget.PopupMenu.Showing.Menu);
-            }
-
             if (Android.Widget.PopupMenu.Showing != null)
             {
                 menus.Add(Android.Widget.PopupMenu.Showing.Menu);

@@ -283,77 +283,11 @@ namespace Android.Support.V7.Widget
         }
     }
 
-    public partial class PopupMenu : Java.Lang.Object
+    // The support library's popup menu behaves as the framework's.
+    public partial class PopupMenu : Android.Widget.PopupMenu
     {
-        private readonly MenuBuilder menu;
-
-        public PopupMenu(Context context, View anchor)
+        public PopupMenu(Context context, View anchor) : base(context, anchor)
         {
-            Context = context;
-            Anchor = anchor;
-            menu = new MenuBuilder(context) { ItemSelected = OnItem };
-            MenuInflater = new MenuInflater(context);
-        }
-
-        public Context Context { get; }
-
-        public View Anchor { get; }
-
-        public IMenu Menu => menu;
-
-        public MenuInflater MenuInflater { get; }
-
-        public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
-
-        public event EventHandler<DismissEventArgs> DismissEvent;
-
-        // Stand-in only: the popup menu showing now (tap an item with Menu.PerformIdentifierAction).
-        public static PopupMenu Showing { get; private set; }
-
-        public bool IsShowing => Showing == this;
-
-        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, menu);
-
-        public void Show() => Showing = this;
-
-        public void Dismiss()
-        {
-            if (Showing == this)
-            {
-                Showing = null;
-                DismissEvent?.Invoke(this, new DismissEventArgs(this));
-            }
-        }
-
-        private bool OnItem(IMenuItem item)
-        {
-            var args = new MenuItemClickEventArgs(true, item);
-            MenuItemClick?.Invoke(this, args);
-            Dismiss();
-            return MenuItemClick != null && args.Handled;
-        }
-
-        public partial class MenuItemClickEventArgs : EventArgs
-        {
-            public MenuItemClickEventArgs(bool handled, IMenuItem item)
-            {
-                Handled = handled;
-                Item = item;
-            }
-
-            public bool Handled { get; set; }
-
-            public IMenuItem Item { get; }
-        }
-
-        public partial class DismissEventArgs : EventArgs
-        {
-            public DismissEventArgs(PopupMenu menu)
-            {
-                Menu = menu;
-            }
-
-            public PopupMenu Menu { get; }
         }
     }
 }
