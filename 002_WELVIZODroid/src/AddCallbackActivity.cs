@@ -185,6 +185,10 @@ namespace WELVIZO.Droid
 						}));
 					}
 				}
+				else if (args.DataContext is SelectItemForm selectItemForm)
+				{
+					itemView.FindViewById(Resource.Id.valueLayout).SetOnClickListener(new ActionBasedOnClickListener(() => this.ShowSingleChoiceDialog(selectItemForm)));
+				}
 				else if(args.DataContext is FileUploadForm fileUploadForm)
 				{
 					var fileUploadLayout = itemView.FindViewById(WELVIZO.Droid.Resource.Id.valueLayout);

@@ -188,15 +188,7 @@ namespace WELVIZO.Droid
                 }
                 else if (args.DataContext is SelectItemForm selectItemForm)
                 {
-                    // One of the form's choices (form window, department, status, a drop-down
-                    // field) is picked from a list of their names.
-                    itemView.FindViewById(Resource.Id.valueLayout).SetOnClickListener(new ActionBasedOnClickListener(() =>
-                    {
-                        var choices = selectItemForm.Items.ToList();
-                        var names = choices.Select(x => x.ToString()).ToList();
-                        this.ShowSingleChoiceDialog(selectItemForm.Name, choices.IndexOf(selectItemForm.SelectedItem), names,
-                            itemSelected => selectItemForm.SelectedItem = choices[names.IndexOf(itemSelected)]);
-                    }));
+                    itemView.FindViewById(Resource.Id.valueLayout).SetOnClickListener(new ActionBasedOnClickListener(() => this.ShowSingleChoiceDialog(selectItemForm)));
                 }
                 else if (args.DataContext is FileUploadForm fileUploadForm)
                 {

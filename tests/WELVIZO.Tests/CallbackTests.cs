@@ -184,6 +184,12 @@ namespace WELVIZO.Tests
         {
             await using var app = await Start();
             await OpenCallback(app, "John Smith");
+            // A tag the call-back already has is not added again.
+            app.Tap("editTagsBtn");
+            await app.WaitFor(() => app.Host.Top.GetType().Name == "CallbackTagsActivity" && Screen.Describe(app.Host).Contains("Follow-up"));
+            app.Tap("Follow-up");
+            await app.WaitFor(() => app.Host.Top.GetType().Name == "CallLogDetailsActivity" && Screen.Describe(app.Host).Contains("Follow-up"));
+            Assert.Single(Screen.All(app.Find("chipGroup")), x => x is TextView t && t.Text == "Follow-up");
             app.Tap("editTagsBtn");
             await app.WaitFor(() => app.Host.Top.GetType().Name == "CallbackTagsActivity" && Screen.Describe(app.Host).Contains("Refund"));
             app.Tap("Refund");
@@ -246,11 +252,19 @@ namespace WELVIZO.Tests
             await OpenCalls(app);
             app.Tap("Add new call-back");
             await app.WaitFor(() => app.Host.Top.GetType().Name == "AddCallbackActivity" && Screen.Describe(app.Host).Contains("fieldText"));
+            foreach (var (shown, picked) in new[] { ("Callback form", "Callback form"), ("Sales", "Support"), ("Pending", "Open"), ("Morning", "Evening") })
+            {
+                app.Tap(shown);
+                Screen.PressDialog(picked);
+                Screen.PressDialog("positive");
+                await app.WaitFor(() => Screen.Describe(app.Host).Contains("valueLayout: " + picked));
+            }
+
             app.Tap("Assigned Operator");
             await app.WaitFor(() => Screen.Describe(app.Host).Contains("textViewDepartmentName"));
-            app.Tap("textViewDepartmentName");
-            await app.WaitFor(() => Screen.Describe(app.Host).Contains("Alex Agent"));
-            app.Tap("Alex Agent");
+            app.Tap("textViewDepartmentName#2");
+            await app.WaitFor(() => Screen.Describe(app.Host).Contains("Sam Support"));
+            app.Tap("Sam Support");
             await app.WaitFor(() => !Screen.Describe(app.Host).Contains("textViewDepartmentName"));
             app.Type("fieldText#1", "Ana Lopez");
             app.Type("fieldText#2", "+4917012345");
@@ -259,8 +273,9 @@ namespace WELVIZO.Tests
 
             await app.WaitFor(() => Dialog.Showing.OfType<AlertDialog>().Any(x => x.Title == "Success!"));
             var created = app.Server.Store.Callbacks.Single(x => x.Title == "Ana Lopez");
-            Assert.Equal(("+4917012345", "Sales", 3), (created.Subtitle, created.DepartmentName, created.AssignedOperatorId));
+            Assert.Equal(("+4917012345", "Support", 2, CallLogStatus.Open), (created.Subtitle, created.DepartmentName, created.AssignedOperatorId, created.Status));
             Assert.Contains(created.CallDetails, x => x.Value == "Wants a demo");
+            Assert.Contains(created.CallDetails, x => x.Value == "Evening");
             Screen.PressDialog("positive");
             await app.WaitFor(() => app.Host.Top.GetType().Name == "MainActivity" && Names(app).Contains("Ana Lopez"));
         }

@@ -308,6 +308,38 @@ namespace WELVIZO.Tests
         }
 
         [Fact]
+        public async Task ATagAlreadySetIsNotAddedAgainAndLeavesNothingToSave()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount");
+            app.Tap("addTagChip");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketTagsActivity" && Shows(app, "Pricing"));
+            app.Tap("Pricing");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "Chip [ ]: Pricing"));
+            Assert.Single(Screen.All(app.Find("chipGroup")), x => x is Chip chip && chip.Text == "Pricing");
+            Assert.False(((WELVIZO.Droid.Activities.TicketDetailsActivity)app.Host.Top).CanSaveChanges);
+        }
+
+        [Fact]
+        public async Task SwitchingTheFormWindowRebuildsTheFormAndATicketIsCreatedFromIt()
+        {
+            await using var app = await StartOnTickets();
+            app.Tap("btn_add_new");
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "AddTicketActivity" && Shows(app, "Your name"));
+            app.Tap("Ticket form");
+            Screen.PressDialog("Quick ticket");
+            Screen.PressDialog("positive");
+            await app.WaitFor(() => Shows(app, "valueLayout: Quick ticket") && !Shows(app, "Your name"));
+            app.Type("fieldText#1", "Quick one");
+            app.Tap("saveChangesButton");
+
+            await app.WaitFor(() => Android.App.Dialog.Showing.Any());
+            lock (app.Server.Store.Sync)
+            {
+                Assert.Contains(app.Server.Store.Tickets, x => x.Subject == "Quick one");
+            }
+        }
+
+        [Fact]
         public async Task TagsRemovedAndAddedBackSendNothingForThatTag()
         {
             await using var app = await StartOnTicket("Invoice shows wrong amount");

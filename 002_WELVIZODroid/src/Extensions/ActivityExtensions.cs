@@ -15,6 +15,7 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using WELVIZO.Droid.Common.Views;
 using WELVIZO.Droid.Extensions.ActionWrappers;
+using WELVIZO.Model.AddForm;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 
@@ -132,6 +133,18 @@ namespace WELVIZO.Droid.Extensions
 				.Show();
 
 			return activity;
+		}
+
+		/// <summary>
+		/// One of a form's choices (form window, department, status, a drop-down field) is picked
+		/// from a list of their names.
+		/// </summary>
+		public static AppCompatActivity ShowSingleChoiceDialog(this AppCompatActivity activity, SelectItemForm form)
+		{
+			var choices = form.Items.ToList();
+			var names = choices.Select(x => x.ToString()).ToList();
+			return activity.ShowSingleChoiceDialog(form.Name, choices.IndexOf(form.SelectedItem), names,
+				itemSelected => form.SelectedItem = choices[names.IndexOf(itemSelected)]);
 		}
 
 		public static AppCompatActivity ShowMultiChoiceDialog(this AppCompatActivity activity, string title, IEnumerable<int> selectedIndexes, IEnumerable<string> items, Action<IEnumerable<string>> onItemsSelected)

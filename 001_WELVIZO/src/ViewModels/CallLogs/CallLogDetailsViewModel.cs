@@ -83,8 +83,8 @@ namespace WELVIZO.ViewModels.CallLogs
                     RaiseAllPropertiesChanged();
                 })).AddObservers(new InvokeActionMessageObserver<ItemPublishedMvxMessage<SystemTag>>(msg =>
             {
-                // Contains compares the published instance against the copies held in Tags, so
-                // whether a duplicate is skipped depends on SystemTag equality rather than on Id.
+                // Contains compares the published instance against the copies held in Tags by
+                // SystemTag equality, the tag's Id, so a tag already set is not added again.
                 if (!Tags.Contains(msg.PublishedItem))
                 {
                     Tags.Add(new SystemTag {Id = msg.PublishedItem.Id, ItemOrder = msg.PublishedItem.ItemOrder, HexColor = msg.PublishedItem.HexColor, IsPublished = false, Tag = msg.PublishedItem.Tag});

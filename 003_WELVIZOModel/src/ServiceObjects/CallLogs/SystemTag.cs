@@ -21,5 +21,10 @@ namespace WELVIZO.Model.ServiceObjects.CallLogs
 
         [JsonIgnore]
         public bool IsPublished { get; set; }
+
+        // The same tag is the same id, wherever its copy was made.
+        public override bool Equals(object obj) => obj is SystemTag other && other.Id == Id;
+
+        public override int GetHashCode() => Id?.GetHashCode() ?? 0;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for MvvmCross (MvvmCross.Commands): only the members WELVIZO calls.
 using System;
+using System.Globalization;
 using System.Windows.Input;
 
 namespace MvvmCross.Commands
@@ -89,6 +90,17 @@ namespace MvvmCross.Commands
             }
         }
 
-        private static T Cast(object parameter) => parameter == null ? default : (T)parameter;
+        // As in MvvmCross, a parameter of another type is converted to the command's type (a long
+        // to an int, a text to a number or an enum).
+        private static T Cast(object parameter)
+        {
+            if (parameter == null || parameter is T)
+            {
+                return parameter == null ? default : (T)parameter;
+            }
+
+            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            return (T)(type.IsEnum ? Enum.Parse(type, parameter.ToString()) : Convert.ChangeType(parameter, type, CultureInfo.CurrentUICulture));
+        }
     }
 }
