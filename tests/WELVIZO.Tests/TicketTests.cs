@@ -34,10 +34,10 @@ namespace WELVIZO.Tests
             return OpenTickets();
         }
 
-        private static async Task<AppSession> OpenTickets()
+        private static async Task<AppSession> OpenTickets(string username = "operator", string password = "secret")
         {
             var app = await AppSession.Start();
-            await app.SignIn();
+            await app.SignIn(username, password);
             // The first screen (visitors) is up with its menu before the user goes on.
             await app.WaitFor(() => Shows(app, "navigation_item_tickets") && Shows(app, "m_filter"));
             Screen.PickMenuItem(app.Host, "navigation_item_tickets");
@@ -45,19 +45,24 @@ namespace WELVIZO.Tests
             return app;
         }
 
-        private static Task<AppSession> StartOnTicket(string subject)
+        private static Task<AppSession> StartOnTicket(string subject, string username = "operator", string password = "secret")
         {
             PlayMainThread();
-            return OpenTicket(subject);
+            return OpenTicket(subject, username, password);
         }
 
-        private static async Task<AppSession> OpenTicket(string subject)
+        private static async Task<AppSession> OpenTicket(string subject, string username = "operator", string password = "secret")
         {
-            var app = await OpenTickets();
+            var app = await OpenTickets(username, password);
+            await TapTicket(app, subject);
+            return app;
+        }
+
+        private static async Task TapTicket(AppSession app, string subject)
+        {
             app.Tap(subject);
             // The header's status is written once the screen has set up its views.
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && Shows(app, "Recent Action Date") && Shows(app, "statusName: "));
-            return app;
         }
 
         // The file upload row's value (the other choices' values are plain texts).
@@ -243,11 +248,42 @@ namespace WELVIZO.Tests
         }
 
         [Fact]
-        public async Task WatchersOpenTheWatcherScreen()
+        public async Task TheOperatorWatchesTicketsAndStopsWatchingOneOfThem()
         {
             await using var app = await StartOnTicket("Invoice shows wrong amount");
+            await Watch(app, "watchTicketButton");
+            Assert.Contains(Watchers(app), x => x.Fullname == "Olivia Operator");
+            app.Host.Back();
+            await TapTicket(app, "Cannot log in to my account");
+            await Watch(app, "watchTicketButton");
+            await app.WaitFor(() => Shows(app, "TextView: Olivia Operator"));
+            app.Host.Back();
+            await TapTicket(app, "Invoice shows wrong amount");
+            await Watch(app, "stopWatchingTicketButton");
+
+            Assert.DoesNotContain(Watchers(app), x => x.Fullname == "Olivia Operator");
+            Assert.Equal(new[] { "2" }, Ticket(app, 2).Watchers.Select(x => x.Id));
+            Assert.Equal(new[] { "1" }, Ticket(app, 1).Watchers.Select(x => x.Id));
+        }
+
+        private static async Task Watch(AppSession app, string button)
+        {
+            var shown = Snackbar.Shown.Count;
             app.Tap("Watch ticket");
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketWatcherActivity");
+            app.Tap(button);
+            await app.WaitFor(() => app.Host.Top?.GetType().Name == "TicketDetailsActivity" && ToastedSince(shown, "Watchers of the requested ticket have been updated."));
+        }
+
+        // The ticket's Watchers section, as the details screen holds it.
+        private static System.Collections.Generic.IEnumerable<Agent> Watchers(AppSession app) =>
+            ((WELVIZO.Droid.Activities.TicketDetailsActivity)app.Host.Top).ViewModel.Ticket.Watchers;
+
+        [Fact]
+        public async Task DeleteIsNotOfferedToAnOperatorWhoMayNotDelete()
+        {
+            await using var app = await StartOnTicket("Invoice shows wrong amount", "sam", "secret2");
+            Assert.False(Shows(app, "deleteActionItem"));
         }
         [Fact]
         public async Task CreateTicketFromTheFormWithAnAssigneeAndAPictureFromTheLibrary()

@@ -10,6 +10,7 @@ using WELVIZO.Model.ServiceObjects.CallLogs;
 using WELVIZO.Model.ServiceObjects.Chat;
 using WELVIZO.Model.ServiceObjects.ResponseResults;
 using WELVIZO.Model.ServiceObjects.Tickets;
+using WELVIZO.RestApi.Model.Requests;
 using static WELVIZO.Services.ServicesLocation;
 
 namespace WELVIZO.Configuration
@@ -56,6 +57,7 @@ namespace WELVIZO.Configuration
             MessageQueue.Init<ItemChangedMvxMessage<TicketDetails>>();
             MessageQueue.Init<ItemPublishedMvxMessage<VisitorPhoneNumber>>();
             MessageQueue.Init<ItemPublishedMvxMessage<CreateCallResponse>>();
+            MessageQueue.Init<ItemPublishedMvxMessage<WatchTicketRequest>>();
         }
     }
 }

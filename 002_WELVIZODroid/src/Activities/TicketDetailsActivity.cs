@@ -159,6 +159,7 @@ namespace WELVIZO.Droid.Activities
             bindingSet.Bind(this).For(x => x.Tags).To(x => x.Tags);
             bindingSet.Bind(saveChangesButton).To(x => x.SaveTagsChanges);
             bindingSet.Bind(this).For(x => x.CanSaveChanges).To(x => x.CanSaveChanges);
+            bindingSet.Bind(this).For(x => x.CanDeleteTicket).To(x => x.CanDeleteTicket);
 
             bindingSet.Apply();
             // While the keyboard is up, an open note dialog is moved 280 px up from centre. It
@@ -264,6 +265,20 @@ namespace WELVIZO.Droid.Activities
             }
         }
 
+        /// <summary>
+        /// Delete is offered only to an operator who may delete the ticket; a menu made later
+        /// takes the value when it is made.
+        /// </summary>
+        public bool CanDeleteTicket
+        {
+            get => _canDeleteTicket;
+            set
+            {
+                _canDeleteTicket = value;
+                deleteActionMenuItem?.SetVisible(value);
+            }
+        }
+
         public bool CanSaveChanges
         {
             get { return _canSaveChanges; }
@@ -333,6 +348,7 @@ namespace WELVIZO.Droid.Activities
             // This item is kept so that CanSaveChanges can show or hide Reset along with the save
             // bar.
             resetActionMenuItem = menu.FindItem(Resource.Id.resetChangesActionItem);
+            deleteActionMenuItem = menu.FindItem(Resource.Id.deleteActionItem).SetVisible(CanDeleteTicket);
             
             return result;
         }
@@ -432,6 +448,8 @@ namespace WELVIZO.Droid.Activities
         private ObservableCollection<SystemTag> _tags;
         private IMenuItem resetActionMenuItem;
         private bool _canSaveChanges;
+        private IMenuItem deleteActionMenuItem;
+        private bool _canDeleteTicket;
         private View saveChangesLayout;
         private View saveChangesProgress;
 

@@ -7,7 +7,7 @@ using WELVIZO.ViewModels.Tickets;
 namespace WELVIZO.Droid.Activities
 {
     /// <summary>
-    /// The ticket's watcher screen; its view model offers nothing to bind yet.
+    /// The ticket's watcher screen: the signed-in operator watches the ticket or stops watching it.
     /// </summary>
     [Activity(Theme = "@style/mainActivityTheme", WindowSoftInputMode = SoftInput.AdjustResize, ScreenOrientation = ScreenOrientation.Portrait)]
     public class TicketWatcherActivity : BaseApplicationMvxActivity<TicketWatcherViewModel, string>

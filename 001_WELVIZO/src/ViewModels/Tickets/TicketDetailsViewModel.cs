@@ -20,6 +20,7 @@ using WELVIZO.Model.ServiceObjects.CallLogs;
 using WELVIZO.Model.ServiceObjects.People;
 using WELVIZO.Model.ServiceObjects.Tickets;
 using WELVIZO.Model.Utilities;
+using WELVIZO.RestApi.Model.Requests;
 using WELVIZO.Resources;
 using WELVIZO.RestApi;
 using WELVIZO.Services;
@@ -74,6 +75,15 @@ namespace WELVIZO.ViewModels.Tickets
                         Tags.Add(new SystemTag
                             {Id = msg.PublishedItem.Id, ItemOrder = msg.PublishedItem.ItemOrder, HexColor = msg.PublishedItem.HexColor, IsPublished = false, Tag = msg.PublishedItem.Tag});
                     }
+                }))
+                .AddObservers(new InvokeActionMessageObserver<ItemPublishedMvxMessage<WatchTicketRequest>>(msg =>
+                {
+                    // The signed-in operator now watches this ticket, or no longer does.
+                    if (msg.Tag != TicketId)
+                        return;
+                    var others = (Ticket.Watchers ?? Enumerable.Empty<Agent>()).Where(x => x.Id != msg.PublishedItem.OperatorId);
+                    Ticket.Watchers = (msg.PublishedItem.Watch ? others.Append(CurrentOperator) : others).ToList();
+                    BuildAndSetExpandableItems(Ticket);
                 }));
         }
 
@@ -302,7 +312,7 @@ namespace WELVIZO.ViewModels.Tickets
 
         public MvxCommand AddToKnowledgeBase => new AddToKnowledgeDatabaseCommandBuilder(_restService, this).BuildCommand();
 
-        public MvxCommand Watcher => new MvxExceptionGuardedCommand(() => { ShowViewModel<TicketWatcherViewModel>(); });
+        public MvxCommand Watcher => new MvxExceptionGuardedCommand(() => { ShowViewModel<TicketWatcherViewModel, string>(TicketId); });
 
         public MvxCommand<object> ItemTapped => new MvxExceptionGuardedCommand<object>(item =>
         {
@@ -381,6 +391,7 @@ namespace WELVIZO.ViewModels.Tickets
             ServicesLocation.MessageQueue.ResendAndClearMessages<AddTicketNoteResult>();
             ServicesLocation.MessageQueue.ResendAndClearMessages<ItemPublishedMvxMessage<SystemTag>>();
             ServicesLocation.MessageQueue.ResendAndClearMessages<TicketResolvedMessage>();
+            ServicesLocation.MessageQueue.ResendAndClearMessages<ItemPublishedMvxMessage<WatchTicketRequest>>();
         }
 
         /// <summary>
