@@ -51,6 +51,7 @@ namespace WELVIZO.Tests
                 dialog.Dismiss();
             }
 
+            Leave();
             Host = AndroidHost.Start(DataDirectory);
             return this;
         }
@@ -100,8 +101,19 @@ namespace WELVIZO.Tests
             }
         }
 
+        // The app's process ends: it leaves the screen, so that its timed jobs stop and call no
+        // later start's server.
+        private void Leave()
+        {
+            if (Host?.Top != null && !Host.IsInBackground)
+            {
+                Host.MoveToBackground();
+            }
+        }
+
         public async ValueTask DisposeAsync()
         {
+            Leave();
             await Server.DisposeAsync();
             try
             {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Support.Design.Widget;
 using Android.Widget;
 using Com.Wooplr.Spotlight.Utils;
 using Plugin.FilePicker;
@@ -200,10 +201,16 @@ namespace WELVIZO.Tests
             await OpenChat(app, "Maria Garcia");
             await Menu(app, "chatMore", "E-mail transcript");
             await app.WaitFor(() => ((TextView)app.Find("editText")).Text == "operator@welvizo.test");
-            app.Type("editText", "boss@example.test");
+            app.Type("editText", "not-an-address");
             app.Tap("buttonPositive");
+            await app.WaitFor(() => Snackbar.Shown.Any(x => x.Text == "A valid e-mail address is needed."));
 
-            await app.WaitFor(() => Chat(app).Transcripts.Contains("boss@example.test"));
+            await Menu(app, "chatMore", "E-mail transcript");
+            await app.WaitFor(() => Dialog.Showing.Any());
+            app.Type("editText", "boss@example.test");
+            var shown = Snackbar.Shown.Count;
+            app.Tap("buttonPositive");
+            await app.WaitFor(() => Chat(app).Transcripts.Contains("boss@example.test") && Snackbar.Shown.Skip(shown).Any(x => x.Text == "We have just sent you chat transcription."));
         }
 
         [Fact]

@@ -187,6 +187,34 @@ namespace WELVIZO.Tests
             Assert.Equal(refreshTokenExpired, before.RefreshToken != after.RefreshToken);
         });
 
+        // A session the server refuses, with the stored password refused too, ends for an online
+        // operator (whose offline call is refused with it) on the sign-in screen with the name
+        // filled in: at the next start, and in the run that signed in. A frozen main thread fails.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public Task ASessionThatCannotBeRenewedEndsOnTheSignInScreen(bool restart) => MainLooper.Run(async () =>
+        {
+            await using var app = await AppSession.Start();
+            await SignIn(app, "sam", "secret2");
+            var sam = Account(app, "sam");
+            Assert.True(sam.Agent.IsOnline);
+            app.Server.Store.Tokens.ExpireAccessTokens();
+            app.Server.Store.Tokens.ExpireRefreshTokens();
+            sam.Password = "changed";
+            if (restart)
+            {
+                app.Restart();
+            }
+            else
+            {
+                await Menu(app, "Tickets");
+            }
+
+            await app.WaitFor(() => app.Host.Top is LoginActivity && ((Android.Widget.TextView)app.Find("loginUsername")).Text == "sam");
+            Assert.Null(Stored<UserToken>("UserToken"));
+        }).WaitAsync(TimeSpan.FromMinutes(1));
+
         [Fact]
         public Task EachSectionOfTheDrawerReplacesTheOneShownBefore() => MainLooper.Run(async () =>
         {

@@ -182,7 +182,14 @@ namespace WELVIZO.Tests
             await app.WaitFor(() => Snackbar.Shown.Any(x => x.Text == "You have to fill all fields to send invitation."));
             Assert.Empty(app.Server.Store.SmsInvitations);
 
+            // A number the server refuses: its message, and the form stays.
             app.Type("proactiveMessage", "Chat with us at shop.example.test");
+            app.Type("proactiveTo", "12ab");
+            app.Tap("saveChanges_button");
+            await app.WaitFor(() => Snackbar.Shown.Any(x => x.Text == "The phone number must look like +<calling code><number>."));
+            Assert.True(app.Host.Top is ChatProactiveInviteActivity);
+
+            app.Type("proactiveTo", "301234567");
             app.Tap("saveChanges_button");
             await app.WaitFor(() => app.Server.Store.SmsInvitations.Any() && app.Host.Top is MainActivity);
             var invitation = app.Server.Store.SmsInvitations.Single();

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -38,6 +39,23 @@ namespace WELVIZO.StubServer.Http
         public static IResult Fail(string message, int statusCode = 200)
         {
             return Json(new JObject { ["status"] = "error", ["message"] = message, ["payload"] = null }, statusCode);
+        }
+
+        // For a route whose client method returns a bare Task (no envelope the app reads), a refusal
+        // of the store is an HTTP error (400) that carries the message, as the app sees only that.
+        public static RouteHandlerBuilder Bare(this RouteHandlerBuilder route)
+        {
+            return route.AddEndpointFilter(async (context, next) =>
+            {
+                try
+                {
+                    return await next(context);
+                }
+                catch (StoreException ex) when (ex.StatusCode == 200)
+                {
+                    return Fail(ex.Message, 400);
+                }
+            });
         }
 
         // LHApiResponse: {"payload":...}.

@@ -68,7 +68,7 @@ namespace WELVIZO.StubServer.Routes
                 }
 
                 return Ok(message: "If the account exists, a reset link was sent.");
-            });
+            }).Bare();
 
             // system: a comma-separated list such as "callback,repeat_chat" (empty = none).
             app.MapPost("/api/notifications/subscribe", (HttpContext context) =>

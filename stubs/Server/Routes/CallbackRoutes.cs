@@ -100,7 +100,7 @@ namespace WELVIZO.StubServer.Routes
                     store.Callbacks.Remove(callback);
                     return Ok(new JObject { ["notes"] = BodyOrQuery(body, context, "notes") }, "Callback #" + id + " deleted.");
                 }
-            });
+            }).Bare();
 
             app.MapPost("/api/callback/{id}/tag", async (string id, HttpContext context) =>
             {
@@ -111,7 +111,7 @@ namespace WELVIZO.StubServer.Routes
                     callback.Tags = TicketRoutes.ChangeTags(store, callback.Tags, body);
                     return Ok(callback.Tags);
                 }
-            });
+            }).Bare();
 
             // SubmitNewCallRequest: fields of the form window view_id, dept, tag_ids, call_status,
             // assigned_operator_id, duration_in_secs. Every filled field becomes a call detail.

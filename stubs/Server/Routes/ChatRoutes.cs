@@ -28,7 +28,7 @@ namespace WELVIZO.StubServer.Routes
                 var email = (string)(await Body(context))["email"];
                 store.Chat.Transcript(chatId, email);
                 return Ok(message: "Transcript sent to " + email + ".");
-            });
+            }).Bare();
 
             // {"visitor_id", "message"}: a chat for a visitor who has none.
             app.MapPost("/api/chat/invite", async (HttpContext context) =>
@@ -53,7 +53,7 @@ namespace WELVIZO.StubServer.Routes
             {
                 store.Chat.MarkRead((string)(await Body(context))["message_id"], Me(context));
                 return Ok();
-            });
+            }).Bare();
 
             app.MapGet("/api/chat/proactive_invitation/sms_numbers", () =>
             {
@@ -72,18 +72,18 @@ namespace WELVIZO.StubServer.Routes
                 {
                     if (!store.SmsNumbers.Contains(invitation.From))
                     {
-                        return Fail("Unknown sender number " + invitation.From + ".");
+                        throw new StoreException("Unknown sender number " + invitation.From + ".");
                     }
 
                     if (invitation.To == null || invitation.To.Length < 5 || invitation.To[0] != '+' || !invitation.To.Skip(1).All(char.IsDigit))
                     {
-                        return Fail("The phone number must look like +<calling code><number>.");
+                        throw new StoreException("The phone number must look like +<calling code><number>.");
                     }
 
                     store.SmsInvitations.Add(invitation);
                     return Ok(message: "Invitation sent to " + invitation.To + ".");
                 }
-            });
+            }).Bare();
         }
     }
 }

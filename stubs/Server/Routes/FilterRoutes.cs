@@ -150,7 +150,7 @@ namespace WELVIZO.StubServer.Routes
                     filter.Name = string.IsNullOrWhiteSpace((string)body["name"]) ? filter.Name : ((string)body["name"]).Trim();
                     return Ok(message: "Filter " + filter.Name + " saved.");
                 }
-            });
+            }).Bare();
         }
 
         // A visitor filter selects by its "current_status" field (a PersonStatus name or number).

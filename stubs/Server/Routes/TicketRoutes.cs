@@ -99,7 +99,7 @@ namespace WELVIZO.StubServer.Routes
                     ticket.Tags = ChangeTags(store, ticket.Tags, body);
                     return Ok(ticket.Tags);
                 }
-            });
+            }).Bare();
 
             app.MapDelete("/api/ticket/{ticketId}", (string ticketId) =>
             {
@@ -155,7 +155,7 @@ namespace WELVIZO.StubServer.Routes
                     ticket.Watchers = watchers;
                     return Ok(message: "Watchers updated.");
                 }
-            });
+            }).Bare();
 
             // SubmitNewTicketRequest: fields of the form window view_id, dept, is_private, tag_ids,
             // ticket_status, assigned_operator_id.
@@ -232,7 +232,7 @@ namespace WELVIZO.StubServer.Routes
                     ticket.ActionDate = DateTime.UtcNow;
                     return Results.Ok();
                 }
-            });
+            }).Bare();
         }
 
         private static IResult List(Store store, HttpContext context, string search)

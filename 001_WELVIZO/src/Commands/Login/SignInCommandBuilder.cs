@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Resources;
 using WELVIZO.Services;
+using WELVIZO.Services.Exceptions.SpecificHandlers;
 using WELVIZO.Services.Storage;
 using WELVIZO.ViewModels;
 
@@ -33,6 +34,8 @@ namespace WELVIZO.Commands.Login
             response.Handle(
                 () =>
                 {
+                    // Signed in: a session the server refuses from now on is ended again.
+                    RefitApiExceptionHandler.IsHandlingUnauthorized = true;
                     EnqueueAfterCommandExecuted(() =>
                     {
                         // The username is stored only after a successful sign-in and before

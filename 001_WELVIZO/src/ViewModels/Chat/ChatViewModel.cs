@@ -561,11 +561,13 @@ namespace WELVIZO.ViewModels.Chat
                     {
                         // Clearing the session id switches the view to the no-chat state and the
                         // not-assigned operator state. The refresh job is then restarted so it can
-                        // detect the next chat session.
+                        // detect the next chat session; a screen no longer shown (paused, or
+                        // closed) starts it again when it comes back (Resumed).
                         ChatSessionId = null;
                         _chatInvitationService.OnChatEnded(x);
                         _clientChatChannelMessageService.Disconnect();
-                        _chatStateRefreshJob.Start(); //for when chat session ends
+                        if (!IsPaused)
+                            _chatStateRefreshJob.Start(); //for when chat session ends
                     });
 
                 var chatOperatorChangedMonitor = _clientChatChannelMessageService.OperatorChangedObservable.ObserveOn(SynchronizationContext.Current)

@@ -3,6 +3,8 @@ using WELVIZO.Model.Login;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Services.Rest;
 using WELVIZO.Services.Storage;
+using WELVIZO.ViewModels;
+using Refit;
 using System;
 using System.Threading.Tasks;
 
@@ -79,8 +81,15 @@ namespace WELVIZO.Services.Authentication.Decorators
                 var agent = await _storageService.SafeGet<Model.ServiceObjects.People.Agent>(AkavacheKeys.CurrentAgentCacheKey);
                 // The toggle flips the status, so it is called only for an online operator; an
                 // offline one would be put online.
-                if (agent.IsOnline)
-                    await _operatorStatusService.ToggleOperatorStatusResponse(agent);
+                try
+                {
+                    if (agent.IsOnline)
+                        await _operatorStatusService.ToggleOperatorStatusResponse(agent);
+                }
+                catch (ApiException exception) when (exception.IsUnauthorizedApiException())
+                {
+                    // A session the server refuses can't be set offline; it is ended all the same.
+                }
             }
             await _decoratedService.SignOut();
             // The cache is deleted only after the inner sign-out finishes, so it stays if that

@@ -29,8 +29,7 @@ namespace WELVIZO.Services.Exceptions.SpecificHandlers
                     return false;
                 }
 
-                Mvx.IoCProvider.Resolve<IAuthenticationService>().SignOut().GetAwaiter().GetResult();
-                Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<LoginViewModel>();
+                EndSession();
                 return true;
             }
 
@@ -39,6 +38,13 @@ namespace WELVIZO.Services.Exceptions.SpecificHandlers
                 Style = ToastMvxMessage.ToastStyle.Error
             });
             return true;
+        }
+
+        // Not waited for here: the sign-out's own calls go on on the main thread this runs on.
+        private static async void EndSession()
+        {
+            await Mvx.IoCProvider.Resolve<IAuthenticationService>().SignOut();
+            Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<LoginViewModel>();
         }
     }
 }
