@@ -139,6 +139,28 @@ namespace WELVIZO.Tests
             Assert.Contains(app.Server.Store.OperatorMessages, x => x.From == "1" && x.To == "2" && x.Message.Contains("notes.txt"));
         }
 
+        // The first line of a conversation never written in is the phone's own; its read mark and
+        // a file request are no faults.
+        [Fact]
+        public async Task ANewConversationTakesMessagesAndAFileRequestWithoutAnError()
+        {
+            await using var app = await AppSession.Start();
+            await OpenDepartment(await app.SignIn(), "Sales");
+            await app.WaitFor(() => Shows(app, "Alex Agent"));
+            var shown = Android.Support.Design.Widget.Snackbar.Shown.Count;
+            app.Tap("Alex Agent");
+            await app.WaitFor(() => Shows(app, "Send a message to start conversation with Alex Agent."));
+            await Send(app, "Hello Alex");
+            app.Tap("operatorChatFile");
+            await app.WaitFor(() => Dialog.Showing.Any());
+            Screen.PressDialog("Request file");
+            await app.WaitFor(() => Shows(app, "File request sent"));
+            await Send(app, "Still there?");
+
+            Assert.Empty(Android.Support.Design.Widget.Snackbar.Shown.Skip(shown));
+            Assert.False(Shows(app, "/file_request"));
+        }
+
         [Fact]
         public async Task OperatorChatPausesInTheBackgroundAndCatchesUpWhenBack()
         {

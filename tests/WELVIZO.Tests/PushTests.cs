@@ -81,21 +81,24 @@ namespace WELVIZO.Tests
         public Task ACallBackPushIsShownAndItsTapOpensTheCallBack(bool throughTheExtender) => MainLooper.Run(async () =>
         {
             await using var app = await SignedIn();
-            var data = new Dictionary<string, object> { ["type"] = "call", ["id"] = "2" };
-            if (throughTheExtender)
+            // A newer push about a visitor: each notification opens its own item.
+            foreach (var (title, data) in new[] { ("John Smith", new Dictionary<string, object> { ["type"] = "call", ["id"] = "2" }), ("Maria Garcia", new Dictionary<string, object> { ["type"] = "Visitor", ["visitor_id"] = "101" }) })
             {
-                new OneSignalPushNotificationService().Deliver(new Com.OneSignal.Android.OSNotificationReceivedResult
+                if (throughTheExtender)
                 {
-                    Payload = new Com.OneSignal.Android.OSNotificationPayload { Title = "John Smith", Body = "Tap to open", AdditionalData = data }
-                });
-            }
-            else
-            {
-                app.Host.DeliverPush(Push("John Smith", data));
+                    new OneSignalPushNotificationService().Deliver(new Com.OneSignal.Android.OSNotificationReceivedResult
+                    {
+                        Payload = new Com.OneSignal.Android.OSNotificationPayload { Title = title, Body = "Tap to open", AdditionalData = data }
+                    });
+                }
+                else
+                {
+                    app.Host.DeliverPush(Push(title, data));
+                }
             }
 
-            await app.WaitFor(() => Shade.Any(x => x.Value.ContentTitle == "John Smith"));
-            app.Host.TapNotification(Shade.Count - 1);
+            await app.WaitFor(() => Shade.Any(x => x.Value.ContentTitle == "Maria Garcia"));
+            app.Host.TapNotification(Shade.ToList().FindIndex(x => x.Value.ContentTitle == "John Smith"));
 
             await app.WaitFor(() => ScreenViewModel(app) is CallLogDetailsViewModel details && details.CallLogId == "2");
             await app.WaitFor(() => Screen.Describe(app.Host).Contains("Router does not connect"));

@@ -115,6 +115,13 @@ namespace WELVIZO.StubServer.Data
             lock (_store.Sync)
             {
                 Operator(toId);
+                // A control command (the file request) is run, not kept as a message, as in a visitor chat.
+                if ((int?)payload["message_type"] == ChannelMessageTypeExtensions.SystemMessageType && (int?)payload["message_sub_type"] == CommandSubType)
+                {
+                    RunCommand(null, (string)payload["message"] ?? "");
+                    return new JObject();
+                }
+
                 var message = new OperatorMessage
                 {
                     Id = long.Parse(_store.NextId()),
@@ -306,9 +313,9 @@ namespace WELVIZO.StubServer.Data
         {
             lock (_store.Sync)
             {
-                var message = _store.OperatorMessages.FirstOrDefault(x => x.Id.ToString() == messageId && x.To == reader.Id)
-                              ?? throw StoreException.NotFound("Message " + messageId);
-                if (message.Read)
+                // A message the server doesn't hold (a line the phone made itself) has nothing to mark.
+                var message = _store.OperatorMessages.FirstOrDefault(x => x.Id.ToString() == messageId && x.To == reader.Id);
+                if (message == null || message.Read)
                 {
                     return;
                 }
@@ -408,11 +415,12 @@ namespace WELVIZO.StubServer.Data
             return message;
         }
 
-        // "/set_language" carries [{"oper": <language>}, {"cust": <language>}] (empty = no translation).
+        // "/set_language" carries [{"oper": <language>}, {"cust": <language>}] (empty = no translation);
+        // an operator chat (no chat session) has only the file request.
         private static void RunCommand(ChatSession chat, string command)
         {
             var parsed = command.TrimStart().StartsWith("{") ? JObject.Parse(command) : new JObject { [command.Trim()] = null };
-            if (parsed["/set_language"] is JArray languages)
+            if (parsed["/set_language"] is JArray languages && chat != null)
             {
                 chat.OperatorLanguage = languages.Select(x => (string)x["oper"]).FirstOrDefault(x => x != null) ?? "";
                 chat.CustomerLanguage = languages.Select(x => (string)x["cust"]).FirstOrDefault(x => x != null) ?? "";

@@ -41,7 +41,8 @@ namespace WELVIZO.Droid.Services.Notifications
         protected override bool OnNotificationProcessing(OSNotificationReceivedResult p0)
         {
             var overrideSettings = new OverrideSettings();
-            overrideSettings.Extender = new NotificationExtender(p0);
+            overrideSettings.AndroidNotificationId = DroidNotificationCompatBuilder.NextNotificationId();
+            overrideSettings.Extender = new NotificationExtender(p0, overrideSettings.AndroidNotificationId.Value);
 
             DisplayNotification(overrideSettings);
             return true;
@@ -57,6 +58,7 @@ namespace WELVIZO.Droid.Services.Notifications
         private class NotificationExtender : Java.Lang.Object, NotificationCompat.IExtender
         {
             private readonly OSNotificationReceivedResult _notificationReceivedResult;
+            private readonly int _notificationId;
 
             /// <summary>
             /// Constructor that Xamarin uses to wrap an existing Java peer.
@@ -65,9 +67,10 @@ namespace WELVIZO.Droid.Services.Notifications
             {
             }
 
-            public NotificationExtender(OSNotificationReceivedResult notificationReceivedResult)
+            public NotificationExtender(OSNotificationReceivedResult notificationReceivedResult, int notificationId)
             {
                 _notificationReceivedResult = notificationReceivedResult;
+                _notificationId = notificationId;
             }
 
             public NotificationCompat.Builder Extend(NotificationCompat.Builder builder)
@@ -75,7 +78,7 @@ namespace WELVIZO.Droid.Services.Notifications
                 var payload = _notificationReceivedResult.Payload;
                 return new DroidNotificationCompatBuilder().ConfigureNotificationBuilder(Application.Context,
                     new Com.OneSignal.Abstractions.OSNotificationPayload { title = payload.Title, body = payload.Body, additionalData = new System.Collections.Generic.Dictionary<string, object>(payload.AdditionalData ?? new System.Collections.Generic.Dictionary<string, object>()) },
-                    builder, (NotificationManager)Application.Context.GetSystemService(Context.NotificationService));
+                    builder, (NotificationManager)Application.Context.GetSystemService(Context.NotificationService), _notificationId);
             }
         }
     }

@@ -32,22 +32,24 @@ namespace WELVIZO.Droid.Services.Notifications.Handlers
         public void ShowNotification(Context context, OSNotificationPayload args)
         {
             var notificationManager = (NotificationManager) context.GetSystemService(Context.NotificationService);
+            var incrementedId = NextNotificationId();
             var builder = new NotificationCompat.Builder(context);
-            builder = ConfigureNotificationBuilder(context, args, builder, notificationManager);
+            builder = ConfigureNotificationBuilder(context, args, builder, notificationManager, incrementedId);
             var notificationCompat = builder.Build();
-            var incrementedId = Interlocked.Increment(ref _id);
             notificationManager.Notify(incrementedId, notificationCompat);
         }
 
-        protected PendingIntent GetPendingIntent(Context context, OSNotificationPayload notificationData)
+        public static int NextNotificationId() => Interlocked.Increment(ref _id);
+
+        protected PendingIntent GetPendingIntent(Context context, OSNotificationPayload notificationData, int notificationId)
         {
             var intent = new Intent(context, GetPendingIntentActivityType());
             var jsonData = JsonConvert.SerializeObject(notificationData.additionalData);
             intent.PutExtra(CustomDataJsonKey, jsonData);
-            // The request code is always 0 and extras do not make intents distinct, so all
-            // notifications share one PendingIntent. UpdateCurrent rewrites its extras for every
-            // earlier notification; CancelCurrent invalidates the earlier ones.
-            return PendingIntent.GetActivity(context, 0, intent,
+            // Extras do not make intents distinct, so the notification's id is the request code:
+            // each notification keeps a PendingIntent of its own, which UpdateCurrent and
+            // CancelCurrent leave to the others.
+            return PendingIntent.GetActivity(context, notificationId, intent,
                 (Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity is MainActivity)
                     ? PendingIntentFlags.UpdateCurrent
                     : PendingIntentFlags.CancelCurrent);
@@ -58,7 +60,7 @@ namespace WELVIZO.Droid.Services.Notifications.Handlers
             return typeof(MainActivity);
         }
 
-        public NotificationCompat.Builder ConfigureNotificationBuilder(Context context, OSNotificationPayload notificationData, NotificationCompat.Builder notificationBuilder, NotificationManager manager)
+        public NotificationCompat.Builder ConfigureNotificationBuilder(Context context, OSNotificationPayload notificationData, NotificationCompat.Builder notificationBuilder, NotificationManager manager, int notificationId)
         {
             // On devices before API 26 these defaults and the priority decide alerting. The sound
             // is a raw resource addressed by an android.resource URI.
@@ -69,7 +71,7 @@ namespace WELVIZO.Droid.Services.Notifications.Handlers
                 .SetContentTitle(notificationData.title)
                 .SetContentText(notificationData.body)
                 .SetStyle(new NotificationCompat.BigTextStyle().BigText(notificationData.body))
-                .SetContentIntent(GetPendingIntent(context, notificationData))
+                .SetContentIntent(GetPendingIntent(context, notificationData, notificationId))
                 .SetVisibility((int)NotificationVisibility.Public)
                 .SetSound(Uri.Parse("android.resource://" + context.PackageName + "/" + Resource.Raw.notification_audio))
                 .SetPriority((int)NotificationPriority.Max);
