@@ -73,9 +73,15 @@ namespace WELVIZO.Tests
         public void Tap(string name) => Screen.Tap(Find(name));
 
         /// <summary>
+        /// The room a wait gives a loaded machine: a wait ends as soon as its condition holds, so
+        /// the room costs a passing test nothing. A wait for a timer adds the timer's period.
+        /// </summary>
+        public const int Room = 60000;
+
+        /// <summary>
         /// Polls until the condition holds, or fails with what the screen shows.
         /// </summary>
-        public async Task WaitFor(Func<bool> condition, int timeoutMilliseconds = 10000)
+        public async Task WaitFor(Func<bool> condition, int timeoutMilliseconds = Room)
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
             while (true)

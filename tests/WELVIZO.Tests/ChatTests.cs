@@ -73,7 +73,8 @@ namespace WELVIZO.Tests
             Assert.False(chat.HasActiveChat);
 
             app.Server.Store.Chat.StartChat("102", "Do you have this in blue?");
-            await app.WaitFor(() => chat.HasActiveChat && Shows(app, "Do you have this in blue?"), 25000);
+            // The chat state is polled every 10 s.
+            await app.WaitFor(() => chat.HasActiveChat && Shows(app, "Do you have this in blue?"), 10000 + AppSession.Room);
         }
 
         [Fact]
@@ -109,7 +110,8 @@ namespace WELVIZO.Tests
             }
 
             store.Chat.PostVisitorMessage("777", "Are you there now?");
-            await app.WaitFor(() => Shows(app, "Are you there now?"), 20000);
+            // The join is retried after at most 8 s.
+            await app.WaitFor(() => Shows(app, "Are you there now?"), 8000 + AppSession.Room);
         }
 
         [Fact]

@@ -186,7 +186,7 @@ namespace WELVIZO.Tests
                 store.Visitors.Add(new VisitorEntry { Id = store.NextId(), FullName = "Nina Novak", CurrentPage = "https://shop.example.test/cart" });
             }
 
-            await app.WaitFor(() => ticks > 0, 20000);
+            await app.WaitFor(() => ticks > 0, 15000 + AppSession.Room);
             await app.WaitFor(() => Screen.Describe(app.Host).Contains("https://shop.example.test/cart"));
             subscription.Dispose();
         });

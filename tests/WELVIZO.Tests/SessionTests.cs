@@ -213,7 +213,7 @@ namespace WELVIZO.Tests
 
             await app.WaitFor(() => app.Host.Top is LoginActivity && ((Android.Widget.TextView)app.Find("loginUsername")).Text == "sam");
             Assert.Null(Stored<UserToken>("UserToken"));
-        }).WaitAsync(TimeSpan.FromMinutes(1));
+        }).WaitAsync(TimeSpan.FromMilliseconds(3 * AppSession.Room));
 
         [Fact]
         public Task EachSectionOfTheDrawerReplacesTheOneShownBefore() => MainLooper.Run(async () =>

@@ -65,7 +65,7 @@ namespace WELVIZO.Tests
             await using var app = await AppSession.Start();
             await app.SignIn();
             // The pager has the list of the tab in front and of the one next to it.
-            await app.WaitFor(() => VisitorTab(app).FilterLists?.Count == 3 && VisitorTab(app).FilterLists.Take(2).All(x => x.IsListLoaded));
+            await app.WaitFor(() => VisitorTab(app).FilterLists?.Count == 3 && VisitorTab(app).FilterLists.Take(2).All(x => x.IsListLoaded && x.HasAnyItems));
             Assert.Equal(new[] { "Maria Garcia,Tom Baker", "Maria Garcia" },
                 VisitorTab(app).FilterLists.Take(2).Select(x => string.Join(",", x.Items.Select(y => y.FullName))));
 
