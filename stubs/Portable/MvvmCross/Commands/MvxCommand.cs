@@ -94,9 +94,14 @@ namespace MvvmCross.Commands
         // to an int, a text to a number or an enum).
         private static T Cast(object parameter)
         {
-            if (parameter == null || parameter is T)
+            if (parameter == null)
             {
-                return parameter == null ? default : (T)parameter;
+                return default;
+            }
+
+            if (parameter is T typed)
+            {
+                return typed;
             }
 
             var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
