@@ -21,6 +21,7 @@ namespace WELVIZO.Commands.CallLogDetailsVM
     {
         private readonly ResolveCallLogViewModel _vm;
         private string receivedApiSuccessToastContent;
+        private bool lastCallSucceeded;
 
 
         public ResolveCallLogNoteCommandBuilder(ResolveCallLogViewModel vm, IRestService restService) : base(vm, restService)
@@ -45,6 +46,7 @@ namespace WELVIZO.Commands.CallLogDetailsVM
             var apiResponse = await restService.Execute<ICallLogApi, ApiResponseWithStatus>(api => api.AddNote(_vm.Id, addCallNoteRequest));
 
             var response = apiResponse.BuildApplicationResponse();
+            lastCallSucceeded = response.IsSuccess;
             // The toast text is taken from the server's message, and only on success; on failure
             // the field keeps its earlier value and the base class shows the error text instead.
             if (response.IsSuccess)
@@ -54,14 +56,15 @@ namespace WELVIZO.Commands.CallLogDetailsVM
         }
 
         /// <summary>
-        /// Runs on both outcomes: on failure the base passes an empty string, so the closed message
-        /// is published even when the note was not added.
+        /// Runs on both outcomes: on failure the base passes an empty string, and the closed message
+        /// is published only when the note was added.
         /// </summary>
         protected override void PublishAddNoteMessage(string noteContent)
         {
             base.PublishAddNoteMessage(noteContent);
             ServicesLocation.Messenger.Publish(new AddCallLogNoteResult(this, noteContent));
-            ServicesLocation.Messenger.Publish(new CallLogClosedMvxMessage(this));
+            if (lastCallSucceeded)
+                ServicesLocation.Messenger.Publish(new CallLogClosedMvxMessage(this));
         }
 
         /// <summary>
