@@ -88,7 +88,7 @@ namespace WELVIZO.Commands.Chat.File
                 var response = await _restService.Execute<IAttachmentApi, ApiResponseWithStatus<FileUploadResponse>>(api => api.UploadChatFile(fileExtension, streamPart));
 
                 // A failed upload shows an error toast and posts no chat message.
-                if (!response.IsSuccess)
+                if (!response.IsSuccess || response.Results?.Payload == null)
                 {
                     Messenger.Publish(new ToastMvxMessage(this, response.FormattedErrorMessages)
                     {
