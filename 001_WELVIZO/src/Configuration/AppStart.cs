@@ -28,11 +28,18 @@ namespace WELVIZO.Configuration
                 var tcs = new TaskCompletionSource<bool>();
                 Task.Run(async () =>
                      {
-                         var isLoggedIn = await _authenticationService.IsLoggedIn();
-                         tcs.SetResult(isLoggedIn);
+                         try
+                         {
+                             var isLoggedIn = await _authenticationService.IsLoggedIn();
+                             tcs.SetResult(isLoggedIn);
+                         }
+                         catch (Exception e)
+                         {
+                             tcs.SetException(e);
+                         }
                      });
 
-                // If IsLoggedIn throws, SetResult is never reached and this wait does not return.
+                // If IsLoggedIn throws, the exception is set on the task and this wait rethrows it.
                 if (tcs.Task.Result)
                 {
                     NavigationService.Navigate<MainViewModel>().GetAwaiter().GetResult();
