@@ -40,9 +40,14 @@ namespace WELVIZO.Services.Authentication.Decorators
                 var agentOperatorId = authenticateResponse.Results.OperatorData.Id;
                 var filtersResponse = await _filtersService.UpdateFilters(agentOperatorId);
 
-                // A login whose filters fail to load is reported as failed, but the inner session
-                // is not signed out here.
-                return !filtersResponse.IsSuccess ? filtersResponse.CloneFailedResponse<UserToken>() : authenticateResponse;
+                // A login whose filters fail to load is reported as failed, and the session is
+                // signed out again here.
+                if (!filtersResponse.IsSuccess)
+                {
+                    await SignOut();
+                    return filtersResponse.CloneFailedResponse<UserToken>();
+                }
+                return authenticateResponse;
             }
             catch (Exception)
             {
