@@ -49,9 +49,13 @@ namespace WELVIZO.Services.Authentication.Decorators
                 OneSignal.Current.IdsAvailable((playerId, pushToken) => { });
                 OneSignal.Current.SetSubscription(true);
 
-                // A missing player id fails the login, but the inner session stays signed in.
+                // A missing player id fails the login and signs out the inner session.
                 if (deviceId == null)
+                {
+                    OneSignal.Current.SetSubscription(false);
+                    await _authenticationService.SignOut();
                     return new Response<UserToken>().AddErrorMessage("Invalid device id for PUSH registration.");
+                }
 
                 var systemBuilder = new NotificationSystemBuilder();
 
