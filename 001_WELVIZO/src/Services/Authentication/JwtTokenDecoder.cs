@@ -22,7 +22,7 @@ namespace WELVIZO.Services.Authentication
                 return new Response<string>().AddErrorMessage("Invalid access token");
             }
 
-            var part = parts[1];
+            var part = parts[1].Replace('-', '+').Replace('_', '/');
             part = part.PadRight(part.Length + (4 - part.Length % 4) % 4, '=');
             var bytes = Convert.FromBase64String(part);
             var base64DecodedString = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
