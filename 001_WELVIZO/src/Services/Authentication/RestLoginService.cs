@@ -115,7 +115,8 @@ namespace WELVIZO.Services.Authentication
                         playerIdTaskCompletionSource.SetResult(playerId);
                     }
                 );
-                var oneSignalId = await playerIdTaskCompletionSource.Task;
+                var completedTask = await Task.WhenAny(playerIdTaskCompletionSource.Task, Task.Delay(TimeSpan.FromSeconds(10)));
+                var oneSignalId = completedTask == playerIdTaskCompletionSource.Task ? playerIdTaskCompletionSource.Task.Result : null;
                 OneSignal.Current.IdsAvailable(
                     (playerId, pushToken) =>
                     {

@@ -41,9 +41,10 @@ namespace WELVIZO.Services.Authentication.Decorators
             {
                 var playerIdTaskCompletionSource = new TaskCompletionSource<string>();
                 // IdsAvailable reports through a callback; the completion source turns it into an
-                // awaitable result. This await has no timeout.
+                // awaitable result. Without a report within 10 seconds the player id is missing.
                 OneSignal.Current.IdsAvailable((playerId, pushToken) => playerIdTaskCompletionSource.SetResult(playerId));
-                var deviceId = await playerIdTaskCompletionSource.Task;
+                var completedTask = await Task.WhenAny(playerIdTaskCompletionSource.Task, Task.Delay(TimeSpan.FromSeconds(10)));
+                var deviceId = completedTask == playerIdTaskCompletionSource.Task ? playerIdTaskCompletionSource.Task.Result : null;
                 // Replaces the callback with a no-op so a later report does not call SetResult on
                 // an already completed source, which would throw.
                 OneSignal.Current.IdsAvailable((playerId, pushToken) => { });
