@@ -54,9 +54,8 @@ namespace WELVIZO.Services.Chat.Sockets
             else
                 lastMessageChannelId = firstMessage.MessageId.ToString();
 
-            // Unlike line 227, this line does not guard against null, so a payload without
-            // messages throws here.
-            var messages = response.Messages.Select(MapJoinChatMessage).ToList();
+            // A payload without messages gives an empty history.
+            var messages = response.Messages?.Select(MapJoinChatMessage).ToList() ?? new List<ChatMessageChannelResponse>();
 
             return new JoinChatResponse
             {
