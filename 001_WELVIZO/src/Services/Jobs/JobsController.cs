@@ -28,9 +28,9 @@ namespace WELVIZO.Services.Jobs
 
         public void Stop()
         {
-            // A job that is executing is not running, so it is skipped here and can restart when
-            // its work completes.
-            foreach (var job in _jobs.Where(x => x.IsRunning))
+            // Every job is stopped, including one that is executing its work and so does not
+            // count as running.
+            foreach (var job in _jobs)
                 job.Stop();
         }
     }
