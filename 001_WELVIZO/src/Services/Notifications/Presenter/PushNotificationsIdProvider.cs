@@ -25,6 +25,6 @@ namespace WELVIZO.Services.Notifications.Presenter
         }
 
         public string GetNotificationId(OSNotificationPayload payload) =>
-            GetNotificationIdFromAdditionalData( payload.additionalData.ToDictionary( x => x.Key, x => x.Value?.ToString() ?? string.Empty ) );
+            GetNotificationIdFromAdditionalData( payload.additionalData?.ToDictionary( x => x.Key, x => x.Value?.ToString() ?? string.Empty ) ?? new Dictionary<string, string>() );
     }
 }
