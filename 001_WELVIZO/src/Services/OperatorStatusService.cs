@@ -33,7 +33,7 @@ namespace WELVIZO.Services
 
             // A reply whose status is not "ok" (any case) is turned into a failure, even when the
             // call itself went through.
-            if (!string.Equals(response.Results.Status, "ok", StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(response.Results?.Status, "ok", StringComparison.OrdinalIgnoreCase))
             {
                 response.SetAsFailureResponse();
                 return response.CloneFailedResponse<bool>();
