@@ -42,6 +42,14 @@ namespace WELVIZO.Tests
 
             await Search(app, "Chen");
             await app.WaitFor(() => Names(app).SequenceEqual(new[] { "Chen Wei" }));
+
+            // A word too short to search leaves the list, and its next page, to the last word searched.
+            app.Type("search_src_text", "Caller");
+            await app.WaitFor(() => Names(app).Count == 20);
+            app.Type("search_src_text", "Ca");
+            list.SmoothScrollToPosition(list.GetAdapter().ItemCount - 1);
+            await app.WaitFor(() => Names(app).Count >= 25);
+            Assert.All(Names(app), x => Assert.StartsWith("Caller", x));
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace WELVIZO.ViewModels.Base
         private string recentSearchWord = string.Empty;
         private int recentSearchResultCount;
         private bool isSearching;
+        private string lastSearchedWord = string.Empty;
 
         public string RecentSearchWord
         {
@@ -84,8 +85,8 @@ namespace WELVIZO.ViewModels.Base
 
             // Each accepted word starts its own search. FromAsync cancels the token when this
             // subscription is disposed in Paused.
-            _searchObservables.Add(observable.SelectMany
-            (x => Observable.FromAsync(token => InvokeSearch(x, token))).ObserveOn(SynchronizationContext.Current)
+            _searchObservables.Add(observable.Select
+            (x => Observable.FromAsync(token => InvokeSearch(x, token))).Switch().ObserveOn(SynchronizationContext.Current)
                 .Subscribe(items =>
                 {
                     EditDiff(items);
@@ -131,6 +132,7 @@ namespace WELVIZO.ViewModels.Base
                     return Enumerable.Empty<TApiDataModel>();
                 }
 
+                lastSearchedWord = x;
                 return items;
             }
             catch (Exception exception)
@@ -175,6 +177,6 @@ namespace WELVIZO.ViewModels.Base
         /// filtered.
         /// </summary>
         public override async Task<IEnumerable<TApiDataModel>> LoadMoreItems() =>
-            await GetItemsWithSearchFilter(ItemsCount, RecentSearchWord).ConfigureAwait(false);
+            await GetItemsWithSearchFilter(ItemsCount, lastSearchedWord).ConfigureAwait(false);
     }
 }
