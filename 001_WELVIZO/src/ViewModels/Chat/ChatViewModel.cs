@@ -604,6 +604,7 @@ namespace WELVIZO.ViewModels.Chat
             }
             catch (TaskCanceledException)
             {
+                IsJoiningToChat = false;
                 ChatLoadAwaiter.TrySetResult(false);
             }
             catch (Exception e)

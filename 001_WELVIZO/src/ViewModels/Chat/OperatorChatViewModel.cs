@@ -273,6 +273,7 @@ namespace WELVIZO.ViewModels.Chat
 			catch (TaskCanceledException)
 			{
 				// A cancelled start completes the awaiter with false and shows no dialog.
+				IsJoiningToChat = false;
 				ChatLoadAwaiter.TrySetResult(false);
 
 				return;
