@@ -214,6 +214,8 @@ namespace WELVIZO.ViewModels.Chat
 						ActionOnDismiss = () => Close()
 					});
 
+					ChatLoadAwaiter.TrySetResult(false);
+
 					return;
 				}
 
@@ -251,7 +253,10 @@ namespace WELVIZO.ViewModels.Chat
 					var vm = Messages?.SelectMany(y => y.Messages).FirstOrDefault(y => y.MessageId == x.Id.ToString());
 					var ctx = _chatChannelMessageService.Messages?.Items.FirstOrDefault(y => y.MessageId == x.Id.ToString());
 
-					vm.HasMessageBeenRead = ctx.HasMessageBeenRead = true;
+					if (vm != null)
+						vm.HasMessageBeenRead = true;
+					if (ctx != null)
+						ctx.HasMessageBeenRead = true;
 				});
 
 				// Resumed runs on every return to the foreground, so the previous set of
