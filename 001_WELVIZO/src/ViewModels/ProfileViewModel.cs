@@ -54,12 +54,12 @@ namespace WELVIZO.ViewModels
         public PersonAdapter Person => new PersonAdapter(CurrentOperator);
 
         /// <summary>
-        /// Id and FullName dereference CurrentOperator without a null check and throw while it is
-        /// unset. The other properties fall back to null, or to Offline for Status.
+        /// While CurrentOperator is unset, the properties fall back to null, or to Offline for
+        /// Status.
         /// </summary>
-        public string Id => CurrentOperator.Id;
+        public string Id => CurrentOperator?.Id;
         
-        public string FullName => CurrentOperator.Fullname;
+        public string FullName => CurrentOperator?.Fullname;
 
         public IEnumerable<Department> DepartmentNames => CurrentOperator?.Departments;
 
