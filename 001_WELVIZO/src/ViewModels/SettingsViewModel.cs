@@ -46,11 +46,13 @@ namespace WELVIZO.ViewModels
         }
 
         /// <summary>
-        /// int.Parse throws if IntervalRefreshValue is null or not numeric. A value with no
+        /// int.Parse throws if IntervalRefreshValue is not numeric. A null value, or a value with no
         /// matching entry, such as "10", gives null.
         /// </summary>
         public IntervalEntry SelectedEntry =>
-            Entries.FirstOrDefault(x => x.IntervalInSeconds == int.Parse(IntervalRefreshValue));
+            IntervalRefreshValue == null
+                ? null
+                : Entries.FirstOrDefault(x => x.IntervalInSeconds == int.Parse(IntervalRefreshValue));
 
         public string IntervalRefreshValue
         {
