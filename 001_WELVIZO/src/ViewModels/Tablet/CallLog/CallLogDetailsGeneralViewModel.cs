@@ -37,15 +37,15 @@ namespace WELVIZO.ViewModels.Tablet.CallLog
         {
             get
             {
-                // The as-cast gives null if no section of this type exists, so HasAnyItems would
-                // then throw.
+                // The as-cast gives null if no section of this type exists, so HasAnyItems then
+                // reports false.
                 return CallLogDetailsViewModel.ExpandableItems.FirstOrDefault(x => x is ExpandableItem<CallLogDetailProperty>) as ExpandableItem<CallLogDetailProperty>;
             }
         }
 
         public bool HasAnyItems
         {
-            get { return Items.Any(); }
+            get { return Items?.Any() ?? false; }
         }
     }
 }
