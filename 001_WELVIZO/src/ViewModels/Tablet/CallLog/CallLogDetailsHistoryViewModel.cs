@@ -37,15 +37,15 @@ namespace WELVIZO.ViewModels.Tablet.CallLog
         {
             get
             {
-                // Gives null when there is no CallLogHistory section, and HasAnyItems assumes one
-                // exists.
+                // Gives null when there is no CallLogHistory section, and HasAnyItems treats that
+                // as empty.
                 return CallLogDetailsViewModel.ExpandableItems.FirstOrDefault(x => x is ExpandableItem<CallLogHistory>) as ExpandableItem<CallLogHistory>;
             }
         }
 
         public bool HasAnyItems
         {
-            get { return Items.Any(); }
+            get { return Items?.Any() ?? false; }
         }
     }
 }
