@@ -35,14 +35,14 @@ namespace WELVIZO.ViewModels.Tablet.CallLog
         {
             get
             {
-                // If no CallLogNote section is present this is null, and HasAnyItems would throw.
+                // If no CallLogNote section is present this is null.
                 return CallLogDetailsViewModel.ExpandableItems.FirstOrDefault(x => x is ExpandableItem<CallLogNote>) as ExpandableItem<CallLogNote>;
             }
         }
 
         public bool HasAnyItems
         {
-            get { return Items.Any(); }
+            get { return Items != null && Items.Any(); }
         }
     }
 }
