@@ -66,12 +66,10 @@ namespace WELVIZO.ViewModels.Tabs
             }
             set
             {
-                // IsListLoaded depends on this flag, so its change is raised here. Setting it true
-                // also forwards to the base flag.
+                // IsListLoaded depends on this flag, so its change is raised here.
                 if (SetProperty(ref _isCallbackLoaded, value))
                 {
                     RaisePropertyChanged(() => IsListLoaded);
-                    IsListLoaded = true;
                 }
             }
         }
@@ -219,8 +217,12 @@ namespace WELVIZO.ViewModels.Tabs
             {
                 var serviceResult = await _restService.Execute<ICallLogsApi, Model.ApiResponses.ApiResponseWithStatus<Model.ServiceObjects.ResponseResults.CallLogsResult>>((api) => api.GetCallLogs(startIndex, pageSize));
 
-                // This branch checks neither IsSuccess nor Status and reads Payload directly.
-                callLogs = serviceResult.Results.Payload.CallLogs;
+                // A failed call or a status other than "ok" leaves the result empty instead of
+                // throwing.
+                if (serviceResult.IsSuccess && serviceResult.Results.Status == "ok")
+                {
+                    callLogs = serviceResult.Results.Payload.CallLogs;
+                }
             }
             return callLogs.Select(x => new LoadableItemViewModel<CallLog>(x)).ToList();
         }
