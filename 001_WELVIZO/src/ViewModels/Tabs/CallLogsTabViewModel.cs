@@ -29,8 +29,11 @@ namespace WELVIZO.ViewModels.Tabs
         {
             MessageObservers.AddObservers(new InvokeActionMessageObserver<CallListRefreshRequestMessage>(async msg =>
             {
-                // SelectedViewModel is not null-checked here, unlike in Resumed.
-                await SelectedViewModel.AutoReloadData();
+                // SelectedViewModel is null-checked here, as in Resumed.
+                if (SelectedViewModel != null)
+                {
+                    await SelectedViewModel.AutoReloadData();
+                }
             }));
 
             MessageObservers.AddObservers(new InvokeActionMessageObserver<CallLogUpdatedMvxMessage>(

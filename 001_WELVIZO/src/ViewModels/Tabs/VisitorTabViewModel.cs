@@ -42,7 +42,7 @@ namespace WELVIZO.ViewModels.Tabs
             _storageService = storageService;
             this.MessageObservers
                 .AddObservers(new InvokeActionMessageObserver<VisitorListRefreshRequestMessage>(
-                    async msg => { await SelectedViewModel.AutoReloadData(); }))
+                    async msg => { if (SelectedViewModel != null) await SelectedViewModel.AutoReloadData(); }))
                 .AddObservers(new InvokeActionMessageObserver<RefreshFinishedActionExecutedMvxMessage>(msg =>
                 {
                     // Restarting only a running job resets its countdown after a finished refresh;
