@@ -70,7 +70,6 @@ namespace WELVIZO.ViewModels.Tabs
                 if (SetProperty(ref _isChatLoaded, value))
                 {
                     RaisePropertyChanged(() => IsListLoaded);
-                    IsListLoaded = true;
                 }
             }
         }

@@ -76,7 +76,6 @@ namespace WELVIZO.ViewModels.Visitors
                 if (SetProperty(ref _isChatLoaded, value))
                 {
                     RaisePropertyChanged(() => IsListLoaded);
-                    IsListLoaded = true;
                 }
             }
         }
