@@ -80,14 +80,15 @@ namespace WELVIZO.Droid.Activities.Mobile
             set.Bind(this).For(x => x.CanSaveChanges).To(x => x.CanInviteUser);
             set.Apply();
 
-            // Hidden until the first layout pass; the delayed post moves it below its own height
-            // so it can slide up later.
-            saveChangesLayout.Alpha = 0f;
+            // Hidden unless inviting is already allowed; the delayed post moves it below its own
+            // height so it can slide up later.
+            saveChangesLayout.Alpha = _canSaveChanges ? 1f : 0f;
             saveChangesLayout.PostDelayed(new Action(() =>
             {
                 // MeasuredHeight is only known after measuring, which is why this is posted with a
                 // delay rather than set right away.
-                saveChangesLayout.TranslationY = saveChangesLayout.MeasuredHeight;
+                if (!_canSaveChanges)
+                    saveChangesLayout.TranslationY = saveChangesLayout.MeasuredHeight;
                 
             }), 125);
         }
