@@ -42,7 +42,10 @@ namespace WELVIZO.Droid.Fragments
 
             // The department list is added without the back stack. It therefore stays as the
             // bottom child, and popping only removes the operator list.
-            ShowDepartmentFragment();
+            if (ChildFragmentManager.FindFragmentById(Resource.Id.frameLayoutFragmentContainer) == null)
+            {
+                ShowDepartmentFragment();
+            }
         }
 
         public bool IsAnyDepartmentSelected
