@@ -167,6 +167,9 @@ namespace WELVIZO.Droid.Fragments.CallLogs
 
             // The binding context is the holder, so the converters see that row's
             // LoadableItemViewModel<CallLog>.
+            advancedRecyclerViewHolder.ClearBindings(nameTextView);
+            advancedRecyclerViewHolder.ClearBindings(durationTextView);
+            advancedRecyclerViewHolder.ClearBindings(callStautsTextView);
             var bindingSet = this.CreateBindingSet<MvvmCross.AdvancedRecyclerView.ViewHolders.MvxAdvancedRecyclerViewHolder, LoadableItemViewModel<CallLog>>(advancedRecyclerViewHolder);
             {
                 bindingSet.Bind(nameTextView).For(x => x.TextFormatted).To(x => x.Item).WithConversion<CallLogToTextFormatedStatusValueConverter>();

@@ -20,6 +20,9 @@ namespace MvvmCross.Binding.BindingContext
         public static MvxFluentBindingDescriptionSet<TTarget, TSource> CreateBindingSet<TTarget, TSource>(this IMvxBindingContextOwner owner, TTarget target)
             where TTarget : class, IMvxBindingContextOwner
             => new MvxFluentBindingDescriptionSet<TTarget, TSource>(target);
+
+        public static void ClearBindings(this IMvxBindingContextOwner owner, object target)
+            => owner.BindingContext.ClearBindings(target);
     }
 
     public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource>
