@@ -36,11 +36,15 @@ namespace WELVIZO.Droid.Fragments.Chat
 
             var view = this.BindingInflate(Resource.Layout.engage_translate_fragment_bottom_select_pair, container, false);
             
-             // The handler is never removed, so it runs on every global layout pass. Each pass
-             // forces the sheet back to fully expanded, and the sheet cannot stay collapsed while
-             // the dialog is open.
+             // The handler acts only on the first global layout pass, expanding the sheet once
+             // when it opens; later passes leave the sheet state to the user.
+             var expandedOnce = false;
              view.ViewTreeObserver.GlobalLayout += (sender, args) =>
             {
+                if (expandedOnce || view.Parent == null)
+                    return;
+                expandedOnce = true;
+
                 view.Parent.RequestLayout();
 
                 // The parent is the bottom sheet container; it exists only once the view is
