@@ -141,10 +141,10 @@ namespace WELVIZO.Droid.Fragments.Knowledge
                 // tag_listview and the tags must both be non-null, or the calls below throw.
                 var viewGroup = holder.ItemView.FindViewById<ViewGroup>(Resource.Id.tag_listview);
                 var tags = viewModel.Item.Tags;
-                // Rebuilding is skipped when the child count already equals the tag count. The
-                // labels are not compared, so a recycled row whose new item has the same number of
-                // different tags keeps the old labels.
-                if (viewGroup.ChildCount == tags.Count())
+                // Rebuilding is skipped when the child count already equals the tag count and
+                // every existing label matches the corresponding tag.
+                if (viewGroup.ChildCount == tags.Count()
+                    && tags.Select((t, i) => viewGroup.GetChildAt(i).FindViewById<TextView>(Resource.Id.tagName).Text == t.ToString()).All(same => same))
                 {
                     return;
                 }
