@@ -13,6 +13,8 @@ namespace WELVIZO.Droid.Messenging.Observers
         /// </summary>
         private float orginalAlpha = 1f;
 
+        private bool _restoring;
+
         public FadeOutInViewOnAsyncLongRunningOperationMessageObserver(Func<View> viewProvider)
         {
             _viewProvider = viewProvider;
@@ -26,7 +28,9 @@ namespace WELVIZO.Droid.Messenging.Observers
 
             // The alpha is captured before fading, so finishing returns the view to its own alpha
             // rather than always to 1. The provider must return a view at both start and finish.
-            orginalAlpha = view.Alpha;
+            if (!_restoring)
+                orginalAlpha = view.Alpha;
+            _restoring = false;
             view.Animate().SetDuration(300).Alpha(0f).Start();
         }
 
@@ -34,7 +38,9 @@ namespace WELVIZO.Droid.Messenging.Observers
         {
             base.OnAsyncOperationFinished();
 
-            _viewProvider.Invoke().Animate().SetDuration(300).Alpha(orginalAlpha).Start();
+            _restoring = true;
+            _viewProvider.Invoke().Animate().SetDuration(300).Alpha(orginalAlpha)
+                .WithEndAction(() => _restoring = false).Start();
         }
     }
 }
