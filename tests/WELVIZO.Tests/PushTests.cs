@@ -112,6 +112,8 @@ namespace WELVIZO.Tests
             await app.WaitFor(() => app.Host.Top?.GetType().Name == "LoginActivity");
             app.Host.DeliverPush(Push("While signed out", new { type = "call", id = "1" }));
             await app.SignIn();
+            // A push that carries no data of ours is dropped too, and the next one still comes.
+            app.Host.DeliverPush(new Dictionary<string, string> { ["title"] = "No data", ["custom"] = "{\"i\":\"n-1\"}" });
             app.Host.DeliverPush(Push("Signed in", new { type = "call", id = "1" }));
 
             await app.WaitFor(() => Shade.Any(x => x.Value.ContentTitle == "Signed in"));

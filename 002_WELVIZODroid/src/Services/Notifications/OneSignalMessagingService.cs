@@ -66,8 +66,21 @@ namespace WELVIZO.Droid.Services.Notifications
 
                 // "custom" is JSON whose "a" object holds string pairs, which become
                 // additionalData. For example, {"a":{"k":"v"}} gives {k: "v"}. Without "a",
-                // CustomData is null and ToDictionary throws.
-                var pushJsonCustomData = JsonConvert.DeserializeObject<PushJsonCustomData>(customDataString);
+                // or when the JSON cannot be read, the push is dropped.
+                PushJsonCustomData pushJsonCustomData;
+                try
+                {
+                    pushJsonCustomData = JsonConvert.DeserializeObject<PushJsonCustomData>(customDataString);
+                }
+                catch (JsonException e)
+                {
+                    Log.Warn(TAG, e.Message);
+                    return;
+                }
+
+                if (pushJsonCustomData?.CustomData == null)
+                    return;
+
                 Mvx.Resolve<IRemoteNotificationsPresenter>().Handle(new OSNotification
                 {
                     isAppInFocus = true,
