@@ -40,11 +40,14 @@ namespace WELVIZO.Droid
 			base.OnCreateViewInflated(inflatedView, savedInstanceState);
 			
 			// The preferences live in a child fragment. Its view model comes from the IoC
-			// container and is set before the commit, so OnViewModelSet already has it. Each
-			// inflation adds a new child.
-			var transaction = ChildFragmentManager.BeginTransaction();
-			transaction.Add(Resource.Id.preference_container, new SettingsFragment() { ViewModel = Mvx.IoCProvider.Resolve<SettingsViewModel>() });
-			transaction.Commit();
+			// container and is set before the commit, so OnViewModelSet already has it. A
+			// child is added only when the container does not already hold one.
+			if (ChildFragmentManager.FindFragmentById(Resource.Id.preference_container) == null)
+			{
+				var transaction = ChildFragmentManager.BeginTransaction();
+				transaction.Add(Resource.Id.preference_container, new SettingsFragment() { ViewModel = Mvx.IoCProvider.Resolve<SettingsViewModel>() });
+				transaction.Commit();
+			}
 		}
 
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
