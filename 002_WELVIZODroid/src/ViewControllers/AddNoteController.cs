@@ -100,7 +100,7 @@ namespace WELVIZO.Droid.ViewControllers
                 // Closing is delayed 100 ms, after the input mode is changed back.
                 view.PostDelayed(() =>
                 {
-                    AddNoteDialog.Dismiss();
+                    AddNoteDialog?.Dismiss();
                     AddNoteDialog = null;
                 }, 100);
             };
