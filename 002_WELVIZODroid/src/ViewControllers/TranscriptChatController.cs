@@ -101,7 +101,7 @@ namespace WELVIZO.Droid.ViewControllers
                 // Closing is delayed 100 ms, after the input mode is changed back.
                 view.PostDelayed(() =>
                 {
-                    TranscriptChatDialog.Dismiss();
+                    TranscriptChatDialog?.Dismiss();
                     TranscriptChatDialog = null;
                 }, 100);
             };
