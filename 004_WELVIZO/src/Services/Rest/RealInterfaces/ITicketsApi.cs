@@ -24,13 +24,13 @@ namespace WELVIZO.Services.Rest.RealInterfaces
 																CancellationToken cancellationToken = default);
 
         /// <summary>
-        /// Search results are cached by search term alone; different start indexes or counts with
-        /// one term share a key.
+        /// The search term, start index and count make the cache key, so each page of one term has
+        /// its own.
         /// </summary>
         [Get("/api/ticket/search")]
         Task<ApiResponseWithStatus<TicketsResult>> Search([AliasAs("search_term")][RefitCachePrimaryKey]string searchTerm,
-                                                                [AliasAs("start_index")]int startIndex,
-                                                                int count,
+                                                                [AliasAs("start_index")][RefitCachePrimaryKey]int startIndex,
+                                                                [RefitCachePrimaryKey]int count,
                                                                 CancellationToken cancellationToken = default);
 
 		/// <summary>
