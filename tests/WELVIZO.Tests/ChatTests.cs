@@ -19,8 +19,8 @@ using Xunit;
 namespace WELVIZO.Tests
 {
     /// <summary>
-    /// The visitor chat (jobs 41-54, and the chat's part of 63): Maria Garcia (101) is in chat 501,
-    /// which nobody has accepted; Tom Baker (102) browses without a chat.
+    /// The visitor chat: Maria Garcia (101) is in chat 501, which nobody has accepted; Tom Baker
+    /// (102) browses without a chat.
     /// </summary>
     public class ChatTests
     {

@@ -31,8 +31,8 @@ using Xunit;
 namespace WELVIZO.Tests
 {
     /// <summary>
-    /// The visitors (jobs 35-40): the list per saved filter (All, Chatting, Browsing), a visitor's
-    /// page, details and history, the SMS invitation; and the retry of the REST calls.
+    /// The visitors: the list per saved filter (All, Chatting, Browsing), a visitor's page,
+    /// details and history, the SMS invitation; and the retry of the REST calls.
     /// </summary>
     public class VisitorTests
     {
