@@ -1,3 +1,4 @@
+using WELVIZO.Model.WebSockets.Response;
 using WELVIZO.Services.Chat;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
@@ -5,7 +6,7 @@ using System.Threading.Tasks;
 namespace WELVIZO.Commands.Chat.File
 {
     /// <summary>
-    /// Asks the other side for a file by posting two chat messages, both with message type 3 and
+    /// Asks the other side for a file by posting two chat messages, both system messages with
     /// different sub types.
     /// </summary>
     public class RequestFileCommandBuilder : AsyncGuardedCommandBuilder
@@ -23,14 +24,14 @@ namespace WELVIZO.Commands.Chat.File
             {
                 Message = "File request sent",
                 MessageSubType = 65,
-                MessageType = 3
+                MessageType = ChannelMessageTypeExtensions.SystemMessageType
             };
 
             var secondRequestFileChatMessage = new RequestFileChatMessage
             {
                 Message = "/file_request",
                 MessageSubType = 131,
-                MessageType = 3
+                MessageType = ChannelMessageTypeExtensions.SystemMessageType
             };
 
             // The two sends are awaited in turn, so the notice always goes before the

@@ -18,6 +18,7 @@ using WELVIZO.Services.Rest;
 using static WELVIZO.Services.ServicesLocation;
 using WELVIZO.RestApi.Rest.RealInterfaces;
 using WELVIZO.Model.WebSockets.Request;
+using WELVIZO.Model.WebSockets.Response;
 
 namespace WELVIZO.Commands.Chat.File
 {
@@ -93,11 +94,11 @@ namespace WELVIZO.Commands.Chat.File
                     return;
                 }
 
-                // Sub type 67 marks an attachment message whose text carries the attachment id
+                // The attachment sub type marks a message whose text carries the attachment id
                 // returned by the upload.
                 await _chatMessageService.SendMessageRequest(JsonConvert.SerializeObject(new ChatChannelMessageSendRequest
                 {
-                    MessageSubType = 67,
+                    MessageSubType = ChannelMessageTypeExtensions.AttachmentMessageSubType,
                     Message = $"[attachment: {response.Results.Payload.AttachmentId}]"
                 }));
             }

@@ -12,6 +12,7 @@ using WELVIZO.Model.ApiResponses;
 using WELVIZO.Model.Utilities;
 using WELVIZO.Messenging.Messages;
 using WELVIZO.Model.WebSockets.Request;
+using WELVIZO.Model.WebSockets.Response;
 using WELVIZO.Services.Chat;
 using WELVIZO.Services.PlatformSpecific;
 using WELVIZO.Services.Rest;
@@ -97,11 +98,11 @@ namespace WELVIZO.Commands.Chat.File
                     return;
                 }
 
-                // Sub type 67 marks an attachment message whose text carries the attachment id
+                // The attachment sub type marks a message whose text carries the attachment id
                 // returned by the upload.
                 await _chatMessageService.SendMessageRequest(JsonConvert.SerializeObject(new ChatChannelMessageSendRequest
                 {
-                    MessageSubType = 67,
+                    MessageSubType = ChannelMessageTypeExtensions.AttachmentMessageSubType,
                     Message = $"[attachment: {response.Results.Payload.AttachmentId}]"
                 }));
             }
