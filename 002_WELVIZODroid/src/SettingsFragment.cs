@@ -6,7 +6,6 @@ using Android.Support.V7.Preferences;
 using Android.Widget;
 using WELVIZO.Model;
 using WELVIZO.ViewModels;
-using WELVIZO.ViewModels.Base;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.Preference;
 using SwitchPreference = Android.Support.V14.Preferences.SwitchPreference;
@@ -88,7 +87,7 @@ namespace WELVIZO.Droid
 		public override async void OnViewModelSet()
 		{
 			base.OnViewModelSet();
-			await ((BaseApplicationMvxViewModel<string>)ViewModel).Load();
+			await ViewModel.Load();
 		}
 
 		public override void OnCreatePreferences(Bundle savedInstanceState, string rootKey)

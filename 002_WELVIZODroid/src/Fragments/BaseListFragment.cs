@@ -74,9 +74,8 @@ namespace WELVIZO.Droid.Fragments
             EmptyView = inflatedView.FindViewById<View>(Resource.Id.emptyViewLinearLayout);
 
             _contentView = inflatedView.FindViewById<PullRefreshLayout>(Resource.Id.ContentRefreshLayout);
-            // Pull-to-refresh runs the view model's RefreshCommand. The view model must derive
-            // from AbstractBaseListViewModel, which the type constraint guarantees.
-            _contentView.Refresh += (e, a) => (ViewModel as AbstractBaseListViewModel<TInitParams, TApiModel, TDataModel>).RefreshCommand.Execute();
+            // Pull-to-refresh runs the view model's RefreshCommand.
+            _contentView.Refresh += (e, a) => ViewModel.RefreshCommand.Execute();
         }
 
         private PullRefreshLayout _contentView;

@@ -65,8 +65,8 @@ namespace WELVIZO.Droid.ViewControllers
             var noteField = view.FindViewById<EditText>(Resource.Id.editText);
             var progressBar = view.FindViewById<ProgressBar>(Resource.Id.progressBarNoteOperation);
 
-            ((TextView)positiveButton).Text = UserInterface.Button_OK_Caption;
-            ((TextView)negativeButton).Text = UserInterface.Cancel;
+            positiveButton.Text = UserInterface.Button_OK_Caption;
+            negativeButton.Text = UserInterface.Cancel;
 
             // OK starts disabled and is enabled only while the note has non-whitespace text.
             positiveButton.Enabled = false;
@@ -76,7 +76,7 @@ namespace WELVIZO.Droid.ViewControllers
             
             noteField.TextChanged += (sender, args) =>
             {
-                ((View)positiveButton).Enabled = !string.IsNullOrWhiteSpace(noteField.Text);
+                positiveButton.Enabled = !string.IsNullOrWhiteSpace(noteField.Text);
             };
 
             // The text is copied into the model only on OK, then the send runs with the input
@@ -87,8 +87,8 @@ namespace WELVIZO.Droid.ViewControllers
 
                 positiveButton.Animate().Alpha(0).SetInterpolator(new FastOutLinearInInterpolator());
                 progressBar.Animate().Alpha(1).SetInterpolator(new FastOutLinearInInterpolator());
-                ((View)noteField).Enabled = false;
-                ((View)negativeButton).Enabled = false;
+                noteField.Enabled = false;
+                negativeButton.Enabled = false;
                 model.Note = noteField.Text;
                 model.SendNoteCommand.Execute();
             };

@@ -66,8 +66,8 @@ namespace WELVIZO.Droid.ViewControllers
             emailField.Text = model.Email;
             var progressBar = view.FindViewById<ProgressBar>(Resource.Id.progressBarNoteOperation);
 
-            ((TextView)positiveButton).Text = UserInterface.Button_OK_Caption;
-            ((TextView)negativeButton).Text = UserInterface.Cancel;
+            positiveButton.Text = UserInterface.Button_OK_Caption;
+            negativeButton.Text = UserInterface.Cancel;
 
             // The OK button follows the view model's rule, rechecked on every edit.
             positiveButton.Enabled = model.CanTranscriptChat;
@@ -78,7 +78,7 @@ namespace WELVIZO.Droid.ViewControllers
             emailField.TextChanged += (sender, args) =>
             {
                 model.Email = emailField.Text;
-                ((View)positiveButton).Enabled = model.CanTranscriptChat;
+                positiveButton.Enabled = model.CanTranscriptChat;
             };
 
             // While sending, the button fades out, the progress shows, and input is locked; Hide
@@ -89,8 +89,8 @@ namespace WELVIZO.Droid.ViewControllers
 
                 positiveButton.Animate().Alpha(0).SetInterpolator(new FastOutLinearInInterpolator());
                 progressBar.Animate().Alpha(1).SetInterpolator(new FastOutLinearInInterpolator());
-                ((View)emailField).Enabled = false;
-                ((View)negativeButton).Enabled = false;
+                emailField.Enabled = false;
+                negativeButton.Enabled = false;
                 model.TranscriptChat.Execute();
             };
 

@@ -58,7 +58,7 @@ namespace WELVIZO.Droid.Fragments.CallLogs
         {
             base.OnCreateViewInflated(inflatedView, savedInstanceState);
 
-            this.emptyViewButton = inflatedView.FindViewById<Button>(Resource.Id.add_callback_empty_list_button) as Button;
+            this.emptyViewButton = inflatedView.FindViewById<Button>(Resource.Id.add_callback_empty_list_button);
 
             this.emptyViewButton.Enabled = true;
             // The empty-state button adds a callback with no check on the item count, unlike the
