@@ -46,10 +46,8 @@ namespace WELVIZO.Droid
 
 				var spannable = textView.TextFormatted as ISpannable;
 			    
-			    var spans = new Java.Lang.Object[] { };
-
 			    // Looks for spans across the whole current text of the view.
-			    spans = spannable.GetSpans(0, textView.Length(), Class.FromType(typeof(URLSpan)));
+			    var spans = spannable.GetSpans(0, textView.Length(), Class.FromType(typeof(URLSpan)));
 
 			    for (var i = spans.Length - 1; i >= 0; i--)
 			    {

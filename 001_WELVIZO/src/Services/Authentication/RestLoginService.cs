@@ -122,7 +122,6 @@ namespace WELVIZO.Services.Authentication
                     {
                     }
                 );
-                var oSs = _appInfo.OperatingSystem;
                 var response = await _restService.Execute<IAuthenticationApi, OAuthToken>(api => api.GetTokenUsingUsernameAndPassword(
                     APIConfiguration.ClientId,
                     APIConfiguration.ClientSecret,

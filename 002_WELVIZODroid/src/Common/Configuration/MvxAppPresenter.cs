@@ -246,7 +246,7 @@ new TranscriptChatSubPresenter(),
 
             // Only transcript chat view models are offered to subpresenters on close; the rest go
             // straight to the base presenter.
-            if (viewModel is TranscriptChatViewModel transcriptChatViewModel)
+            if (viewModel is TranscriptChatViewModel)
             {
                 foreach (var mvxSubpresenter in _subpresenters)
                 {

@@ -18,7 +18,6 @@ namespace WELVIZO.Droid.Common.Expandable
             
 
             var header = containsHeader.Header;
-            var hideCounter = containsHeader.HideNumberOfItemsInHeader;
 
             return new MvxGroupedData
             {

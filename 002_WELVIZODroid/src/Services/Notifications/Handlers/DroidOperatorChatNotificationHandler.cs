@@ -1,9 +1,7 @@
 using Android.App;
-using WELVIZO.Droid.Activities;
 using WELVIZO.Messenging.Messages.Notifications;
 using WELVIZO.Services.Notifications.Presenter.Handlers.AppDomain;
 using MvvmCross;
-using MvvmCross.Platforms.Android;
 using WELVIZO.PlatformSpecific;
 using Com.OneSignal.Abstractions;
 using static WELVIZO.Services.ServicesLocation;
@@ -33,8 +31,6 @@ namespace WELVIZO.Droid.Services.Notifications.Handlers
                 base.OnHandleNotificationTapped(targetOperatorId);
                 return;
             }
-
-            var activity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity as MainActivity;
 
             // Subscribers receive only the operator id.
             Messenger.Publish(new AgentSelectedMessage(this, targetOperatorId));
