@@ -86,11 +86,15 @@ namespace WELVIZO.Services.Chat.Operator
         public bool IsConnectedToChannel => _chatMessengingService.IsConnectedToTheSocketApi;
 
         /// <summary>
-        /// The flag is ignored. Every call disconnects the shared sockets, not just this chat.
+        /// With the flag set, every channel is dropped; otherwise only this chat is left, and the
+        /// socket is closed once no channel remains.
         /// </summary>
         public void Disconnect(bool shouldCompletelyDisconnectFromSockets = false)
         {
-            _chatMessengingService.DisconnectFromSockets();
+            if (!shouldCompletelyDisconnectFromSockets && !string.IsNullOrEmpty(ChatId))
+                _chatMessengingService.DisconnectFromChat(ChatId);
+            if (shouldCompletelyDisconnectFromSockets || !_chatMessengingService.HasAnyChannel)
+                _chatMessengingService.DisconnectFromSockets();
         }
 
         public ISourceList<ChatMessageChannelResponse> Messages { get; private set; }
