@@ -46,7 +46,7 @@ namespace WELVIZO.Services.Rest.Caching
  
             if ( apiExecutionResultWithMetaData.IsSuccess )
             {
-                _refitCacheController.GetRefitCacheAttribute( executeApiMethod );
+                await _storageService.Store( cacheKey, apiExecutionResultWithMetaData.Results );
             }
  
             // Failed responses come back unchanged, carrying their errors.
