@@ -137,11 +137,11 @@ namespace WELVIZO.ViewModels.Tickets
                     }
 
                     // Runs after the clearing loop, so it fires both when the last selection was
-                    // cleared and when nothing else was selected. On tablets the first ticket is
-                    // then opened again, which keeps one ticket selected at all times.
+                    // cleared and when nothing else was selected. On tablets the first other ticket
+                    // is then opened, which keeps one ticket selected at all times.
                     if (ItemsSource.Items.All(x => !x.Item.IsSelected))
                     {
-                        if (ItemsSource?.Items?.Any() == true && _appInfo.IsTabletDevice) ItemTapped.Execute(ItemsSource.Items.FirstOrDefault());
+                        if (ItemsSource?.Items?.Any(x => x.Item != ticket) == true && _appInfo.IsTabletDevice) ItemTapped.Execute(ItemsSource.Items.FirstOrDefault(x => x.Item != ticket));
                     }
                 }
             }
@@ -189,9 +189,9 @@ namespace WELVIZO.ViewModels.Tickets
             base.Resumed();
 
             // Messages queued while this screen was in the background are replayed on resume:
-            // removals, then new tickets, then changes.
-            ServicesLocation.MessageQueue.ResendAndClearMessages<ItemRemovedMvxMessage<TicketDetails>>();
+            // new tickets, then removals, then changes.
             ServicesLocation.MessageQueue.ResendAndClearMessages<ItemPublishedMvxMessage<CreateTicketResponse>>();
+            ServicesLocation.MessageQueue.ResendAndClearMessages<ItemRemovedMvxMessage<TicketDetails>>();
             ServicesLocation.MessageQueue.ResendAndClearMessages<ItemChangedMvxMessage<TicketDetails>>();
         }
     }
