@@ -1,10 +1,6 @@
 // Stand-in for Mono.Android (Android.Provider): only the members WELVIZO calls.
 namespace Android.Provider
 {
-    public partial class CallLog : Java.Lang.Object
-    {
-    }
-
     public sealed partial class MediaStore : Java.Lang.Object
     {
         public static partial class Images

@@ -34,7 +34,7 @@ namespace WELVIZO.Droid.Common.TemplateSelectors
                 return Resource.Layout.ticket_list_item;
             }
 
-            if(forItemObject is LoadableItemViewModel<Android.Provider.CallLog>)
+            if(forItemObject is LoadableItemViewModel<Model.ServiceObjects.CallLogs.CallLog>)
             {
                 return Resource.Layout.call_log_list_item;
             }
