@@ -61,11 +61,9 @@ namespace WELVIZO.Droid.Fragments.Tabs
 
             if (mainActivity != null)
             {
-                // Looked up once and reused, like the content view in the ticket list.
-                if (ActivityContentView == null)
-                {
-                    ActivityContentView = mainActivity.FindViewById<View>(Android.Resource.Id.Content);
-                }
+                // Looked up on each inflation, since a retained fragment may come back in a new
+                // activity.
+                ActivityContentView = mainActivity.FindViewById<View>(Android.Resource.Id.Content);
                 // Posted so the title is applied after the activity finishes its layout pass.
                 ActivityContentView.Post(() => mainActivity.ToolbarTitle = Title ?? string.Empty);
             }
